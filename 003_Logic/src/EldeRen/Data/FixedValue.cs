@@ -1,0 +1,11 @@
+namespace Logic.EldeRen.Data
+{
+    /// <summary>
+    /// Fixed value at position Id.
+    /// </summary>
+    public class FixedValue
+    {
+        public int Id { get; set; }
+        public string Value { get; set; }
+    }
+}

@@ -1,0 +1,33 @@
+using Microsoft.Practices.ServiceLocation;
+using System;
+using System.Collections.Generic;
+using Microsoft.Practices.Unity;
+
+namespace Logic.Infrastructure
+{
+    /// <summary>
+    /// Adapts the container to Common Service Locator. Here ResolveAll returns named registrations
+    /// only, unlike UnityDependencyResolver.ResolveAll.
+    /// </summary>
+    public class UnityServiceLocator : ServiceLocatorImplBase
+    {
+        private readonly IUnityContainer _unityContainer;
+
+        public UnityServiceLocator(IUnityContainer unityContainer)
+        {
+            _unityContainer = unityContainer;
+        }
+
+        protected override object DoGetInstance(
+            Type serviceType, string key)
+        {
+            return _unityContainer.Resolve(serviceType, key);
+        }
+
+        protected override IEnumerable<object> DoGetAllInstances(
+            Type serviceType)
+        {
+            return _unityContainer.ResolveAll(serviceType);
+        }
+    }
+}

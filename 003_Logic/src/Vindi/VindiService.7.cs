@@ -1,0 +1,4 @@
+namespace Logic.Vindi {
+    public partial class VindiService : IVindiService {
+    }
+}

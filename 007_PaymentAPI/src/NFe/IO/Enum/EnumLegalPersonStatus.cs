@@ -1,0 +1,22 @@
+namespace Payment.API.NFe.IO.Enum
+{
+    using System = global::System;
+    
+    
+    /// <summary>
+    /// None is zero, so a default status is neither Active nor Inactive.
+    /// </summary>
+    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("NJsonSchema", "6.3.6185.19861")]
+    public enum EnumLegalPersonStatus
+    {
+        
+        [System.Runtime.Serialization.EnumMember(Value = @"None")]
+        None = 0,
+        
+        [System.Runtime.Serialization.EnumMember(Value = @"Active")]
+        Active = 1,
+        
+        [System.Runtime.Serialization.EnumMember(Value = @"Inactive")]
+        Inactive = 2,
+    }
+}
