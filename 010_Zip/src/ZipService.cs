@@ -31,7 +31,8 @@ namespace Zip
                 return null;
             }
 
-            return Encoding.Default.GetString(strCompress);
+            // Windows' default code page maps each byte to one char; Mono's default (UTF-8) does not.
+            return Encoding.GetEncoding(1252).GetString(strCompress);
         }
 
         /// <summary>
@@ -222,6 +223,45 @@ namespace Zip
             // empty stream.
             msDescomactedXml.Position = 0;
             return msDescomactedXml;
+        }
+
+        /// <summary>
+        /// Descompacta o arquivo zip e retorna o texto de cada xml contido nele
+        /// </summary>
+        /// <param name="str"></param>
+        /// <returns></returns>
+        public static List<string> DecompressXmls(Stream str)
+        {
+            var xmls = new List<string>();
+
+            using (var zipFiles = new MemoryStream())
+            {
+                str.CopyTo(zipFiles);
+                zipFiles.Position = 0;
+
+                using (ZipFile zipDescompacted = ZipFile.Read(zipFiles))
+                {
+                    foreach (ZipEntry xml in zipDescompacted)
+                    {
+                        if (xml.IsDirectory)
+                        {
+                            continue;
+                        }
+
+                        using (var msXml = new MemoryStream())
+                        {
+                            xml.Extract(msXml);
+                            msXml.Position = 0;
+                            using (var reader = new StreamReader(msXml))
+                            {
+                                xmls.Add(reader.ReadToEnd());
+                            }
+                        }
+                    }
+                }
+            }
+
+            return xmls;
         }
 
         /// <summary>

@@ -246,9 +246,9 @@ namespace XMLReport
                         }
                         break;
                     case "SKFCODE":
-                        for (int i = 1; i < NFeXmlFields.ArrayCodeCALNORA.Length; i++)
+                        for (int i = 1; i < NFeXmlFields.ArrayCodeSKF.Length; i++)
                         {
-                            string[] arrayFileTXT = NFeXmlFields.ArrayCodeCALNORA[i].Split(new char[] { '|' });
+                            string[] arrayFileTXT = NFeXmlFields.ArrayCodeSKF[i].Split(new char[] { '|' });
                             if (val == arrayFileTXT[0])
                             {
                                 result = arrayFileTXT[1];
