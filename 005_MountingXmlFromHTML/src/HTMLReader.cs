@@ -34,6 +34,20 @@ namespace MountingXmlFromHTML
             set { dom = value; }
         }
 
+        public HTMLReader(string page)
+        {
+            HTML = new HtmlDocument();
+            HTML.LoadHtml(page);
+            Dom = CQ.Create(page);
+        }
+
+        /// <summary>
+        /// Product prodIndx of the page, reading from Dom.
+        /// </summary>
+        public HTMLReaderProd GetProd(int prodIndx)
+        {
+            return new HTMLReaderProd(prodIndx) { HTMLProd = Dom };
+        }
 
     }
 
