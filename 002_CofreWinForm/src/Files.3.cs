@@ -256,7 +256,7 @@ namespace CofreWinForm
         {
             // Selecting in the NFe list marks NFe as the type, which DownloadClickedV2 uses to
             // choose which list to read.
-            xmlTypeDowload = EnumXmlType.xmlDistDFeInt;
+            xmlTypeDowload = EnumXmlType.NFe;
             if (listViewXML.SelectedItems.Count > 0)
             {
                 btnDownloadXml.Visible = true;
@@ -277,34 +277,34 @@ namespace CofreWinForm
 
             if (tabIndex == 1)
             {
-                xmlTypeDowload = EnumXmlType.xmlDistDFeInt;
+                xmlTypeDowload = EnumXmlType.NFe;
 
                 ComboBoxXmlChange();
 
             }
             else if (tabIndex == 2)
             {
-                xmlTypeDowload = EnumXmlType.xmlCTe;
+                xmlTypeDowload = EnumXmlType.CTe;
 
                 ComboBoxXmlChange();
 
             }
             else if (tabIndex == 3)
             {
-                xmlTypeDowload = EnumXmlType.xmlNFSe;
+                xmlTypeDowload = EnumXmlType.NFSe;
 
                 ComboBoxXmlChange();
             }
             else if (tabIndex == 4)
             {
-                xmlTypeDowload = EnumXmlType.xmlNFCe;
+                xmlTypeDowload = EnumXmlType.NFCe;
 
                 ComboBoxXmlChange();
 
             }
             else if (tabIndex == 5)
             {
-                xmlTypeDowload = EnumXmlType.xmlCFe;
+                xmlTypeDowload = EnumXmlType.CFe;
 
                 ComboBoxXmlChange();
 
@@ -326,19 +326,19 @@ namespace CofreWinForm
             {              
                 ListView.SelectedListViewItemCollection listSelected = listView1.SelectedItems;
 
-                if (xmlTypeDowload == EnumXmlType.xmlCTe)
+                if (xmlTypeDowload == EnumXmlType.CTe)
                 {
                     listSelected = listViewXMLCTe.SelectedItems;
                 }
-                else if (xmlTypeDowload == EnumXmlType.xmlNFSe)
+                else if (xmlTypeDowload == EnumXmlType.NFSe)
                 {
                     listSelected = listViewXMLNFSe.SelectedItems;
                 }
-                else if (xmlTypeDowload == EnumXmlType.xmlNFCe)
+                else if (xmlTypeDowload == EnumXmlType.NFCe)
                 {
                     listSelected = listViewXMLNFCe.SelectedItems;
                 }
-				else if (xmlTypeDowload == EnumXmlType.xmlCFe)
+				else if (xmlTypeDowload == EnumXmlType.CFe)
 				{
 					listSelected = listViewXMLCFe.SelectedItems;
 				}
@@ -437,19 +437,19 @@ namespace CofreWinForm
                 ListView.SelectedListViewItemCollection selectedItems = listViewXML.SelectedItems;
                 EnumXMLOrderTypes enumXMLorder = enumXMLDownload;
 
-                if (xmlTypeDowload == EnumXmlType.xmlCTe)
+                if (xmlTypeDowload == EnumXmlType.CTe)
                 {
                     selectedItems = listViewXMLCTe.SelectedItems;
                 }
-                else if (xmlTypeDowload == EnumXmlType.xmlNFSe)
+                else if (xmlTypeDowload == EnumXmlType.NFSe)
                 {
                     selectedItems = listViewXMLNFSe.SelectedItems;
                 }
-                else if (xmlTypeDowload == EnumXmlType.xmlNFCe)
+                else if (xmlTypeDowload == EnumXmlType.NFCe)
                 {
                     selectedItems = listViewXMLNFCe.SelectedItems;
                 }
-				else if (xmlTypeDowload == EnumXmlType.xmlCFe)
+				else if (xmlTypeDowload == EnumXmlType.CFe)
 				{
 					selectedItems = listViewXMLCFe.SelectedItems;
 				}
@@ -510,7 +510,7 @@ namespace CofreWinForm
                             string tipoDocumento = string.Empty;
                             string chSiteSimplesNacional = string.Empty;
 
-                            if (xmlTypeDowload == EnumXmlType.xmlDistDFeInt)
+                            if (xmlTypeDowload == EnumXmlType.NFe)
                             {
                                 // The hidden column holds "fileName/key/documentType". Fewer than
                                 // three '/'-separated parts throws, which the catch below reports
@@ -535,7 +535,7 @@ namespace CofreWinForm
                                 pathsToDowloadDic = AWS.MongoDBLocal.XmlFormatingS3Path(AWS.CNPJ, fileName, xmlChave, tipoDocumento, schema, nsu,item.SubItems[10].Text, enumXMLorder, xmlTypeDowload, renameXmlNumber, chSiteSimplesNacional);
 
                             }
-                            else if (xmlTypeDowload == EnumXmlType.xmlCTe)
+                            else if (xmlTypeDowload == EnumXmlType.CTe)
                             {
                                 string[] infos = item.SubItems[1].Text.Split('/');
 
@@ -550,7 +550,7 @@ namespace CofreWinForm
                                 // pass renameXmlNumber and the Simples Nacional key.
                                 pathsToDowloadDic = AWS.MongoDBLocal.XmlFormatingS3Path(AWS.CNPJ, fileName, xmlChave, tipoDocumento, schema, nsu, item.SubItems[0].Text, enumXMLorder, xmlTypeDowload, false, "");
                             }
-                            else if (xmlTypeDowload == EnumXmlType.xmlNFSe)
+                            else if (xmlTypeDowload == EnumXmlType.NFSe)
                             {
                                 string[] infos = item.SubItems[7].Text.Split('/');
 
@@ -564,7 +564,7 @@ namespace CofreWinForm
                                 pathsToDowloadDic = AWS.MongoDBLocal.XmlFormatingS3Path(AWS.CNPJ, fileName, xmlChave, tipoDocumento, schema, nsu, item.SubItems[9].Text, enumXMLorder, xmlTypeDowload, renameXmlNumber, chSiteSimplesNacional);
 
                             }
-                            else if (xmlTypeDowload == EnumXmlType.xmlNFCe)
+                            else if (xmlTypeDowload == EnumXmlType.NFCe)
                             {
                                 string[] infos = item.SubItems[1].Text.Split('/');
 
@@ -581,7 +581,7 @@ namespace CofreWinForm
                                 tipoDocumento = infos[2];
                                 pathsToDowloadDic = AWS.MongoDBLocal.XmlFormatingS3Path(AWS.CNPJ, fileName, xmlChave, tipoDocumento, schema, nsu, item.SubItems[9].Text, enumXMLorder, xmlTypeDowload, false, "");
                             }
-                            else if (xmlTypeDowload == EnumXmlType.xmlCFe)
+                            else if (xmlTypeDowload == EnumXmlType.CFe)
                             { 
                                 string[] infos = item.SubItems[1].Text.Split('/');
 

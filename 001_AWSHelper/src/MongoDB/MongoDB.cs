@@ -522,7 +522,7 @@ namespace AWSHelper.MongoDB
             xml.NumNFe = Convert.ToString(cfe.NumCFe);
             xml.UploadDate = Convert.ToString(cfe.UploadDate);
             xml.ValorNFe = Convert.ToString(cfe.Value);
-            xml.XmlType = XmlLib.EnumXmlType.CeFe;
+            xml.XmlType = XmlLib.EnumXmlType.CFe;
             xml.ClientCNPJ = clientCnpj;
 
             if (!string.IsNullOrEmpty(cfe.CnpjDest))

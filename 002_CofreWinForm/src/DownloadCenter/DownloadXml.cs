@@ -16,11 +16,11 @@ using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Xml;
 using XmlLib;
-using XmlLib.Enums;
 using XmlLib.Fazenda;
 using XmlLib.Helper;
 using XmlLib.Interfaces;
 using XmlLib.Manifestation;
+using EnumTypeOfManifestation = XmlLib.Fazenda.Manifestation.EnumTypeOfManifestation;
 using Zip;
 
 namespace CofreWinForm.DownloadCenter
@@ -787,7 +787,7 @@ namespace CofreWinForm.DownloadCenter
             EnumXmlType type = EnumXmlType.Others;
             IXmlMongoDB ixml = null;
 
-            if (XmlHelper.IsXmlValid(xmlSource, ref xmlKey, ref ixml, ref type) && type == EnumXmlType.Events)
+            if (XmlHelper.IsXmlValid(xmlSource, out xmlKey, out ixml, out type) && type == EnumXmlType.Events)
             {
                 // Events are grouped by CNPJ and document id (NF-e, or else CT-e), unless the
                 // option below puts them all straight into the events folder.

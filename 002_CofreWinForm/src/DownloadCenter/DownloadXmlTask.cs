@@ -17,7 +17,6 @@ namespace CofreWinForm.DownloadCenter
     using Upload;
     using XMLWatcher;
     using XmlLib;
-    using XmlLib.Enums;
     using XmlLib.Helper;
     using XmlLib.Interfaces;
     using XmlLib.Manifestation;
@@ -582,7 +581,7 @@ namespace CofreWinForm.DownloadCenter
 
             try
             {
-                if (!XmlHelper.IsXmlKeyValid(nfeKeyCert.XmlKey))
+                if (!DownloadXml.IsXmlKeyValid(nfeKeyCert.XmlKey))
                     throw new Exception("CHAVE_INVALIDA");
 
                 if (nfeKeyCert.isA3OutCert != null)
@@ -953,7 +952,7 @@ namespace CofreWinForm.DownloadCenter
             else
             {
                 downloadXml.DateOfDownload = DateTime.Now;
-                if (type == EnumXmlType.nfce)
+                if (type == EnumXmlType.NFCe)
                 {
                     DownloadXml.AddDownloadXmlNfce(downloadXml, false);
                 }

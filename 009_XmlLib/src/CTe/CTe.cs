@@ -4,7 +4,6 @@ using System.Xml.Serialization;
 using MongoDB.Bson;
 using MongoDB.Bson.Serialization.Attributes;
 using XmlLib.Fazenda.Manifestation;
-using XmlLib.Fazenda.NFe;
 
 namespace XmlLib.CTe
 {
@@ -51,7 +50,7 @@ namespace XmlLib.CTe
         /// Returns null with a status message when the document id, emission date, issuer CNPJ or
         /// an acceptable recipient is missing; the optional fields stay null.
         /// </summary>
-        public static IXmlMongoDB GetCTe(string xml, out string status)
+        public static IXmlMongoDB GetCTe(string xml, ref string status)
         {
             status = string.Empty;
 

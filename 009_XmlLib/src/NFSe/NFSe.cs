@@ -2777,7 +2777,7 @@ namespace XmlLib.NFSe
         /// When no test matches, a new NFSe with default field values is returned and status stays
         /// empty.
         /// </summary>
-        public static IXmlMongoDB GetNFSe(string xml, out string status)
+        public static NFSe GetNFSe(string xml, ref string status)
         {
             // Every '&' becomes 'e' before any detection or parsing. A bare ampersand therefore
             // cannot stop LoadXml, but entity references such as "&amp;" are altered as well.

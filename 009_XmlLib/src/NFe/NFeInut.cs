@@ -88,7 +88,7 @@ namespace XmlLib.NFe
         /// date, issuer, reason, start and end numbers, state code, protocol. Malformed XML makes
         /// LoadXml throw.
         /// </summary>
-        public static IXmlMongoDB GetInutNFe(string xml, out string status)
+        public static IXmlMongoDB GetInutNFe(string xml, ref string status)
         {
             status = string.Empty;
             IXmlMongoDB retorno = null;
@@ -229,7 +229,7 @@ namespace XmlLib.NFe
                 }
                 ((NFeInut)retorno).Protocolo = protocolo;
 
-                ((NFeInut)retorno).XmlType = EnumXmlType.NFeInut;
+                ((NFeInut)retorno).XmlType = EnumXmlType.NFeInutilizada;
                 ((NFeInut)retorno).InfNFeID = ((NFeInut)retorno).CnpjEmit + ((NFeInut)retorno).Protocolo;
             }
             return retorno;

@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using CofreWinForm.OldCodes;
-using XmlLib.Enums;
 using XmlLib.Helper;
+using EnumXmlType = XmlLib.EnumXmlType;
 
 namespace CofreWinForm.DownloadCenter.Helper
 {

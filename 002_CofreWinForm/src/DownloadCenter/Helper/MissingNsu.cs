@@ -1,5 +1,5 @@
 using System;
-using XmlLib.Enums;
+using EnumXmlType = XmlLib.EnumXmlType;
 
 namespace CofreWinForm.DownloadCenter.Helper
 {

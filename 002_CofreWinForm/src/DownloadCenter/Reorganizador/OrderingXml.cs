@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using XmlLib.Enums;
+using EnumXmlType = XmlLib.EnumXmlType;
 
 namespace CofreWinForm.DownloadCenter.Reorganizador
 {
@@ -152,7 +152,7 @@ namespace CofreWinForm.DownloadCenter.Reorganizador
                         {
                             _path = ordering.PathOut + OrganizacaoEvento(_xmlOrd);
                         }
-                        else if(_xmlOrd.XmlType == EnumXmlType.Nfe && ordering.SepareteProtocol && _xmlOrd.Protocolo == "Sem Protocolo")
+                        else if(_xmlOrd.XmlType == EnumXmlType.NFe && ordering.SepareteProtocol && _xmlOrd.Protocolo == "Sem Protocolo")
                         {
                             // Only NFe with the exact "Sem Protocolo" marker goes here, and only
                             // when the option is set; events always use the event layout.

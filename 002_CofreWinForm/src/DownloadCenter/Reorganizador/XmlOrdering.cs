@@ -5,7 +5,9 @@ using XmlLib.Event;
 using XmlLib.Interfaces;
 using Ionic.Zip;
 using Ionic.Zlib;
-using XmlLib.Enums;
+using EnumXmlType = XmlLib.EnumXmlType;
+using EnumTypeOfManifestation = XmlLib.Fazenda.Manifestation.EnumTypeOfManifestation;
+using IXmlMongoDB = XmlLib.IXmlMongoDB;
 using System.Xml;
 using System.Globalization;
 using System.Text.RegularExpressions;
@@ -114,6 +116,10 @@ namespace CofreWinForm.DownloadCenter.Reorganizador
         public string[] Tags { get; set; }
 
         public string InscMunicipal { get; set; }
+
+        public string NFIni { get; set; }
+
+        public string NFFin { get; set; }
         #endregion
 
         /// <summary>
@@ -182,7 +188,7 @@ namespace CofreWinForm.DownloadCenter.Reorganizador
                 case EnumXmlType.NFe:
                     newXml = this.GetNFe(xml, out status);
                     break;
-                case EnumXmlType.NFCE:
+                case EnumXmlType.NFCe:
                     newXml = this.GetNFe(xml, out status);
                     break;
                 case EnumXmlType.CTe:
@@ -431,7 +437,7 @@ namespace CofreWinForm.DownloadCenter.Reorganizador
             // NFC-e and anything else is treated as NFe. Keys shorter than 22 characters throw
             // here.
             if (newNFe.InfNFeID.Substring(20, 2) == "65")
-                newNFe.XmlType = EnumXmlType.NFCE;
+                newNFe.XmlType = EnumXmlType.NFCe;
             else
                 newNFe.XmlType = EnumXmlType.NFe;
 
@@ -1272,8 +1278,8 @@ namespace CofreWinForm.DownloadCenter.Reorganizador
                 bool isXmlNfe = this.isXmlNfe(xml, out xmlType);
 
                 // For invoices, the model taken from the key decides between NFC-e and NFe.
-                if (isXmlNfe && xmlType == EnumXmlType.NFCE)
-                    return EnumXmlType.NFCE;
+                if (isXmlNfe && xmlType == EnumXmlType.NFCe)
+                    return EnumXmlType.NFCe;
                 else if (isXmlNfe)
                     return EnumXmlType.NFe;
                 else if (isXmlCte(xml))
@@ -1363,7 +1369,7 @@ namespace CofreWinForm.DownloadCenter.Reorganizador
                 if (typeXml == "55")
                     return EnumXmlType.NFe;
                 else if (typeXml == "65")
-                    return EnumXmlType.NFCE;
+                    return EnumXmlType.NFCe;
             }
 
             return EnumXmlType.NFe; // retorno default

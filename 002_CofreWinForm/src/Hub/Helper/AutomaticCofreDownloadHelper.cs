@@ -10,9 +10,10 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Xml;
-using XmlLib.Enums;
 using XmlLib.Helper;
 using XmlLib.Interfaces;
+using EnumXmlType = XmlLib.EnumXmlType;
+using IXmlMongoDB = XmlLib.IXmlMongoDB;
 
 namespace CofreWinForm.Hub.Helper
 {

@@ -5,10 +5,11 @@ using CofreWinForm.DownloadCenter;
 using CofreWinForm.Hub.Data;
 using Utilities;
 using Utilities.Encrypt;
-using XmlLib.Enums;
 using XmlLib.Helper;
 using XmlLib.Interfaces;
 using XmlLib.NFe;
+using EnumXmlType = XmlLib.EnumXmlType;
+using IXmlMongoDB = XmlLib.IXmlMongoDB;
 
 namespace CofreWinForm.Hub.Helper;
 
@@ -50,7 +51,7 @@ public class SaveOnFolderHelper
         var xmlType = default(EnumXmlType);
         // Fills cert, xmlMongo and xmlType from the XML; the switch below relies on xmlType to
         // pick the matching parser.
-        XmlHelper.IsXmlValid(XmlStr, ref cert, ref xmlMongo, ref xmlType);
+        XmlHelper.IsXmlValid(XmlStr, out cert, out xmlMongo, out xmlType);
 
         switch (xmlType)
         {

@@ -5,7 +5,6 @@ using XmlLib;
 using System.Xml;
 using System.Xml.Linq;
 using System.Security.Cryptography.X509Certificates;
-using Pridera.ClassesComuns;
 using System.Security.Cryptography;
 using System.Security.Cryptography.Xml;
 using System.Web.Services.Protocols;

@@ -10,6 +10,7 @@ using System.Security.Cryptography.Xml;
 using System.Text;
 using System.Xml;
 using XmlLib.Interfaces;
+using IXmlMongoDB = XmlLib.IXmlMongoDB;
 
 namespace CofreWinForm.DownloadCenter.Helper.NFSe_Services
 {
