@@ -39,7 +39,7 @@ namespace Logic.AccountingFirm
 
         public bool VerifyIfClientBelongsToAccounting(Logic.Data.Company company, int accountingFirmID)
         {
-            return context.AccountingFirmClients.Any(i => i.CompanyClientID == company.CompanyID && i.AccountingClientID == accountingFirmID);
+            return context.AccountingFirmClients.Any(i => i.CompanyClientID == company.CompanyID && i.AccountingCompanyID == accountingFirmID);
         }
 
         public void RegisterClientInAccountingFirm(int CompanyID, int initialPlanContracted)

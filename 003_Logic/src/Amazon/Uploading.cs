@@ -130,7 +130,7 @@ namespace Logic.Amazon
 
             // This initial value is always overwritten by IsXmlValid, which assigns tipo as an out
             // parameter.
-            var tipo = XmlLib.EnumXmlType.NFE;
+            var tipo = XmlLib.EnumXmlType.NFe;
 
             XmlLib.IXmlMongoDB nfe = null;
 
@@ -171,11 +171,11 @@ namespace Logic.Amazon
 
                 // NFSE and CTE paths are keyed by the emitter's tax ID, the default (NFE) path by
                 // the recipient's, and events only by their event ID.
-                if (tipo == XmlLib.EnumXmlType.NFSE)
+                if (tipo == XmlLib.EnumXmlType.NFSe)
                 {
                     path = AWSHelper.AwsHelperUtility.MountingS3XmlPathUnused(clientCnpj, nfe.CnpjEmit, nfe.YearEmission.ToString(), nfe.MonthEmission.ToString(), nfe.XmlKey, @"\", ref fileName);
                 }
-                else if (tipo == XmlLib.EnumXmlType.CTE)
+                else if (tipo == XmlLib.EnumXmlType.CTe)
                 {
                     path = AWSHelper.AwsHelperUtility.MountingS3XmlPath(true, clientCnpj, nfe.CnpjEmit, nfe.YearEmission.ToString(), nfe.MonthEmission.ToString(), nfe.DayEmission.ToString(), nfe.XmlKey, @"\", out fileName);
                 }
@@ -437,13 +437,13 @@ namespace Logic.Amazon
 
             string fileName = null;
             string path;
-            if (tipo == XmlLib.EnumXmlType.NFSE)
+            if (tipo == XmlLib.EnumXmlType.NFSe)
             {
                 // Here the NFSE file is named from InfNFeID, whereas the first version uses
                 // XmlKey, so the two methods can produce different paths for the same NFSE.
                 path = AWSHelper.AwsHelperUtility.MountingS3XmlPathUnused(clientCnpj, nfe.CnpjEmit, nfe.YearEmission.ToString(), nfe.MonthEmission.ToString(), nfe.InfNFeID, @"\", ref fileName);
             }
-            else if (tipo == XmlLib.EnumXmlType.CTE)
+            else if (tipo == XmlLib.EnumXmlType.CTe)
             {
                 path = AWSHelper.AwsHelperUtility.MountingS3XmlPath(true, clientCnpj, nfe.CnpjEmit, nfe.YearEmission.ToString(), nfe.MonthEmission.ToString(), nfe.DayEmission.ToString(), nfe.XmlKey, @"\", out fileName);
             }

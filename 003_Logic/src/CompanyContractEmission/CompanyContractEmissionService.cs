@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Logic.Data;
 using Logic.Message;
-using Logic.NFePrefecture;
 using Logic.Plan;
 using Logic.Users;
 using Newtonsoft.Json;

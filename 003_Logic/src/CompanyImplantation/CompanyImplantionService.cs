@@ -7,6 +7,7 @@ using Logic.Users;
 using System.Web;
 using Logic.Infrastructure;
 using Logic.Setting;
+using Logic.Report.Implantation;
 
 namespace Logic.CompanyImplantation
 {
@@ -543,6 +544,62 @@ namespace Logic.CompanyImplantation
                 default:
                     return "-";
             }
+        }
+
+        /// <summary>
+        /// Totals of the implantation centre over the eligible companies registered in the window (start raised to
+        /// the setting minimum) and, for finished ones, concluded in the window: counts per status, mean days from
+        /// registration to conclusion, the customers' evaluations (0-10: good 9-10, neutral 7-8, bad 0-6), the
+        /// supervisors' salesman ratings, and per support person and per conclusion day.
+        /// </summary>
+        public ImplantationReportObj CompanyImplantationReport(DateTime? dateRegisterStart, DateTime? dateRegisterEnd, DateTime? dateConclusionStart, DateTime? dateConclusionEnd)
+        {
+            dateRegisterStart = dateRegisterStart > MinDateTimeLimit ? dateRegisterStart : MinDateTimeLimit;
+            var companiesQuery = context.Companies.Where(i => !i.Cancelled && i.Active && (i.CompanyRepresentId == 11 || i.CompanyRepresentId == null) && i.BillingManagedOnConsole && i.RegistrationDate >= dateRegisterStart);
+            if (dateRegisterEnd.HasValue)
+            {
+                companiesQuery = companiesQuery.Where(i => i.RegistrationDate <= dateRegisterEnd);
+            }
+
+            var rows = (from comp in companiesQuery.ToList()
+                        join implant in context.CompanyImplantations on comp.CompanyID equals implant.CompanyID into implantJoin
+                        from imp in implantJoin.DefaultIfEmpty()
+                        select new { comp, imp }).ToList();
+            var completed = rows.Where(i => i.imp?.Status == 40 && i.imp.DateConclusion != null
+                && (dateConclusionStart == null || i.imp.DateConclusion >= dateConclusionStart)
+                && (dateConclusionEnd == null || i.imp.DateConclusion <= dateConclusionEnd)).ToList();
+
+            var companyIds = rows.Select(i => i.comp.CompanyID).ToList();
+            var evaluations = context.ImplantationEvaluations.Where(i => companyIds.Contains(i.CompanyID)).ToList();
+            var salesManRatings = rows.Where(i => i.imp?.RatingSupportSalesman != null).Select(i => i.imp.RatingSupportSalesman.Value).ToList();
+            string Percent(int part, int total) => String.Format("{0:0.##}", total == 0 ? 0 : part * 100.0 / total);
+            var supports = rows.Where(i => i.imp?.SuportID != null).GroupBy(i => i.imp.SuportID.Value).ToList();
+
+            return new ImplantationReportObj
+            {
+                TotalImplantationCompleted = completed.Count.ToString(),
+                TotalImplantationScheduled = rows.Count(i => i.imp?.Status == 30).ToString(),
+                TotalImplantationPendent = rows.Count(i => i.imp?.Status == 20).ToString(),
+                TotalImplantationWithouStatus = rows.Count(i => i.imp == null || i.imp.Status == 0 || i.imp.Status == 10).ToString(),
+                AverageTimeRegisterToImplantation = String.Format("{0:0.#}", completed.Count == 0 ? 0 : completed.Average(i => (i.imp.DateConclusion.Value - i.comp.RegistrationDate).TotalDays)),
+                AvegareImplantationScoreByCustomers = String.Format("{0:0.#}", evaluations.Count == 0 ? 0 : evaluations.Average(i => i.RatingImplantation)),
+                PercentImplationGood = Percent(evaluations.Count(i => i.RatingImplantation >= 9), evaluations.Count),
+                PercentImplationNeutral = Percent(evaluations.Count(i => i.RatingImplantation == 7 || i.RatingImplantation == 8), evaluations.Count),
+                PercentImplationBad = Percent(evaluations.Count(i => i.RatingImplantation <= 6), evaluations.Count),
+                PercentSalesManGood = Percent(salesManRatings.Count(i => i == (int)EnumEvaluateSalesMan.Good), salesManRatings.Count),
+                PercentSalesManNeutral = Percent(salesManRatings.Count(i => i == (int)EnumEvaluateSalesMan.Neutral), salesManRatings.Count),
+                PercentSalesManBad = Percent(salesManRatings.Count(i => i == (int)EnumEvaluateSalesMan.Bad), salesManRatings.Count),
+                DicSuportNameSuportId = supports.ToDictionary(i => ReturnNameSuport(i.Key), i => i.Key),
+                DicSuportNameAndNumberScheduled = supports.ToDictionary(i => ReturnNameSuport(i.Key), i => i.Count(r => r.imp.Status == 30)),
+                DicSuportNameAndNumberCompleted = supports.ToDictionary(i => ReturnNameSuport(i.Key), i => completed.Count(r => r.imp.SuportID == i.Key)),
+                DicSuportNameAndMediaRating = supports.ToDictionary(i => ReturnNameSuport(i.Key), i =>
+                {
+                    var ratings = evaluations.Where(e => i.Any(r => r.comp.CompanyID == e.CompanyID)).Select(e => e.RatingSuportImplantation).ToList();
+                    return ratings.Count == 0 ? 0 : (int)Math.Round(ratings.Average());
+                }),
+                DicTotalImplantationDayaDay = completed.GroupBy(i => i.imp.DateConclusion.Value.Date).OrderBy(i => i.Key)
+                    .ToDictionary(i => String.Format("{0:dd/MM/yyyy}", i.Key), i => i.Count())
+            };
         }
     }
 }

@@ -26,7 +26,7 @@ namespace Logic.EldeRen
 
         public MongoDbContext MongoReportContextIndividual => (_mongoReportContextIndividual) ?? (_mongoReportContextIndividual = new MongoDbContextFolha(CurrentCustomer.Company).IndividualContext);
 
-        public MongoDbFolha(Company company) : base(company)
+        public MongoDbFolha(Logic.Data.Company company) : base(company)
         {
             // The context is built here, in the constructor, and the field is what the methods
             // below query. The lazy property above only rebuilds it if the field is still null.

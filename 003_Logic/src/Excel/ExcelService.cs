@@ -78,7 +78,7 @@ namespace Logic.Excel
 
                 // The four extra columns exist only for NF_E, and the data loop writes event and
                 // link cells only for NF_E, so the header and row layouts stay in step.
-                if (xmlType == EnumXmlType.NF_E)
+                if (xmlType == EnumXmlType.NFe)
                 {
                     col++;
 
@@ -105,7 +105,7 @@ namespace Logic.Excel
                     var column = 1;
                     //coluna atual
 
-                    if (xmlType == EnumXmlType.NF_E || xmlType == EnumXmlType.NFS_E || xmlType == EnumXmlType.NFC_E)
+                    if (xmlType == EnumXmlType.NFe || xmlType == EnumXmlType.NFSe || xmlType == EnumXmlType.NFCe)
                     {
                         var numX = 0;
                         // If the number parses as an int it is stored as a number so that the
@@ -116,7 +116,7 @@ namespace Logic.Excel
                         else
                             ws.Cells[row, column].Value = item.NumNFe.ToString();
                     }
-                    else if (xmlType == EnumXmlType.CF_E)
+                    else if (xmlType == EnumXmlType.CFe)
                     {
                         var numX = 0;
                         if (int.TryParse(item.NumCFe.ToString(), out numX))
@@ -183,7 +183,7 @@ namespace Logic.Excel
                     ws.Cells[row, column].Value = item.Tags != null ? ReturnStrTags(compTags, item.Tags) : "";
                     column++;
 
-                    if (xmlType == EnumXmlType.NF_E)
+                    if (xmlType == EnumXmlType.NFe)
                     {
                         // Each event string starts with a code before its first '-'. The codes are
                         // joined with " | " and the readable names with ", ". The trailing two
@@ -217,7 +217,7 @@ namespace Logic.Excel
 
                     // A missing key leaves both link cells empty rather than writing a link with
                     // an empty parameter.
-                    if ((!string.IsNullOrEmpty(item.XmlKey) && xmlType == EnumXmlType.NF_E))
+                    if ((!string.IsNullOrEmpty(item.XmlKey) && xmlType == EnumXmlType.NFe))
                     {
                         column++;
 
@@ -254,7 +254,7 @@ namespace Logic.Excel
                 rowTitle.Style.Font.Bold = true;
                 rowTitle.Style.Font.Size = 15;
 
-                if (xmlType == EnumXmlType.NF_E)
+                if (xmlType == EnumXmlType.NFe)
                 {
                     // A second inserted row pushes the header to row 3 and the data to row 4,
                     // which is the range the table below is built on. Each document type inserts
@@ -270,7 +270,7 @@ namespace Logic.Excel
                     ws.Cells[2, 4].Formula = "SUM(Table1[Valor])";
                     ws.Cells[2, 4].Style.Numberformat.Format = "\"R$\"#,##0.00";
                 }
-                else if (xmlType == EnumXmlType.NFS_E)
+                else if (xmlType == EnumXmlType.NFSe)
                 {
                     ws.InsertRow(2, 1);
                     ws.Cells[2, 1].Value = "Total de NFS-es";
@@ -279,7 +279,7 @@ namespace Logic.Excel
                     ws.Cells[2, 4].Formula = "SUM(Table1[Valor])";
                     ws.Cells[2, 4].Style.Numberformat.Format = "\"R$\"#,##0.00";
                 }
-                else if (xmlType == EnumXmlType.NFC_E)
+                else if (xmlType == EnumXmlType.NFCe)
                 {
                     ws.InsertRow(2, 1);
                     ws.Cells[2, 1].Value = "Total de NFC-es";
@@ -288,7 +288,7 @@ namespace Logic.Excel
                     ws.Cells[2, 4].Formula = "SUM(Table1[Valor])";
                     ws.Cells[2, 4].Style.Numberformat.Format = "\"R$\"#,##0.00";
                 }
-                else if (xmlType == EnumXmlType.CF_E)
+                else if (xmlType == EnumXmlType.CFe)
                 {
                     ws.InsertRow(2, 1);
                     ws.Cells[2, 1].Value = "Total de CF-es";

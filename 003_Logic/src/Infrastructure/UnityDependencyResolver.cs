@@ -1,6 +1,7 @@
 using Logic.AccountingFirm;
 using Logic.Address;
 using Logic.Amazon;
+using Logic.Cache;
 using Logic.Cancellation;
 using Logic.CompanyContractEmission;
 using Logic.CompanyImplantation;
@@ -13,7 +14,6 @@ using Logic.PageHelper;
 using Logic.Payment;
 using Logic.Payment.NFSe;
 using Logic.Plan;
-using Logic.Queue;
 using Logic.Setting;
 using Logic.Usage;
 using Logic.Users;
@@ -21,7 +21,7 @@ using Logic.Utils;
 using Logic.Vindi;
 using MongoDBHelper;
 using Logic.Zip;
-using Microsoft.Practices.Unity;
+using Unity;
 using Payment.API.NFe.IO.Service;
 using Payment.API.Vindi.Services;
 using System;
@@ -91,10 +91,14 @@ namespace Logic.Infrastructure
             container.RegisterType<ICancellationCenterService, CancellationCenterService>(new UnityPerExecutionContextLifetimeManager());
             container.RegisterType<IExtraContractService, ExtraContractService>(new UnityPerExecutionContextLifetimeManager());
             container.RegisterType<IPageHelpService, PageHelpService>(new UnityPerExecutionContextLifetimeManager());
-            container.RegisterType<IMongoDBFolha, MongoDbFolha>(new UnityPerExecutionContextLifetimeManager());
+            // MongoDbFolha works on the current customer's company.
+            container.RegisterFactory<IMongoDBFolha>(c => new MongoDbFolha(c.Resolve<ICustomerService>().GetCurrentCustomer().Company), new UnityPerExecutionContextLifetimeManager());
             container.RegisterType<IFolhaObjectServiceV2, FolhaObjectServiceV2>(new UnityPerExecutionContextLifetimeManager());
             container.RegisterType<IFolhaRequestDownload, FolhaRequestDownload>(new UnityPerExecutionContextLifetimeManager());
             container.RegisterType<IPostSalesService, PostSalesService>(new UnityPerExecutionContextLifetimeManager());
+            // The per-request cache works on the request's context, or on none outside a request.
+            container.RegisterType<ICacheManager, CacheManager>(new UnityPerExecutionContextLifetimeManager());
+            container.RegisterFactory<HttpContextBase>(c => HttpContext.Current == null ? null : new HttpContextWrapper(HttpContext.Current));
         }
 
         /// <summary>
@@ -185,7 +189,7 @@ namespace Logic.Infrastructure
             {
                 value = _container.Resolve<T>();
             }
-            catch (Microsoft.Practices.Unity.ResolutionFailedException)
+            catch (ResolutionFailedException)
             {
 
             }

@@ -2,7 +2,7 @@ using System;
 using System.Runtime.Remoting.Messaging;
 using System.ServiceModel;
 using System.Web;
-using Microsoft.Practices.Unity;
+using Unity.Lifetime;
 
 namespace Logic.Infrastructure
 {
@@ -11,7 +11,7 @@ namespace Logic.Infrastructure
     /// call context when the app domain is fully trusted. With none of these nothing is stored, so
     /// the container builds a new instance on every resolve.
     /// </summary>
-    public class UnityPerExecutionContextLifetimeManager : Microsoft.Practices.Unity.LifetimeManager
+    public class UnityPerExecutionContextLifetimeManager : LifetimeManager, ITypeLifetimeManager, IFactoryLifetimeManager
     {
 
         private Guid _key;
@@ -37,9 +37,10 @@ namespace Logic.Infrastructure
 
         private string _keyString;
 
-        public override object GetValue()
+        public override object GetValue(ILifetimeContainer container = null)
         {
-            object result = null;
+            // NoValue (not null) tells Unity that nothing is stored, so it builds the object.
+            object result = NoValue;
             if (OperationContext.Current != null)
             {
                 // The value lives in an extension on the current OperationContext, so it ends with
@@ -81,12 +82,12 @@ namespace Logic.Infrastructure
                     KeyConstant = _key.ToString();
                 }
 
-                result = CallContext.GetData(KeyConstant.ToString());
+                result = CallContext.GetData(KeyConstant.ToString()) ?? NoValue;
             }
             return result;
         }
 
-        public override void RemoveValue()
+        public override void RemoveValue(ILifetimeContainer container = null)
         {
             if (OperationContext.Current != null)
             {
@@ -130,7 +131,7 @@ namespace Logic.Infrastructure
             }
         }
 
-        public override void SetValue(object newValue)
+        public override void SetValue(object newValue, ILifetimeContainer container = null)
         {
             // Under WCF and HTTP the first stored value wins; later values are ignored while the
             // slot is filled. The call context branch always overwrites.
@@ -174,6 +175,12 @@ namespace Logic.Infrastructure
                 CallContext.SetData(KeyConstant.ToString(), newValue);
             }
             
+        }
+
+        protected override LifetimeManager OnCreateLifetimeManager()
+        {
+            // A copy for another registration gets a slot of its own, unless the slot is named.
+            return string.IsNullOrEmpty(_keyString) ? new UnityPerExecutionContextLifetimeManager() : new UnityPerExecutionContextLifetimeManager(_keyString);
         }
 
         /// <summary>

@@ -1,7 +1,7 @@
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System;
 using System.Collections.Generic;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Logic.Infrastructure
 {

@@ -1,4 +1,3 @@
-using Amazon.EC2.Model;
 using Logic.Amazon;
 using Logic.Infrastructure;
 using Logic.Setting;

@@ -21,7 +21,7 @@ namespace Logic.Plan
         bool DeleteProposal(string cnpj);
 
         bool CompanyContractApproved(string cnpj, bool confirmByCustomer, bool confirmByFinancial, bool confirmBySales);
-        void SendMessageContractSlack(CompanyContractEmission companyContract, EnumSlackTypeMessage typeMessage);
+        void SendMessageContractSlack(Data.CompanyContractEmission companyContract, EnumSlackTypeMessage typeMessage);
 
         EmissorPlan GetEmissorPlanById(int emissorPlanId);
         CofrePlan GetCofrePlanById(int cofrePlanId);
@@ -62,14 +62,14 @@ namespace Logic.Plan
         void DesactivatingPlan(Company company, EnumPlanType planType);
 
         CompanyContractPlan GetCompanyContracted(int companyID);
-        bool SaveCompanyContractEmission(CompanyContractEmission companyContractEmission);
+        bool SaveCompanyContractEmission(Data.CompanyContractEmission companyContractEmission);
         /// <summary>
         /// Returns the view object and hands the stored entity back through the out parameter, so
         /// one lookup gives both.
         /// </summary>
-        CompanyContractEmissionObj GetCompanyContractEmissionByEmailDirector(string emailDirector, out CompanyContractEmission companyContract);
-        CompanyContractEmissionObj GetCompanyContractEmissionByCnpj(string cnpj, out CompanyContractEmission companyContract);      
-        CompanyContractEmissionObj GetCompanyContractEmissionByCnpjOrEmail(string cnpj, string email, out CompanyContractEmission contract);
+        CompanyContractEmissionObj GetCompanyContractEmissionByEmailDirector(string emailDirector, out Data.CompanyContractEmission companyContract);
+        CompanyContractEmissionObj GetCompanyContractEmissionByCnpj(string cnpj, out Data.CompanyContractEmission companyContract);      
+        CompanyContractEmissionObj GetCompanyContractEmissionByCnpjOrEmail(string cnpj, string email, out Data.CompanyContractEmission contract);
         bool GetContractExistCNPJorCPF(string CNPJorCPF);
         bool GetContractExistCNPJorCPFTest(string CNPJorCPF);
         bool CreateFullCompanyFromCompanyContractEmission(string cnpj);

@@ -5,7 +5,6 @@ namespace Logic.Report
     using Data;
     using global::Payment.API.Vindi.Data.Bills;
     using Infrastructure;
-    using ModulesBilling;
     using MongoDBHelper;
     using Plan;
     using Setting;

@@ -1,6 +1,5 @@
 using Logic.Amazon;
 using Logic.Data;
-using Logic.Interface.Fiscal;
 using Logic.Payment;
 using Logic.Users;
 using MongoDB.Bson;

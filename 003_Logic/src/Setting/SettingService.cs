@@ -72,7 +72,7 @@ namespace Logic.Setting
             context.SaveChanges();
             if (CacheEnabled)
             {
-                ZalvetiaStaticCache.RemoveByPattern(SETTINGS_ALL_KEY);
+                CofreStaticCache.RemoveByPattern(SETTINGS_ALL_KEY);
             }
         }
 
@@ -81,7 +81,7 @@ namespace Logic.Setting
             string key = SETTINGS_ALL_KEY;
             // The cache is read before CacheEnabled is checked, but a cached entry is only used
             // when caching is on.
-            object cachedSettings = ZalvetiaStaticCache.Get(key);
+            object cachedSettings = CofreStaticCache.Get(key);
             if (CacheEnabled && (cachedSettings != null))
             {
                 return (Dictionary<string, Data.Setting>)cachedSettings;
@@ -93,7 +93,7 @@ namespace Logic.Setting
             {
                 // Cached for three minutes from now in UTC; every add, update and delete clears
                 // this entry so the next read reloads from the table.
-                ZalvetiaStaticCache.Max(key, dictionary, null, DateTime.UtcNow.AddMinutes(System.Convert.ToDouble(3)));
+                CofreStaticCache.Max(key, dictionary, null, DateTime.UtcNow.AddMinutes(System.Convert.ToDouble(3)));
             }
             return dictionary;
         }
@@ -118,7 +118,7 @@ namespace Logic.Setting
             context.SaveChanges();
             if (CacheEnabled)
             {
-                ZalvetiaStaticCache.RemoveByPattern(SETTINGS_ALL_KEY);
+                CofreStaticCache.RemoveByPattern(SETTINGS_ALL_KEY);
             }
 
             return setting;
@@ -149,7 +149,7 @@ namespace Logic.Setting
 
             if (CacheEnabled)
             {
-                ZalvetiaStaticCache.RemoveByPattern(SETTINGS_ALL_KEY);
+                CofreStaticCache.RemoveByPattern(SETTINGS_ALL_KEY);
             }
 
             return setting;
@@ -182,7 +182,7 @@ namespace Logic.Setting
 
             if (CacheEnabled)
             {
-                ZalvetiaStaticCache.RemoveByPattern(SETTINGS_ALL_KEY);
+                CofreStaticCache.RemoveByPattern(SETTINGS_ALL_KEY);
             }
 
             return setting;

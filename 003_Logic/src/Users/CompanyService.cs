@@ -871,16 +871,16 @@ namespace Logic.Users
                 throw new Exception(String.Format("CEP Invalid: '{0}'", cnpjCard.ZipCode));
           
 
-            comp.FantasyName = cnpjCard.FantasyName.TrimAndMaxLength(120);
-            comp.SocialName = cnpjCard.SocialName.TrimAndMaxLength(120);
+            comp.FantasyName = cnpjCard.FantasyName.TrimAndEnsureMaximumLength(120);
+            comp.SocialName = cnpjCard.SocialName.TrimAndEnsureMaximumLength(120);
 
-            address.City = cnpjCard.City.TrimAndMaxLength(100);
+            address.City = cnpjCard.City.TrimAndEnsureMaximumLength(100);
             address.ZipCode = Common.EnsureNumericOnly(cnpjCard.ZipCode);
-            address.Street1 = cnpjCard.Street.TrimAndMaxLength(120);
-            address.Street2 = cnpjCard.Street2.TrimAndMaxLength(120);
-            address.Number = cnpjCard.Number.TrimAndMaxLength(10);
-            address.Neighborhood = cnpjCard.Neighboor.TrimAndMaxLength(100);
-            address.State = cnpjCard.UF.TrimAndMaxLength(100);
+            address.Street1 = cnpjCard.Street.TrimAndEnsureMaximumLength(120);
+            address.Street2 = cnpjCard.Street2.TrimAndEnsureMaximumLength(120);
+            address.Number = cnpjCard.Number.TrimAndEnsureMaximumLength(10);
+            address.Neighborhood = cnpjCard.Neighboor.TrimAndEnsureMaximumLength(100);
+            address.State = cnpjCard.UF.TrimAndEnsureMaximumLength(100);
             
             Context.SaveChanges();
         }
@@ -1361,6 +1361,82 @@ namespace Logic.Users
         private string YesNo(bool boolean)
         {
             return (boolean) ? "Sim" : "Não";
+        }
+
+        /// <summary>
+        /// The companies of the report filters: a salesman (customer id; 0 for all), the state (active, suspended,
+        /// cancelled), who bills them, registration and cancellation windows and the branch.
+        /// </summary>
+        public IEnumerable<object> ListCompanyReport(int salesManSearch, EnumCompanyFilter companyFilter,
+            EnumCompanyBillingManageFilter companyBillingManageFilter,
+            DateTime? registerFrom, DateTime? registerTo, DateTime? cancelledDateFrom,
+            DateTime? cancelledDateTo, EnumBranch? branch)
+        {
+            var companies = Context.Companies.AsQueryable();
+            if (salesManSearch != 0)
+            {
+                var salesManEmail = Context.Customers.Where(i => i.CustomerID == salesManSearch).Select(i => i.Email).FirstOrDefault();
+                companies = companies.Where(i => i.SalesManEmail == salesManEmail);
+            }
+            if (companyFilter == EnumCompanyFilter.CompaniesActive) companies = companies.Where(i => i.Active && !i.Cancelled);
+            if (companyFilter == EnumCompanyFilter.CompaniesSuspended) companies = companies.Where(i => !i.Active && !i.Cancelled);
+            if (companyFilter == EnumCompanyFilter.CompaniesCancelled) companies = companies.Where(i => i.Cancelled);
+            if (companyBillingManageFilter == EnumCompanyBillingManageFilter.BillingByConsoleIxvetec) companies = companies.Where(i => i.BillingManagedOnConsole);
+            if (companyBillingManageFilter == EnumCompanyBillingManageFilter.ExternalBilling) companies = companies.Where(i => !i.BillingManagedOnConsole);
+            if (registerFrom != null) companies = companies.Where(i => i.RegistrationDate >= registerFrom);
+            if (registerTo != null) companies = companies.Where(i => i.RegistrationDate <= registerTo);
+            if (cancelledDateFrom != null) companies = companies.Where(i => i.CancelledDate >= cancelledDateFrom);
+            if (cancelledDateTo != null) companies = companies.Where(i => i.CancelledDate <= cancelledDateTo);
+            if (branch != null) companies = companies.Where(i => i.BranchID == (int?)branch);
+
+            return companies.OrderBy(i => i.SocialName).ToList()
+                            .Select(comp => new
+                            {
+                                Codigo = comp.CompanyID,
+                                NomeFantasy = comp.FantasyName,
+                                RazaoSocial = comp.SocialName,
+                                CNPJ = comp.CNPJorCPF,
+                                Filial = BranchHelper.BranchName(comp.BranchID),
+                                Vendedor = comp.SalesManEmail,
+                                Situacao = comp.Cancelled ? "Cancelada" : comp.Active ? "Ativa" : "Suspensa",
+                                DataCadastro = String.Format("{0:dd/MM/yyyy}", comp.RegistrationDate),
+                                DataCancelamento = comp.CancelledDate == null ? "-" : String.Format("{0:dd/MM/yyyy}", comp.CancelledDate)
+                            });
+        }
+
+        /// <summary>
+        /// Active companies billed on the console whose payment rule readjusts the plan type's module by that index
+        /// and whose plan was last readjusted at least monthsSinceLastReadjust months ago.
+        /// </summary>
+        public IQueryable<object> CompaniesToReadjust(EnumReadjust enumReadjust, int monthsSinceLastReadjust, EnumPlanType planType)
+        {
+            var limit = DateTime.Now.AddMonths(-monthsSinceLastReadjust);
+            var readjust = (int)enumReadjust;
+            var companies = Context.Companies.Where(i => i.Active && !i.Cancelled && i.BillingManagedOnConsole)
+                .Join(Context.PaymentRules, comp => comp.PaymentRulesId, pay => pay.PaymentRulesID, (comp, pay) => new { comp, pay })
+                .Where(i => i.pay.ReadjustOption == readjust)
+                .Join(Context.CompanyContractPlans, all => all.comp.CompanyID, plan => plan.CompanyID, (all, plan) => new { all.comp, all.pay, plan });
+
+            switch (planType)
+            {
+                case EnumPlanType.Cofre:
+                    return companies.Where(i => i.pay.ReadjustCofre).Join(Context.CofrePlans, i => i.plan.CofrePlanID, p => p.CofrePlanID, (i, p) => new { i.comp, PlanId = p.CofrePlanID, p.Active, p.Value, p.LastReadjust })
+                        .Where(i => i.Active && i.LastReadjust <= limit).Select(i => new { CompanyId = i.comp.CompanyID, Nome_Empresa = i.comp.SocialName, i.PlanId, i.Value, i.LastReadjust });
+                case EnumPlanType.Nfe:
+                    return companies.Where(i => i.pay.ReadjustNfe).Join(Context.NfePlans, i => i.plan.NfePlanID, p => p.NfePlanID, (i, p) => new { i.comp, PlanId = p.NfePlanID, p.Active, p.Value, p.LastReadjust })
+                        .Where(i => i.Active && i.LastReadjust <= limit).Select(i => new { CompanyId = i.comp.CompanyID, Nome_Empresa = i.comp.SocialName, i.PlanId, i.Value, i.LastReadjust });
+                case EnumPlanType.Folha:
+                    return companies.Where(i => i.pay.ReadjustFolha).Join(Context.FolhaPlans, i => i.plan.FolhaPlanID, p => p.FolhaPlanID, (i, p) => new { i.comp, PlanId = p.FolhaPlanID, p.Active, p.Value, p.LastReadjust })
+                        .Where(i => i.Active && i.LastReadjust <= limit).Select(i => new { CompanyId = i.comp.CompanyID, Nome_Empresa = i.comp.SocialName, i.PlanId, i.Value, i.LastReadjust });
+                case EnumPlanType.Emissor:
+                    return companies.Where(i => i.pay.ReadjustEmissor).Join(Context.EmissorPlans, i => i.plan.EmissorPlanID, p => p.EmissorPlanID, (i, p) => new { i.comp, PlanId = p.EmissorPlanID, p.Active, p.Value, p.LastReadjust })
+                        .Where(i => i.Active && i.LastReadjust <= limit).Select(i => new { CompanyId = i.comp.CompanyID, Nome_Empresa = i.comp.SocialName, i.PlanId, i.Value, i.LastReadjust });
+                case EnumPlanType.Sped:
+                    return companies.Where(i => i.pay.ReadjustSped).Join(Context.SpedPlans, i => i.plan.SpedPlanID, p => p.SpedPlanID, (i, p) => new { i.comp, PlanId = p.SpedPlanID, p.Active, p.Value, p.LastReadjust })
+                        .Where(i => i.Active && i.LastReadjust <= limit).Select(i => new { CompanyId = i.comp.CompanyID, Nome_Empresa = i.comp.SocialName, i.PlanId, i.Value, i.LastReadjust });
+                default:
+                    return Enumerable.Empty<object>().AsQueryable();
+            }
         }
     }
 }

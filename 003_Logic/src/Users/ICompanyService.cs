@@ -8,6 +8,8 @@ using Logic.Contract;
 
 namespace Logic.Users
 {
+    using Address = Logic.Data.Address;
+
     public interface ICompanyService
     {
         /// <summary>

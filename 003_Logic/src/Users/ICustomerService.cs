@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Logic.Data;
 using System.Linq;
 using System.Security.Principal;
-using Logic.Taxes;
 
 namespace Logic.Users
 {

@@ -4,7 +4,6 @@ using System.Resources;
 using System.Data.OleDb;
 using System.Xml.XPath;
 using Logic.Users;
-using Logic.Files;
 using Logic.Payment;
 using Logic.Report;
 using Ionic.Zip;

@@ -11,7 +11,6 @@ using MongoDB.Bson;
 using System.ServiceModel;
 using System.Net.Http;
 using System.Security.Policy;
-using HtmlAgilityPack;
 
 namespace Logic.VideosLibrary
 {

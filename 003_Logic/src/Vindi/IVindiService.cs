@@ -11,7 +11,6 @@ using Payment.API.Vindi.Data.Invoices;
 using Payment.API.Vindi.Data.Issue;
 using Payment.API.Vindi.Data.PaymentProfiles;
 using Payment.API.Vindi.Data.Subscriptions;
-using Payment.API.Vindi.Errors;
 using Payment.API.Vindi.Services;
 using Bills_Global = Payment.API.Vindi.Data.Bills.BillsResource;
 using Charge_Global = Payment.API.Vindi.Data.Charges.ChargesResource;

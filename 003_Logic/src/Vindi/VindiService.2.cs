@@ -1,5 +1,3 @@
-using Logic.Data.Api.ArgumentsOptions;
-using Logic.Data.Api.ReturnObjects;
 using Logic.Data;
 using Logic.Setting;
 using Logic.Utils;
@@ -13,13 +11,10 @@ using Payment.API.Vindi.Data.ProductItems;
 using Payment.API.Vindi.Data.Product;
 using Payment.API.Vindi.Data.Subscriptions;
 using Payment.API.Vindi.Services;
-using Payment.API.Service;
-using Product = Logic.Plan.Product;
 using Metadata = Payment.API.Vindi.Services.SystemPaymentVindi.Metadata;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Payment.API.Vindi.Data.Fields;
 using Logic.Plan;
 
 namespace Logic.Vindi
@@ -80,7 +75,7 @@ namespace Logic.Vindi
             try
             {
                 var customer = new ClientResourcePost();
-                var address = new Payment.API.Vindi.Data.Customers.Address();
+                var address = new global::Payment.API.Vindi.Data.Customers.Address();
                 PhonePost phone;
                 var metadata = new Metadata();
 
@@ -206,7 +201,7 @@ namespace Logic.Vindi
             try
             {
                 var customer = new ClientResourcePut();
-                var address = new Payment.API.Vindi.Data.Customers.Address();
+                var address = new global::Payment.API.Vindi.Data.Customers.Address();
                 var metadata = new Metadata();
 
                 customer.Name = company.SocialName;

@@ -4,22 +4,16 @@ using System.Linq;
 using System.Threading.Tasks;
 using Payment.API.Vindi;
 using Logic.Plan;
-using Payment.API.Vindi.Data.Address;
 using Payment.API.Vindi.Data.Plan;
-using Payment.API.Vindi.Data.PaymentProfile;
 using Payment.API.Vindi.Data.Product;
 using Payment.API.Vindi.Data.ProductItems;
 using Payment.API.Vindi.Data.Subscriptions;
-using Payment.API.Vindi.Data.Bill;
-using Payment.API.Vindi.Data.BillItem;
 using Payment.API.Vindi.Services;
 using Logic.Setting;
 using Payment.API.Vindi.Data.Customers;
 using Logic.Data;
-using Payment.API.Vindi.Data.Tax;
 using Logic.Contract;
 using Logic.Infrastructure;
-using File = Logic.Data.File;
 
 namespace Logic.Vindi
 {

@@ -12,7 +12,7 @@ using Payment.API.Vindi.Data.Invoices;
 using Payment.API.Vindi.Data.PaymentProfiles;
 using Payment.API.Vindi.Data.Subscriptions;
 using Payment.API.Vindi.Data.Transactions;
-using Payment.API.Vindi.Services.SystemPaymentVindi;
+using Metadata = Payment.API.Vindi.Services.SystemPaymentVindi.Metadata;
 using Logic.Data;
 using Logic.Payment;
 using Logic.Setting;

@@ -4,35 +4,22 @@ using System.Linq;
 using System.Net.Http.Headers;
 using System.Threading.Tasks;
 using Logic.Amazon;
-using Logic.Config;
 using Logic.Data;
-using Logic.Extensions;
 using Logic.Infrastructure;
 using Logic.Logging;
 using Logic.Payment;
 using Logic.Setting;
-using Logic.IXVETEC;
 using Logic.Users;
-using Logic.Vindi.Logging;
-using Microsoft.Practices.ObjectBuilder2;
 using Newtonsoft.Json;
 using Payment.API.Vindi.Data.Bills;
 using Payment.API.Vindi.Data.Customers;
-using Payment.API.Vindi.Data.ElectronicBilling;
 using Payment.API.Vindi.Data.Invoices;
 using Payment.API.Vindi.Data.Issue;
 using Payment.API.Vindi.Data.PaymentProfiles;
-using Payment.API.Vindi.Data.Products;
 using Payment.API.Vindi.Data.Subscriptions;
 using Payment.API.Vindi.Services;
-using Payment.API.Vindi.Services.OccasionalCharges;
-using Logic.Backoffice;
-using Logic.Documents.AccountingLivroRazaoAnalitico;
-using Logic.Reports.CheckDatesBillingForClients;
-using Logic.Vindi.Data;
 using Payment.API.Vindi.Data.Discounts;
 using Payment.API.Vindi.Data.ProductItems;
-using ReportHelper;
 using Metadata = Payment.API.Vindi.Services.SystemPaymentVindi.Metadata;
 
 namespace Logic.Vindi
@@ -527,7 +514,7 @@ namespace Logic.Vindi
 
             var listDiscounts = new List<DiscountResource>();
 
-            listOfSubscription.ForEach(i => i.ProductItems.ForEach(o => o.Discounts.ForEach(d =>
+            listOfSubscription.ToList().ForEach(i => i.ProductItems.ToList().ForEach(o => o.Discounts.ToList().ForEach(d =>
             {
                 var integrationCode = SettingService.GetSettingValue($"Contract.Vindi.IntegrationCode.Branch.{branchId}");
                 var task = VindiPayment(integrationCode).GetDiscount(d.Id);

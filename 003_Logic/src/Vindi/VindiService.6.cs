@@ -3,24 +3,14 @@ using System.Diagnostics;
 using System.Linq;
 using System.Threading.Tasks;
 using Payment.API.Vindi;
-using Payment.API.Vindi.Data.Base;
 using Payment.API.Vindi.Data.Charges;
 using Payment.API.Vindi.Data.Customers;
 using Payment.API.Vindi.Data.Subscriptions;
-using Payment.API.Vindi.Requests.Bills;
-using Payment.API.Vindi.Requests.ProductItems;
-using Payment.API.Vindi.Requests.Subscriptions;
-using Payment.API.Vindi.Requests.Charges;
 using Logic.Setting;
-using Payment.API.Vindi.Requests.Customers;
 using Payment.API.Vindi.Data.Bills;
 using Payment.API.Vindi.Data.Invoices;
 using Payment.API.Vindi.Data.ProductItems;
 using Payment.API.Vindi.Data.PaymentProfiles;
-using Payment.API.Vindi.Requests.PaymentProfiles;
-using Payment.API.Vindi.Requests.Compras;
-using Logic.Extensions;
-using Logic.Responses;
 using Logic.Payment;
 using Logic.Utils;
 using Logic.Contract;
@@ -39,12 +29,12 @@ namespace Logic.Vindi
         public void TryRechargeCreditCard(int branchId, string id)
         {
             try {
-                var getBill = GetBillById(branchId, id);
+                var getBill = GetBillById(branchId, id, false);
 
                 // Only the bill's first charge is retried; First throws when the bill has none.
                 Task<ChargesSingleResource> chargesSingleResource = VindiPayment
                     (SettingService.GetSettingValue($"Contract.Vindi.IntegrationCode.Branch.{branchId}"))
-                    .ChargeAsync(getBill.Charges.First().Id.ToString());
+                    .ChargeAsync(getBill.Charges.First().Id.ToString(), null);
 
                 // Blocks until the charge completes so its exceptions surface inside this try
                 // block.

@@ -18,6 +18,8 @@ using System.Threading.Tasks;
 
 namespace Logic.Vindi
 {
+    using Address = Logic.Data.Address;
+
     public partial class VindiService : IVindiService
     {
         private readonly CofreEntities _context;
