@@ -10,8 +10,6 @@ using MongoDB.Driver;
 using XmlLib.CTe;
 using XmlLib.NFe;
 using XmlLib.Fazenda.Manifestation;
-using XmlLib.NFe.EventoNFe;
-using XmlLib.CTe.EventoCTe;
 using XmlLib.NFSe;
 
 namespace MongoDBHelper

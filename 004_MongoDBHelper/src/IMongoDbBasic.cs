@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using MongoDB.Driver;
 using XmlLib;
-using XmlLib.Fazenda.ConsultaNF;
 using XmlLib.NFe;
 using XmlLib.CTe;
 using XmlLib.NFSe;

@@ -67,6 +67,9 @@ namespace MongoDBHelper
 
         private int _limitSkipThread;
 
+        private static readonly MongoDB.Bson.Serialization.Serializers.ObjectSerializer XmlLibObjectSerializer =
+            new MongoDB.Bson.Serialization.Serializers.ObjectSerializer(type => MongoDB.Bson.Serialization.Serializers.ObjectSerializer.DefaultAllowedTypes(type) || type.Assembly == typeof(IXmlMongoDB).Assembly);
+
         public bool SaveXMLEvent(XmlLib.IXmlMongoDB XmlMongoDB, out string status)
         {
             return UpdateXMLEvent(XmlMongoDB, out status);
@@ -2480,10 +2483,13 @@ namespace MongoDBHelper
         /// <summary>
         /// Registers AutoMap class maps once. RegisterClassMap throws if the same type is
         /// registered twice, hence the checks. This must run before any serialization of these
-        /// types.
+        /// types; MongoDbClientV2 runs it before its first use.
         /// </summary>
         public static void MappingMongoDbObjects()
         {
+            // Documents written or read through IXmlMongoDB (UpsertXml, SelectEvent) go through the
+            // object serializer, which since MongoDB.Bson 2.19 handles only the types it allows.
+            BsonSerializer.TryRegisterSerializer(typeof(object), XmlLibObjectSerializer);
             if (!BsonClassMap.IsClassMapRegistered(typeof(CFe)))
             {
                 BsonClassMap.RegisterClassMap<CFe>(cm => cm.AutoMap());

@@ -8,6 +8,11 @@ namespace MongoDBHelper
     /// </summary>
     public class MongoDbClientV2
     {
+        static MongoDbClientV2()
+        {
+            MongoDBV2.MappingMongoDbObjects();
+        }
+
         public string DatabaseName { get; set; } // CNPJ ex. 11111111000100
         public int LimitSkip = 0;
         public int Limit = 300; //Default 300

@@ -84,7 +84,7 @@ namespace AWSHelper.S3
             listRequest.Delimiter = "/";
             listRequest.MaxKeys = 5;
 
-                using (ListObjectsResponse listResponse = Context.ListObjects(listRequest))
+                ListObjectsResponse listResponse = Context.ListObjects(listRequest);
                 {
                     foreach (string content in listResponse.CommonPrefixes)
                     {

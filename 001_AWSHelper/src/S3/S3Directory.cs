@@ -61,7 +61,7 @@ namespace AWSHelper.S3
             }
             foreach (string filePath in files) {
                 int notDownloaded = 0;
-                S3Files.downloadFile(filePath, true, out notDownloaded);
+                S3Files.downloadFile(filePath, true, out notDownloaded, null);
             }
             return true;
         }
@@ -75,7 +75,7 @@ namespace AWSHelper.S3
                 List<string> lsFiles =  S3Files.listingFilesForDirectoryOfClientAllSub("Cliente/", out haveMoreFiles);
                 foreach (string filePath in lsFiles) {
                     int notDownloaded = 0;
-                    S3Files.downloadFile(filePath, true, out notDownloaded);
+                    S3Files.downloadFile(filePath, true, out notDownloaded, null);
                 }
             } while (haveMoreFiles);
 
@@ -98,13 +98,13 @@ namespace AWSHelper.S3
                 ListObjectsRequest listRequest = getRequestFolder(folderPath, maxObjects);
                 haveMoreObjects = false;
 
-                using (ListObjectsResponse listResponse = Context.ListObjects(listRequest))
+                ListObjectsResponse listResponse = Context.ListObjects(listRequest);
                     {
                         string currentDirectory = folderPath;
                         // CommonPrefixes include the full requested prefix. Removing the current
                         // directory and the '/' characters leaves only the subfolder name.
                         if (ClientFolderName != null)
-                            currentDirectory = ClientFolderName + folderPath;
+                            currentDirectory = PreKey + ClientFolderName + folderPath;
                         foreach (string content in listResponse.CommonPrefixes)
                         {
                             // S3 can return the requested prefix itself as a common prefix, so it
@@ -137,7 +137,7 @@ namespace AWSHelper.S3
             ListObjectsRequest listRequest = getRequestAllSub(folderPath, maxObjects);
             List<string> ls = new List<string>();
             
-            using (ListObjectsResponse listResponse = Context.ListObjects(listRequest))
+            ListObjectsResponse listResponse = Context.ListObjects(listRequest);
             {
 
                 foreach (string content in listResponse.CommonPrefixes)
@@ -169,7 +169,7 @@ namespace AWSHelper.S3
             ListObjectsRequest listRequest = getRequestAllSub(folderPath, maxObjects);
             List<string> ls = new List<string>();
             
-            using (ListObjectsResponse listResponse = Context.ListObjects(listRequest))
+            ListObjectsResponse listResponse = Context.ListObjects(listRequest);
                 {
 
                     foreach (string content in listResponse.CommonPrefixes)

@@ -81,9 +81,6 @@ namespace AWSHelper.S3
                 getObjectResponse = getObjectRequest(filePathS3, true);
             }
 
-            // 30000 ms bounds the GET request; a large file on a slow link throws instead of
-            // hanging.
-            getObjectResponse.Timeout = 30000;
             using (GetObjectResponse response = Context.GetObject(getObjectResponse))
             {
                 if (progressBar != null)
@@ -139,7 +136,6 @@ namespace AWSHelper.S3
             filePathS3 = filePathS3.Replace("//", "/");
             filesThatAlreadyExisted = 0;
             var getObjectRequest = this.getObjectRequest(filePathS3, true);
-            getObjectRequest.Timeout = 30000;
             using (GetObjectResponse response = Context.GetObject(getObjectRequest))
             {
                 if (progressBar != null)
@@ -186,7 +182,6 @@ namespace AWSHelper.S3
         {
             filePathS3 = filePathS3.Replace("//", "/");
             var getObjectRequest = this.getObjectRequest(filePathS3, withPrekey);
-            getObjectRequest.Timeout = 30000;
             using (GetObjectResponse response = Context.GetObject(getObjectRequest))
             {
                 var output = new MemoryStream();
@@ -205,11 +200,18 @@ namespace AWSHelper.S3
             }
         }
 
+        /// <summary>
+        /// DownloadXmlStream under the name the download centre calls: PreKey is added unless
+        /// withPrekey is false.
+        /// </summary>
+        public Stream DownloadStream(string filePathS3, bool withPrekey = true)
+        {
+            return DownloadXmlStream(filePathS3, withPrekey);
+        }
+
         public bool DownloadXmlWeb(string filePathS3, string pathOfFileToSave)
         {
             var getObjectRequest = this.getObjectRequest(filePathS3, true);
-            // int.MaxValue effectively removes the timeout for this GET.
-            getObjectRequest.Timeout = int.MaxValue;
             using (GetObjectResponse response = Context.GetObject(getObjectRequest))
             {
                 response.WriteResponseStreamToFile(pathOfFileToSave);
@@ -238,6 +240,41 @@ namespace AWSHelper.S3
             return true;
         }
 
+        /// <summary>
+        /// Downloads the object at PreKey + filePathS3 into whereToSave under the key's last
+        /// segment, overwriting a local file of that name.
+        /// </summary>
+        public bool downloadFileForCompleteName(string filePathS3, string whereToSave)
+        {
+            int filesThatAlreadyExisted;
+            var fileName = filePathS3.Split('/').Last();
+            return downloadXml(filePathS3, Path.Combine(whereToSave, fileName), true, out filesThatAlreadyExisted, false, null);
+        }
+
+        /// <summary>
+        /// Downloads one key of a listing (full key, PreKey included) into whereToSave + folderPath
+        /// under the key's last segment; a folder key (ending in "/") only creates that local folder.
+        /// </summary>
+        public bool downloadFilesAndFolders(string filePathS3, string folderPath, string whereToSave, IProgressBar progressBar)
+        {
+            var localFolder = whereToSave + folderPath;
+            if (filePathS3.EndsWith("/"))
+            {
+                Directory.CreateDirectory(localFolder);
+                return true;
+            }
+
+            using (GetObjectResponse response = Context.GetObject(getObjectRequestWithoutPreKey(filePathS3)))
+            {
+                if (progressBar != null)
+                {
+                    response.WriteObjectProgressEvent += new EventHandler<WriteObjectProgressArgs>(progressBar.response_WriteObjectProgressEvent);
+                }
+                response.WriteResponseStreamToFile(localFolder + filePathS3.Split('/').Last());
+            }
+            return true;
+        }
+
         public List<string> listingFilesForDirectoryOfClient(string folderPath, out bool truncated)
         {
             return listingFilesForDirectoryOfClient(folderPath, MaxObjectsToListing, out truncated, false);
@@ -257,7 +294,7 @@ namespace AWSHelper.S3
             var listObjectRequest = getRequest(folderPath, maxObjects);
 
             List<string> listFileString = new List<string>();
-            using (var response = Context.ListObjects(listObjectRequest))
+            var response = Context.ListObjects(listObjectRequest);
             {
                 foreach (S3Object s3Object in response.S3Objects)
                 {
@@ -308,7 +345,7 @@ namespace AWSHelper.S3
             var listObjectRequest = getRequestWithNextMarker(folderPath, maxObjects, nextMarker);
 
             List<string> listFileString = new List<string>();
-            using (var response = Context.ListObjects(listObjectRequest))
+            var response = Context.ListObjects(listObjectRequest);
             {
                 // Prefixes the client folder so the comparison and the prefix stripping below
                 // match full keys.
@@ -392,7 +429,7 @@ namespace AWSHelper.S3
 
                 hasContinue = false;
 
-                using (var response = Context.ListObjects(listObjectRequest))
+                var response = Context.ListObjects(listObjectRequest);
                 {
                     var folderPathEdit = folderPath;
                     if (ClientFolderName != null)
@@ -481,7 +518,7 @@ namespace AWSHelper.S3
 
                 hasContinue = false;
 
-                using (var response = Context.ListObjects(listObjectRequest))
+                var response = Context.ListObjects(listObjectRequest);
                 {
                     foreach (S3Object s3Object in response.S3Objects)
                     {
@@ -511,7 +548,7 @@ namespace AWSHelper.S3
             var listObjectRequest = getRequestAllSub(folderPath, maxObjects);
 
             List<string> listFileString = new List<string>();
-            using (var response = Context.ListObjects(listObjectRequest))
+            var response = Context.ListObjects(listObjectRequest);
             {
                 foreach (S3Object s3Object in response.S3Objects)
                 {
@@ -579,7 +616,6 @@ namespace AWSHelper.S3
                         using (var fileTransferUtility = new TransferUtility(ContextRefreshForUpdate()))
                         {
                             var requestS3 = new TransferUtilityUploadRequest();
-                            requestS3.Timeout = int.MaxValue;
                             requestS3.BucketName = BucketName;
                             requestS3.InputStream = fileStream;
                             requestS3.AutoCloseStream = true;
@@ -628,7 +664,6 @@ namespace AWSHelper.S3
                     using (var fileTransferUtility = new TransferUtility(ContextRefreshForUpdate()))
                     {
                         TransferUtilityUploadRequest requestS3 = new TransferUtilityUploadRequest();
-                        requestS3.Timeout = int.MaxValue;
                         requestS3.AutoCloseStream = false;
                         requestS3.BucketName = BucketName;
                         requestS3.FilePath = filePath;
@@ -724,7 +759,6 @@ namespace AWSHelper.S3
                         using (var fileTransferUtility = new TransferUtility(ContextRefreshForUpdate()))
                         {
                             var requestS3 = new TransferUtilityUploadRequest();
-                            requestS3.Timeout = int.MaxValue;
                             // AutoCloseStream is false, but the outer using still disposes
                             // fileStream after the attempt.
                             requestS3.AutoCloseStream = false;
@@ -770,10 +804,9 @@ namespace AWSHelper.S3
                 attempts++;
                 try
                 {
-                    using (var fileTransferUtility = new TransferUtility(ContextRefreshForUpdate()))//timeout, one min should be enough
+                    using (var fileTransferUtility = new TransferUtility(ContextRefreshForUpdate()))
                     {
                         var transferUtilityUploadRequest = new TransferUtilityUploadRequest();
-                        transferUtilityUploadRequest.Timeout = 60000;
                         transferUtilityUploadRequest.AutoCloseStream = false;
                         transferUtilityUploadRequest.BucketName = BucketName;
 
@@ -833,7 +866,7 @@ namespace AWSHelper.S3
                 {
                     BucketName = BucketName,
                     Key = s3Path
-                }).Dispose();
+                });
                 return true;
             }
             catch (Exception e)
@@ -876,7 +909,6 @@ namespace AWSHelper.S3
                     using (var fileTransferUtility = new TransferUtility(ContextRefreshForUpdate()))
                     {
                         TransferUtilityUploadRequest requestS3 = new TransferUtilityUploadRequest();
-                        requestS3.Timeout = int.MaxValue;
                         requestS3.AutoCloseStream = false;
                         requestS3.BucketName = BucketName;
                         requestS3.FilePath = filePath;
@@ -923,7 +955,7 @@ namespace AWSHelper.S3
             {
                 var listObjectRequest = getRequestAllSub(pathToCount + "/", 1000);
 
-                using (var response = Context.ListObjects(listObjectRequest))
+                var response = Context.ListObjects(listObjectRequest);
                 {
                     S3Object s3Object;
                     var count = response.S3Objects.Count;
@@ -958,14 +990,14 @@ namespace AWSHelper.S3
         {
             DeleteObjectsRequest dor = new DeleteObjectsRequest();
             dor.BucketName = BucketName;
-            dor.Keys = listS3Files;
+            dor.Objects = listS3Files;
             dor.Quiet = true;
 
             try
             {
                 if (listS3Files.Count > 0)
                 {
-                    using (DeleteObjectsResponse response = Context.DeleteObjects(dor))
+                    Context.DeleteObjects(dor);
                     {
                     }
                 }
@@ -984,14 +1016,14 @@ namespace AWSHelper.S3
                         var keys = new List<KeyVersion>();
                         foreach (var item in listSubFolder)
                         {
-                            keys.Add(new KeyVersion(item));
+                            keys.Add(new KeyVersion { Key = item });
                         }
 
                         if (keys.Count > 0)
                         {
-                            dor.Keys = keys;
+                            dor.Objects = keys;
                             dor.Quiet = true;
-                            using (DeleteObjectsResponse response = Context.DeleteObjects(dor))
+                            Context.DeleteObjects(dor);
                             {
                             }
                         }
@@ -999,14 +1031,14 @@ namespace AWSHelper.S3
                         var keys1 = new List<KeyVersion>();
                         foreach (var item in listSubFiles)
                         {
-                            keys1.Add(new KeyVersion(item));
+                            keys1.Add(new KeyVersion { Key = item });
                         }
 
                         if (keys1.Count > 0)
                         {
-                            dor.Keys = keys1;
+                            dor.Objects = keys1;
                             dor.Quiet = true;
-                            using (DeleteObjectsResponse response = Context.DeleteObjects(dor))
+                            Context.DeleteObjects(dor);
                             {
                             }
                         }
@@ -1016,7 +1048,7 @@ namespace AWSHelper.S3
             }
             catch (DeleteObjectsException doe)
             {
-                DeleteObjectsErrorResponse errorResponse = doe.ErrorResponse;
+                DeleteObjectsResponse errorResponse = doe.Response;
                 if (errorResponse.DeleteErrors != null)
                 {
                     var message = "Error ao tentar remover os arquivos: \n";

@@ -34,7 +34,6 @@ namespace AWSHelper.S3
                         using (var fileTransferUtility = new TransferUtility(awsAccessKeyId, awsSecretAccessKey, regionEndpoint))
                         {
                             var requestS3 = new TransferUtilityUploadRequest();
-                            requestS3.Timeout = 16000;
                             requestS3.BucketName = bucketName;
                             requestS3.InputStream = fileStream;
                             requestS3.AutoCloseStream = true;
@@ -71,13 +70,11 @@ namespace AWSHelper.S3
                 Key = s3Path
             };
 
-            getObjectRequest.Timeout = 16000;
-
             try
             {
                 // A new S3 client is created on every call, and the client itself is never
                 // disposed.
-                using (Amazon.S3.Model.GetObjectResponse response = AWSClientFactory.CreateAmazonS3Client(awsAccessKeyId, awsSecretAccessKey, regionEndpoint).GetObject(getObjectRequest))
+                using (Amazon.S3.Model.GetObjectResponse response = new Amazon.S3.AmazonS3Client(awsAccessKeyId, awsSecretAccessKey, regionEndpoint).GetObject(getObjectRequest))
                 {
                     var output = new MemoryStream();
                     using (var stream = response.ResponseStream)
