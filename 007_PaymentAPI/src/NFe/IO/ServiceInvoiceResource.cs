@@ -1,7 +1,7 @@
-using System = global::System;
-
 namespace Payment.API.NFe.IO
 {
+    using System = global::System;
+
     /// <summary>
     ///     Representação da prestação de serviços do NFe.io
     ///     <br />

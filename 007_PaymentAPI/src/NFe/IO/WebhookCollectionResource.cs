@@ -1,7 +1,7 @@
-using System = global::System;
-
 namespace Payment.API.NFe.IO
 {
+    using System = global::System;
+
     /// <summary>
     ///     Representação da coleção dos Webhooks do NFe.io
     ///     <br />

@@ -4,16 +4,10 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using Newtonsoft.Json;
 using System.Threading.Tasks;
-using Payment.API.Vindi.Data.API;
 using Payment.API.Vindi.Data.Merchant;
 using Payment.API.Vindi.Data.Messages;
 using Payment.API.Vindi.Data.Product;
-using Payment.API.Vindi.Data.Customer;
 using Payment.API.Vindi.Data.Movements;
-using Payment.API.Vindi.Data.ProductItem;
-using Payment.API.Vindi.Data.ProductService;
-using Payment.API.Vindi.Data.PaymentProfile;
-using Payment.API.Vindi.Data.ProductServiceProduct;
 
 namespace Payment.API.Vindi.Services
 {

@@ -18,14 +18,6 @@ namespace Payment.API.Vindi.Services
 
     public partial class SystemPaymentVindi :  ISystemPaymentVindi
     {
-        public string BaseUrl { get; set; }
-
-        /// <summary>
-        /// Holds the UTF-8 text of the most recent response body that a method stored, whether that
-        /// call succeeded or failed.
-        /// </summary>
-        public string ResponseStr { get; set; }
-
         /// <param name="item">Recurso utilizado para lançamentos e créditos.</param>
         /// <returns>Lançamento criado com sucesso.</returns>
         /// <exception cref="Payment.API.Vindi.Exception.VindException">The exception ocurred.</exception>

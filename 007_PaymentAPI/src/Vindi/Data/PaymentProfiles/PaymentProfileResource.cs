@@ -269,9 +269,9 @@ namespace Payment.API.Vindi.Data.PaymentProfiles
         /// equal contents, while edits inside the current one do not. The same holds for
         /// PaymentMethod and Customer.
         /// </summary>
-        private PaymentCompany _payment_company { get; set; }
+        private Data.Payment.PaymentCompany _payment_company { get; set; }
         [JsonProperty("payment_company")]
-        public PaymentCompany PaymentCompany
+        public Data.Payment.PaymentCompany PaymentCompany
         {
             get
             {

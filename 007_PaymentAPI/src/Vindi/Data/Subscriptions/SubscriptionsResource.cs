@@ -2,7 +2,7 @@ using Newtonsoft.Json;
 using Payment.API.Vindi.Data.Customers;
 using Payment.API.Vindi.Data.Plan;
 using Payment.API.Vindi.Data.ProductItems;
-using Payment.API.Vindi.Services.SystemPaymentVindi;
+using static Payment.API.Vindi.Services.SystemPaymentVindi;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;

@@ -1,7 +1,7 @@
 using Newtonsoft.Json;
 using Payment.API.Vindi.Data.Bills;
 using Payment.API.Vindi.Data.Product;
-using Payment.API.Vindi.Services.SystemPaymentVindi;
+using static Payment.API.Vindi.Services.SystemPaymentVindi;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;

@@ -1,6 +1,6 @@
 using Newtonsoft.Json;
 using Payment.API.Vindi.Data.Bills;
-using Payment.API.Vindi.Services.SystemPaymentVindi;
+using static Payment.API.Vindi.Services.SystemPaymentVindi;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 

@@ -1,0 +1,117 @@
+using Newtonsoft.Json;
+using System.ComponentModel;
+using System.Runtime.CompilerServices;
+
+namespace Payment.API.Vindi.Data.Plan
+{
+    /// <summary>
+    /// A billing plan.
+    /// </summary>
+    [JsonObject(MemberSerialization.OptIn)]
+    public class PlansResource : INotifyPropertyChanged
+    {
+        private int _id { get; set; }
+        private string _name { get; set; }
+        private string _code { get; set; }
+        private string _interval { get; set; }
+        private int? _interval_count { get; set; }
+        private string _status { get; set; }
+
+        [JsonProperty("id")]
+        public int Id
+        {
+            get { return _id; }
+            set
+            {
+                if (_id != value)
+                {
+                    _id = value;
+                    RaisePropertyChanged();
+                }
+            }
+        }
+
+        [JsonProperty("name")]
+        public string Name
+        {
+            get { return _name; }
+            set
+            {
+                if (_name != value)
+                {
+                    _name = value;
+                    RaisePropertyChanged();
+                }
+            }
+        }
+
+        [JsonProperty("code")]
+        public string Code
+        {
+            get { return _code; }
+            set
+            {
+                if (_code != value)
+                {
+                    _code = value;
+                    RaisePropertyChanged();
+                }
+            }
+        }
+
+        [JsonProperty("interval")]
+        public string Interval
+        {
+            get { return _interval; }
+            set
+            {
+                if (_interval != value)
+                {
+                    _interval = value;
+                    RaisePropertyChanged();
+                }
+            }
+        }
+
+        [JsonProperty("interval_count")]
+        public int? IntervalCount
+        {
+            get { return _interval_count; }
+            set
+            {
+                if (_interval_count != value)
+                {
+                    _interval_count = value;
+                    RaisePropertyChanged();
+                }
+            }
+        }
+
+        [JsonProperty("status")]
+        public string Status
+        {
+            get { return _status; }
+            set
+            {
+                if (_status != value)
+                {
+                    _status = value;
+                    RaisePropertyChanged();
+                }
+            }
+        }
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        public string ToJson() { return JsonConvert.SerializeObject(this); }
+
+        public static PlansResource FromJson(string data) { return JsonConvert.DeserializeObject<PlansResource>(data); }
+
+        protected virtual void RaisePropertyChanged([CallerMemberName] string propertyName = null)
+        {
+            var changed = PropertyChanged;
+            if (changed != null)
+                changed(this, new PropertyChangedEventArgs(propertyName));
+        }
+    }
+}
