@@ -1,7 +1,10 @@
 using System;
+using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Web;
 using Logic.Data;
 using Logic.Infrastructure;
 using Logic.Users;
@@ -12,14 +15,20 @@ namespace LogicHost
     /// <summary>
     /// Does what Logic's web host does, and no more: makes the database (Cofre.db beside the program) from 003's
     /// schema script, initialises IoC with the UnityDependencyResolver, sets the current customer, then runs the
-    /// service call named on the command line and prints its result (and out values) as JSON.
-    /// Usage: LogicHost [--customer=ID] ServiceInterface Method [arguments...]
+    /// service call named on the command line and prints its result (and out values) as JSON. The call is a method
+    /// of a service interface (resolved through IoC) or of a class (static, or on a new instance) of Logic or of the
+    /// parts it references. An argument "@file" is read from that file (its bytes for a byte[]); an HttpContext
+    /// argument is the file its response is written to. Numbers and dates are read in pt-BR, the back office's culture.
+    /// Usage: LogicHost [--customer=ID] ServiceInterfaceOrClass Method [arguments...]
     ///   e.g. LogicHost ISettingService SetParam Demo.Name Cofre ; LogicHost ISettingService GetSettingValue Demo.Name
     /// </summary>
     public static class Program
     {
+        private static readonly List<ResponseFile> responses = new List<ResponseFile>();
+
         public static int Main(string[] args)
         {
+            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = new CultureInfo("pt-BR");
             var customerArg = args.FirstOrDefault(a => a.StartsWith("--customer="));
             args = args.Where(a => a != customerArg).ToArray();
             if (args.Length < 2)
@@ -39,15 +48,20 @@ namespace LogicHost
                 return 1;
             }
 
-            var serviceType = typeof(IoC).Assembly.GetTypes().FirstOrDefault(t => t.IsInterface && t.Name == args[0]);
-            var method = serviceType?.GetMethods().FirstOrDefault(m => m.Name == args[1] && m.GetParameters().Count(p => !p.IsOut) == args.Length - 2);
+            var serviceType = new[] { typeof(IoC).Assembly }.Concat(typeof(IoC).Assembly.GetReferencedAssemblies().Select(Assembly.Load))
+                .SelectMany(a => a.GetTypes()).Where(t => t.Name == args[0]).OrderBy(t => !t.IsInterface).FirstOrDefault();
+            // "Method" or, between overloads of the same length, "Method(ParameterType,...)".
+            var method = serviceType?.GetMethods().FirstOrDefault(m => (m.Name == args[1] || m.Name + "(" + string.Join(",", m.GetParameters().Select(p => p.ParameterType.Name)) + ")" == args[1])
+                && m.GetParameters().Count(p => !p.IsOut) == args.Length - 2);
             if (method == null)
             {
                 Console.Error.WriteLine($"no method {args[0]}.{args[1]} with {args.Length - 2} arguments");
                 return 1;
             }
 
-            var service = typeof(IoC).GetMethod("Resolve").MakeGenericMethod(serviceType).Invoke(null, null);
+            var service = method.IsStatic ? null : serviceType.IsInterface
+                ? typeof(IoC).GetMethod("Resolve").MakeGenericMethod(serviceType).Invoke(null, null)
+                : Activator.CreateInstance(serviceType);
             var parameters = method.GetParameters();
             var values = new object[parameters.Length];
             for (int i = 0, a = 2; i < parameters.Length; i++)
@@ -66,6 +80,21 @@ namespace LogicHost
                 Console.Error.WriteLine(e.InnerException);
                 return 2;
             }
+            finally
+            {
+                foreach (var response in responses)
+                {
+                    response.Close();
+                }
+            }
+
+            // A request handed back (a file fetched from elsewhere) is sent on as its response's text, as the page does.
+            if (result is System.Net.WebRequest request)
+            {
+                using (var response = request.GetResponse())
+                using (var reader = new StreamReader(response.GetResponseStream()))
+                    result = reader.ReadToEnd();
+            }
 
             var settings = new JsonSerializerSettings { ReferenceLoopHandling = ReferenceLoopHandling.Ignore, Formatting = Formatting.Indented };
             Console.WriteLine(JsonConvert.SerializeObject(result, settings));
@@ -79,6 +108,17 @@ namespace LogicHost
         private static object Convert(string text, Type type)
         {
             type = type.IsByRef ? type.GetElementType() : type;
+            if (text.StartsWith("@"))
+            {
+                if (type == typeof(byte[]))
+                    return File.ReadAllBytes(text.Substring(1));
+                text = File.ReadAllText(text.Substring(1));
+            }
+            if (type == typeof(HttpContext))
+            {
+                responses.Add(new ResponseFile(text));
+                return responses.Last().Context;
+            }
             var underlying = Nullable.GetUnderlyingType(type);
             if (underlying != null)
                 return text == "null" ? null : Convert(text, underlying);

@@ -1,5 +1,7 @@
 using System;
+using System.Configuration;
 using System.IO;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using Logic.Data;
 using Xunit;
@@ -17,6 +19,17 @@ namespace Logic.Tests
     {
         private static readonly object sync = new object();
         private static bool created;
+
+        static LogicDatabase()
+        {
+            // Mono's System.Web puts its own configuration system in place when it starts (the settings' cache starts
+            // it); under the test host that one reads another file than the test assembly's: keep the client one.
+            var configSystem = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic);
+            var appSettings = ConfigurationManager.AppSettings;
+            var clientSystem = configSystem?.GetValue(null);
+            var cache = System.Web.HttpRuntime.Cache;
+            configSystem?.SetValue(null, clientSystem);
+        }
 
         public static void Ensure()
         {

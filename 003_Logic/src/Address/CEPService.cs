@@ -1,6 +1,8 @@
 using System;
 using System.Linq;
 using System.Xml.Linq;
+using Logic.Infrastructure;
+using Logic.Setting;
 
 namespace Logic.Address
 {
@@ -12,7 +14,7 @@ namespace Logic.Address
     {
         public EnderecoCEP ConsultaCEP(string cep)
         {
-            string correiosURL = "http://republicavirtual.com.br/web_cep.php?cep={0}&formato=xml";
+            string correiosURL = IoC.Resolve<ISettingService>().GetSettingValue("CEP.Url.RepublicaVirtual", "http://republicavirtual.com.br/web_cep.php?cep={0}&formato=xml");
 
             // Only hyphens, dots and surrounding spaces are removed; other characters go into the
             // URL unchanged.
@@ -80,7 +82,7 @@ namespace Logic.Address
         /// </summary>
         public EnderecoCEP ConsultaCEPV2(string cep)
         {
-            string correiosURL = "https://viacep.com.br/ws/{0}/xml";
+            string correiosURL = IoC.Resolve<ISettingService>().GetSettingValue("CEP.Url.ViaCep", "https://viacep.com.br/ws/{0}/xml");
 
             cep = cep.Replace("-", "").Trim();
             cep = cep.Replace(".", "");

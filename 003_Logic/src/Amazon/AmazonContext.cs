@@ -93,7 +93,7 @@ namespace Logic.Amazon
 
             AssumeRoleResponse assumeRoleResponse = amazonSecurityTokenServiceClient.AssumeRole(assumeRoleRequest);
 
-            var cred = assumeRoleResponse.AssumeRoleResult.Credentials;
+            var cred = assumeRoleResponse.Credentials;
 
             return cred;
 

@@ -300,11 +300,11 @@ namespace Logic.Amazon
                     string fullKey = AWSFactory.S3Files.ClientFolderName + s3Key;
                     if (downloadSingleFile)
                     {
-                        AWSFactory.S3Files.downloadSingleFile(fullKey, FolderToSaveFiles, true, ref numOfFiles, progressBar);
+                        AWSFactory.S3Files.downloadSingleFile(fullKey, FolderToSaveFiles, true, out numOfFiles, progressBar);
                     }
                     else
                     {
-                        AWSFactory.S3Files.downloadFile(fullKey, FolderToSaveFiles, true, ref numOfFiles, progressBar);
+                        AWSFactory.S3Files.downloadFile(fullKey, FolderToSaveFiles, true, out numOfFiles, progressBar);
                     }
                 }
                 catch (Exception ex)
@@ -315,7 +315,7 @@ namespace Logic.Amazon
                         // errorKeys is appended from many tasks at once without a lock, so
                         // concurrent failures can overwrite each other's entries while
                         // errorDownloads, updated with Interlocked, still counts them all.
-                        errorKeys += awsEx.S3RequestAddress + ";";
+                        errorKeys += AWSFactory.S3Files.ClientFolderName + s3Key + ";";
                         Interlocked.Increment(ref errorDownloads);
                     }
                 }
@@ -357,14 +357,14 @@ namespace Logic.Amazon
                 {
                     try
                     {
-                        AWSFactory.S3Files.downloadXml(s3Key[1], pathToSave, true, ref numExistOfFiles, false, null);
+                        AWSFactory.S3Files.downloadXml(s3Key[1], pathToSave, true, out numExistOfFiles, false, null);
                     }                        
                     catch(Exception ex)
                     {
                         if (ex is AmazonS3Exception)
                         {
                             AmazonS3Exception awsEx = (AmazonS3Exception)ex;
-                            errorKeys += awsEx.S3RequestAddress + ";";
+                            errorKeys += s3Key[1] + ";";
                             Interlocked.Increment(ref errorDownloads);
                         }
                         

@@ -169,7 +169,7 @@ namespace Logic.Amazon
 
                 string path = string.Empty;
 
-                // NFSE and CTE paths are keyed by the emitter's tax ID, the default (NFE) path by
+                // NFSE paths are keyed by the emitter's tax ID, CTE and the default (NFE) paths by
                 // the recipient's, and events only by their event ID.
                 if (tipo == XmlLib.EnumXmlType.NFSe)
                 {
@@ -177,7 +177,7 @@ namespace Logic.Amazon
                 }
                 else if (tipo == XmlLib.EnumXmlType.CTe)
                 {
-                    path = AWSHelper.AwsHelperUtility.MountingS3XmlPath(true, clientCnpj, nfe.CnpjEmit, nfe.YearEmission.ToString(), nfe.MonthEmission.ToString(), nfe.DayEmission.ToString(), nfe.XmlKey, @"\", out fileName);
+                    path = AWSHelper.AwsHelperUtility.MountingS3XmlPath(true, clientCnpj, nfe.CnpjDest, nfe.YearEmission.ToString(), nfe.MonthEmission.ToString(), nfe.DayEmission.ToString(), nfe.XmlKey, @"\", out fileName);
                 }
                 else if (tipo == XmlLib.EnumXmlType.EVENTO)
                 {
@@ -243,7 +243,7 @@ namespace Logic.Amazon
 
                 Exception ex = null;
                 // Faz o upload do aponeXml para o S3
-                bool successS3Upload = AWSFactory.S3Files.UploadFileS3Task(pathFull, pathFull.Replace(basePath, "Cofre/").Replace(@"\", "/"), null, ref ex, xml);
+                bool successS3Upload = AWSFactory.S3Files.UploadFileS3Task(pathFull, pathFull.Replace(basePath, "Cofre/").Replace(@"\", "/"), null, out ex, xml);
 
                 bool successSalvarNaMaquina = false;
 
@@ -445,7 +445,7 @@ namespace Logic.Amazon
             }
             else if (tipo == XmlLib.EnumXmlType.CTe)
             {
-                path = AWSHelper.AwsHelperUtility.MountingS3XmlPath(true, clientCnpj, nfe.CnpjEmit, nfe.YearEmission.ToString(), nfe.MonthEmission.ToString(), nfe.DayEmission.ToString(), nfe.XmlKey, @"\", out fileName);
+                path = AWSHelper.AwsHelperUtility.MountingS3XmlPath(true, clientCnpj, nfe.CnpjDest, nfe.YearEmission.ToString(), nfe.MonthEmission.ToString(), nfe.DayEmission.ToString(), nfe.XmlKey, @"\", out fileName);
             }
             else if (tipo == XmlLib.EnumXmlType.EVENTO)
             {
@@ -508,7 +508,7 @@ namespace Logic.Amazon
 
             Exception ex = null;
             // Faz o upload do xml para o S3
-            bool successS3Upload = AWSFactory.S3Files.UploadFileS3Task(pathFull, pathFull.Replace(basePath, "Cofre/").Replace(@"\", "/"), null, ref ex, xml);
+            bool successS3Upload = AWSFactory.S3Files.UploadFileS3Task(pathFull, pathFull.Replace(basePath, "Cofre/").Replace(@"\", "/"), null, out ex, xml);
 
             bool successSalvarNaMaquina = false;
             

@@ -21,11 +21,11 @@ namespace Logic.Data
         public int DayOfBillCreation { get; set; }
         public int PayDay { get; set; }
         public int DaysBeforInvoiceCreation { get; set; }
-        public int DifferentPayDayCofre { get; set; }
-        public int DifferentPayDayNfe { get; set; }
-        public int DifferentPayDayFolha { get; set; }
-        public int DifferentPayDayEmissor { get; set; }
-        public int DifferentPayDaySped { get; set; }
+        public int? DifferentPayDayCofre { get; set; }
+        public int? DifferentPayDayNfe { get; set; }
+        public int? DifferentPayDayFolha { get; set; }
+        public int? DifferentPayDayEmissor { get; set; }
+        public int? DifferentPayDaySped { get; set; }
         public bool NeedsInvoice { get; set; }
         public bool IsBankDeposit { get; set; }
         public bool ReadjustCofre { get; set; }

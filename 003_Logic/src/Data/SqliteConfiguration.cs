@@ -1,3 +1,4 @@
+using System;
 using System.Configuration;
 using System.Data.Common;
 using System.Data.Entity;
@@ -12,8 +13,11 @@ namespace Logic.Data
     /// </summary>
     public class SqliteConfiguration : DbConfiguration
     {
-        /// <summary>Used when the config has no connection string of the context's name: Cofre.db in |DataDirectory| (or the app's folder).</summary>
-        public const string DefaultConnectionString = "Data Source=|DataDirectory|Cofre.db";
+        /// <summary>
+        /// Used when the config has no connection string of the context's name: Cofre.db in |DataDirectory| (or the app's
+        /// folder). Guids are kept as text: the EF6 provider binds a Guid in a query as text, so binary ones never match.
+        /// </summary>
+        public const string DefaultConnectionString = "Data Source=|DataDirectory|Cofre.db;BinaryGUID=False";
 
         public SqliteConfiguration()
         {
@@ -23,6 +27,7 @@ namespace Logic.Data
             SetProviderServices("System.Data.SQLite", services);
             SetProviderServices("System.Data.SQLite.EF6", services);
             SetProviderFactoryResolver(new SqliteFactoryResolver());
+            SQLiteFunction.RegisterFunction(typeof(SqliteCharIndex));
         }
 
         /// <summary>
@@ -48,6 +53,22 @@ namespace Logic.Data
                 return SQLiteFactory.Instance;
             }
             return DbProviderFactories.GetFactory(connection);
+        }
+    }
+
+    /// <summary>
+    /// CHARINDEX(part, text), which the provider writes for string.Contains and IndexOf: the 1-based position of part,
+    /// 0 when absent. An empty part is found at 1, as in .NET; the engine's own gives 0, so Contains("") (an empty
+    /// filter) matched nothing.
+    /// </summary>
+    [SQLiteFunction(Name = "CHARINDEX", Arguments = 2, FuncType = FunctionType.Scalar)]
+    public class SqliteCharIndex : SQLiteFunction
+    {
+        public override object Invoke(object[] args)
+        {
+            if (args[0] is DBNull || args[1] is DBNull)
+                return DBNull.Value;
+            return (long)(args[1].ToString().IndexOf(args[0].ToString(), StringComparison.Ordinal) + 1);
         }
     }
 }

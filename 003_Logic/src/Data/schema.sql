@@ -146,4 +146,15 @@ INSERT OR IGNORE INTO Settings (Name, Value, Description) VALUES
     ('Customer.Link.Activation', 'http://127.0.0.1:8089/console/activation?token=', 'Link that activates an invited user'),
     ('CentralImplantation.SupportCustomers', '', 'Ids of the implantation support customers, comma separated'),
     ('Slack.Webhook.Contracts', 'http://127.0.0.1:8089/slack/contracts', 'Slack incoming webhook of the contract news'),
-    ('NFSe.Recife.Url', 'http://127.0.0.1:8089/nfse/recife', 'Recife NFS-e web service (GerarNfse)');
+    ('NFSe.Recife.Url', 'http://127.0.0.1:8089/nfse/recife', 'Recife NFS-e web service (GerarNfse)'),
+    ('MongoUrl.27000', 'mongodb://127.0.0.1:27000', 'MongoDB of the general data and of the companies on port 27000'),
+    ('MongoUrl.27001', 'mongodb://127.0.0.1:27001', 'MongoDB of the companies on port 27001'),
+    ('MongoUrl.27002', 'mongodb://127.0.0.1:27002', 'MongoDB of the companies on port 27002'),
+    ('MongoUrl.27003', 'mongodb://127.0.0.1:27003', 'MongoDB of the companies on port 27003'),
+    ('MongoUrl.27004', 'mongodb://127.0.0.1:27004', 'MongoDB of the companies on port 27004'),
+    ('MongoUrl.27005', 'mongodb://127.0.0.1:27005', 'MongoDB of the companies on port 27005'),
+    ('CEP.Url.RepublicaVirtual', 'http://127.0.0.1:8089/web_cep.php?cep={0}&formato=xml', 'CEP look-up (webservicecep XML)'),
+    ('CEP.Url.ViaCep', 'http://127.0.0.1:8089/ws/{0}/xml', 'CEP look-up V2 (xmlcep XML)'),
+    ('EldeRen.PayrollService.Host', '127.0.0.1:8089', 'Host (and port) of the payroll service the sheets are sent to'),
+    ('PrinetecAuthKey.Server', 'http://127.0.0.1:8089/prinetec/api', 'Credential API of the NF-e emitter'),
+    ('PrinetecAuthKey.Ixvetec.AuthKey', 'local-prinetec-key', 'Authorization key of the credential API');

@@ -5,6 +5,8 @@ using AWSHelper.S3;
 using Logic.Amazon;
 using Logic.EldeRen.Data;
 using Logic.EldeRen.Enum;
+using Logic.Infrastructure;
+using Logic.Setting;
 
 namespace Logic.EldeRen
 {
@@ -55,17 +57,17 @@ namespace Logic.EldeRen
         /// </summary>
         public static string Host
         {
-            get { return "app.payroll-service.example"; }
+            get { return IoC.Resolve<ISettingService>().GetSettingValue("EldeRen.PayrollService.Host", "app.payroll-service.example"); }
         }
 
 
         public static string UrlLoginFolha
         {
-            get { return "http://app.payroll-service.example/ui/autenticacao.aspx"; }
+            get { return "http://" + Host + "/ui/autenticacao.aspx"; }
         }
         public static string UrlServicosFolha
         {
-            get { return "http://app.payroll-service.example/ui/servicos.aspx"; }
+            get { return "http://" + Host + "/ui/servicos.aspx"; }
         }
         /// <summary>
         /// The referer is the same services page as UrlServicosFolha, and every address given here
@@ -73,7 +75,7 @@ namespace Logic.EldeRen
         /// </summary>
         public static string UrlRefererFolha
         {
-            get { return "http://app.payroll-service.example/ui/servicos.aspx"; }
+            get { return "http://" + Host + "/ui/servicos.aspx"; }
         }
 
         /// <summary>
@@ -81,6 +83,11 @@ namespace Logic.EldeRen
         /// them, gets an empty string rather than an exception, so callers need to check for it.
         /// </summary>
         public static string SelectUrlFolha(EnumTypeSystem system)
+        {
+            return SelectUrlFolhaOfDefaultHost(system).Replace("app.payroll-service.example", Host);
+        }
+
+        private static string SelectUrlFolhaOfDefaultHost(EnumTypeSystem system)
         {
             switch (system)
             {

@@ -35,7 +35,7 @@ namespace Logic.Logging
         List<Log> GetAllLogs(DateTime? createdOnFrom, DateTime? createdOnTo, string message, int logTypeId, int customerId,
             int pageIndex, int pageSize, out int totalPageNumber);
         Log GetLogById(int logId);
-        Log InsertLog(LogTypeEnum logType, string message, Exception exception);
+        Log InsertLog(LogTypeEnum logType, string message, Exception exception = null);
         Log InsertLog(LogTypeEnum logType, string message, Exception exception, string IPAddress, int customerId, string pageUrl);
         IEnumerable<object> ListLogsReport(DateTime? createdOnFrom, DateTime? createdOnTo, string message, int logTypeId, int customerId, int take, int skip);
     }

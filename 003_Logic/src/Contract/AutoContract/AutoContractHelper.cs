@@ -79,7 +79,7 @@ namespace Logic.Contract.AutoContract
             // DiscountPercentage is divided by 100 as a percentage. Example: 120 with 25 gives 120
             // - 0.25 × 120 = 90. Only the first "Rural" entry in the coupon counts, and a missing
             // coupon or list means no discount.
-            var priceRural = ruralModuleDiscount == null ? createdRural : createdRural - (ruralModuleDiscount.DiscountPercentage / 100) * createdRural; //Se encontrou um cupo de desconto ao cliente, calcula o desconto percentual
+            var priceRural = ruralModuleDiscount == null ? createdRural : createdRural - (ruralModuleDiscount.DiscountPercentage / 100.0) * createdRural; //Se encontrou um cupo de desconto ao cliente, calcula o desconto percentual
 
 
             IoC.Resolve<IPlanService>().EditObsNfePlan(comp, "{Rural} [Auto-Contrato]", priceRural);
@@ -107,7 +107,7 @@ namespace Logic.Contract.AutoContract
             var createdFolha = folhaContract.Price; //Cálculo do Folha antigo não havendo desconto
             // Same percentage rule as the other modules. Example: 99 with 10 gives 89.1. The
             // module name must match "Folha" exactly.
-            var priceFolha = folhaModuleDiscount == null ? createdFolha : createdFolha - (folhaModuleDiscount.DiscountPercentage / 100) * createdFolha; //Se encontrou um cupo de desconto ao cliente, calcula o desconto percentual
+            var priceFolha = folhaModuleDiscount == null ? createdFolha : createdFolha - (folhaModuleDiscount.DiscountPercentage / 100.0) * createdFolha; //Se encontrou um cupo de desconto ao cliente, calcula o desconto percentual
 
             //Salva planos
             IoC.Resolve<IPlanService>().ContractFolhaPlan(comp, true, String.Empty, priceFolha.ToString(new System.Globalization.CultureInfo("pt-BR")), "[Auto-Contrato]", null, DateTime.Now);
@@ -134,7 +134,7 @@ namespace Logic.Contract.AutoContract
             var createdEmissor = emissorContract.CalculatePrice(userNumber); //Cálculo do Emissor antigo não havendo desconto
             // The discount applies to the total for all users. Example: 3 users × 89 = 267, and at
             // 20 % that gives 213.6.
-            var priceEmissor = emissorModuleDiscount == null ? createdEmissor : createdEmissor - (emissorModuleDiscount.DiscountPercentage / 100) * createdEmissor; //Se encontrou um cupo de desconto ao cliente, calcula o desconto percentual
+            var priceEmissor = emissorModuleDiscount == null ? createdEmissor : createdEmissor - (emissorModuleDiscount.DiscountPercentage / 100.0) * createdEmissor; //Se encontrou um cupo de desconto ao cliente, calcula o desconto percentual
 
 
             IoC.Resolve<IPlanService>().ContractEmissorPlan(comp, true, true, userNumber.ToString(), priceEmissor.ToString(new System.Globalization.CultureInfo("pt-BR")), "[Auto-Contrato]", null, DateTime.Now);
@@ -161,7 +161,7 @@ namespace Logic.Contract.AutoContract
             // The coupon's custom price is passed into the formula and can override it there, so
             // the module percentage below is applied on top of that override too.
             var createdReport = reportContract.CalculatePrice(retentionMonth, nfePrice, cofreXmlStorage, discountCoupon?.ReportIxvetecCustomPriceMoreThanX);//Cálculo do Report antigo não havendo desconto
-            var priceReport = reportModuleDiscount == null ? createdReport : createdReport - (reportModuleDiscount.DiscountPercentage / 100) * createdReport;//Se encontrou um cupo de desconto ao cliente, calcula o desconto percentual
+            var priceReport = reportModuleDiscount == null ? createdReport : createdReport - (reportModuleDiscount.DiscountPercentage / 100.0) * createdReport;//Se encontrou um cupo de desconto ao cliente, calcula o desconto percentual
 
             //Objeto Dinâmico para dar replace no ExtraContract
             dynamic extraContract = new JObject();
