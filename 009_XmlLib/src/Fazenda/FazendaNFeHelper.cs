@@ -1,12 +1,14 @@
 using System;
 using System.IO;
+using System.Security.Cryptography.X509Certificates;
 using System.Xml;
 using System.Xml.Serialization;
 
 namespace XmlLib.Fazenda
 {
     /// <summary>
-    /// XML serialization of the SEFAZ schema classes.
+    /// XML serialization of the SEFAZ schema classes, and the client certificate from its stored
+    /// PFX.
     /// </summary>
     public static class FazendaNFeHelper
     {
@@ -33,6 +35,23 @@ namespace XmlLib.Fazenda
                 xmlDoc.LoadXml(stringWriter.ToString());
                 return xmlDoc;
             }
+        }
+
+        /// <summary>
+        /// The message element a SEFAZ service takes as its data parameter.
+        /// </summary>
+        public static XmlNode SerializeObjToXmlNode(object obj, Type type)
+        {
+            return SerializeObjToXmlNodeV2(obj, type).DocumentElement;
+        }
+
+        /// <summary>
+        /// The certificate with its private key from the PFX bytes and password the download
+        /// centre keeps.
+        /// </summary>
+        public static X509Certificate2 GetCertificate(byte[] pfx, string password)
+        {
+            return new X509Certificate2(pfx, password, X509KeyStorageFlags.Exportable);
         }
 
         public static object DeserializeObj(string xml, Type type)

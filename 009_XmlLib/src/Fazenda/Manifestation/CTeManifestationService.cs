@@ -54,6 +54,13 @@ namespace XmlLib.Fazenda.Manifestation {
             }
         }
     }
+}
+
+// The download centre calls the manifestation service and its record under XmlLib.Manifestation.
+namespace XmlLib.Manifestation {
+    using System.Configuration;
+    using XmlLib.Fazenda;
+    using XmlLib.Fazenda.Manifestation;
 
     public class ManifestationObj {
         public int DataGridViewRowIndex { get; set; }
@@ -94,7 +101,7 @@ namespace XmlLib.Fazenda.Manifestation {
         public DateTime dateOfManifestation { get; set; }
     }
 
-    public class ManifestationService {
+    public class ManifestationServiceV2 {
 
         private const LoadOptions SafeLoadOptions = LoadOptions.PreserveWhitespace;
         private const SaveOptions SafeSaveOptions = SaveOptions.DisableFormatting;
@@ -111,10 +118,14 @@ namespace XmlLib.Fazenda.Manifestation {
             set;
         }
 
-        public ManifestationService(IUtilitaryXmlManifestationEventsCTeMethods manifestationInsertUpdate, IAvulsaNFe avulsaNFe, bool saveManifestationData) {
+        public ManifestationServiceV2(IUtilitaryXmlManifestationEventsCTeMethods manifestationInsertUpdate, IAvulsaNFe avulsaNFe, bool saveManifestationData) {
             this.ManifestationInsertUpdate = manifestationInsertUpdate;
             this.AvulsaNFe = avulsaNFe;
             this.SaveManifestationData = saveManifestationData;
+        }
+
+        public ManifestationServiceV2(IUtilitaryXmlManifestationEventsCTeMethods manifestationInsertUpdate, IAvulsaNFe avulsaNFe)
+            : this(manifestationInsertUpdate, avulsaNFe, true) {
         }
 
         public List<ManifestationObj> ManifestateNFes(List<ManifestationObj> listManifestationObj) {
@@ -216,7 +227,7 @@ namespace XmlLib.Fazenda.Manifestation {
                 UseDefaultCredentials = FazendaNFeService.UseDefaulCredentials,
                 SoapVersion = SoapProtocolVersion.Soap12,
                 Timeout = 60000,
-                Url = "https://www.nfe.fazenda.gov.br/RecepcaoEvento/RecepcaoEvento.asmx"
+                Url = ConfigurationManager.AppSettings["UrlRecepcaoEvento"] ?? "https://www.nfe.fazenda.gov.br/RecepcaoEvento/RecepcaoEvento.asmx"
             };
             recepcaoEvento.ClientCertificates.Add(cert);
 
