@@ -156,6 +156,7 @@ namespace CofreWinForm
             SetLoadVisibleToFalse();
         }
         delegate void SetPanelLoadCallback();
+        delegate void GetPanelLoadCallBack(Panel load);
 
         private void SetLoadVisibleToFalse()
         {
@@ -1278,6 +1279,7 @@ Por favor, entre em contato com o suporte.");
         }
 
         delegate void GetXpTableCallBack(Table table, Row row);
+        delegate void GetXpTableCallBack2(Table table, Row row, int value);
 
 
         /// <summary>

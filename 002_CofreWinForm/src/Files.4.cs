@@ -23,10 +23,6 @@ namespace CofreWinForm
     {
         private delegate void GetXpTableCallBack(Table table, Row row);
 
-        private delegate void GetXpTableCallBack2(Table table, Row row, int value);
-
-        private delegate void GetPanelLoadCallBack(Panel load);
-
         private delegate void SetPanelLoadCallback();
 
         private delegate void GetApresentationCallBack(UnmanagedGlobalToolKit.Apresentation.Apresentation apress);

@@ -2,17 +2,11 @@ namespace CofreWinForm
 {
     #region Usings
 
-    using wyDay.Controls;
     using CofreWinForm.AWSFactory;
     using CofreWinForm.Data;
-    using CofreWinForm.Data.info;
+    using static CofreWinForm.Data.info;
     using CofreWinForm.DownloadCenter;
-    using CofreWinForm.Helpers;
-    using CofreWinForm.Settings;
-    using CofreWinForm.Setup;
     using MongoDBHelper;
-    using Spire.Pdf;
-    using Spire.Pdf.Annotations;
     using System;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
@@ -77,7 +71,6 @@ namespace CofreWinForm
 
         #region Static Fields
 
-        private static AutomaticUpdaterBackend automaticUpdate;
 
         #endregion Static Fields
 

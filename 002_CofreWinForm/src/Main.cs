@@ -293,19 +293,4 @@ namespace CofreWinForm
         [DllImport("shell32.dll")]
         private static extern bool SHGetSpecialFolderPath(IntPtr hwndOwner, [Out] StringBuilder lpszPath, int nFolder, bool fCreate);
     }
-
-    /// <summary>
-    /// Returns the icon set in ProcessIcon at startup; if read before that, it creates a new,
-    /// undisplayed one.
-    /// </summary>
-    internal static class ProcessIconCofre
-    {
-        private static ProcessIcon processIcon;
-
-        internal static ProcessIcon ProcessIcon
-        {
-            get { if (processIcon == null) processIcon = new ProcessIcon(); return processIcon; }
-            set { processIcon = value; }
-        }
-    }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Windows.Forms;
 using System.IO;
-using AWSHelper.BaseHelpers;
 using CofreIxvetec.Controls;
 using CofreWinForm.DownloadCenter;
 using AWSHelper.Forms;
@@ -176,7 +175,7 @@ namespace CofreWinForm.Data
 
         /// <summary>
         /// True on a new install or whenever the stored version differs from
-        /// Contactus.ProgramVersion. Every read stores the current version, so it reports true at
+        /// MyPreferences.ProgramVersion. Every read stores the current version, so it reports true at
         /// most once per version change.
         /// </summary>
         public static bool NewBannerRelease
@@ -200,14 +199,14 @@ namespace CofreWinForm.Data
                     if (FirstTime == null)
                     {
                         result = true;
-                        software.SetValue(newBannerAtr, Contactus.ProgramVersion);
+                        software.SetValue(newBannerAtr, MyPreferences.ProgramVersion);
                     }
                     else
                     {
-                        if (!Contactus.ProgramVersion.Equals(FirstTime.ToString()))
+                        if (!MyPreferences.ProgramVersion.Equals(FirstTime.ToString()))
                             result = true;
 
-                        software.SetValue(newBannerAtr, Contactus.ProgramVersion);
+                        software.SetValue(newBannerAtr, MyPreferences.ProgramVersion);
                     }
 
                 }
@@ -221,7 +220,7 @@ namespace CofreWinForm.Data
                     // Firsttime execute  
                     string firstTimeExecutationAtt = "NewBannerRelease";
 
-                    software2.SetValue(firstTimeExecutationAtt, Contactus.ProgramVersion);
+                    software2.SetValue(firstTimeExecutationAtt, MyPreferences.ProgramVersion);
                 }
 
                 return result;

@@ -1,6 +1,3 @@
-using CofreWinForm.Classes;
-using CofreWinForm.Services;
-using CofreWinForm.Services.Startup;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -33,6 +30,10 @@ namespace CofreWinForm.Data
 
             if (!File.Exists(fileFullName))
             {
+                if (!Directory.Exists(fPath))
+                {
+                    Directory.CreateDirectory(fPath);
+                }
                 SQLiteConnection.CreateFile(fileFullName);
             }
         }
@@ -59,7 +60,7 @@ namespace CofreWinForm.Data
             try
             {
                 CreateLogDBFile();
-                using (SQLiteConnection conn = new SQLiteConnection(string.Format(@"Data Source={0};", LogfileFullName.Replace(@"\", @"\\\\"))))
+                using (SQLiteConnection conn = new SQLiteConnection(string.Format(@"Data Source={0};", LogfileFullName)))
                 {
                     conn.Open();
                     // Column sizes here match the cuts applied in InsertLog, 120 for message and
@@ -89,7 +90,7 @@ namespace CofreWinForm.Data
             {
                 if (CreateLogTable())
                 {
-                    using (SQLiteConnection conn = new SQLiteConnection(string.Format(@"Data Source={0};", LogfileFullName.Replace(@"\", @"\\\\"))))
+                    using (SQLiteConnection conn = new SQLiteConnection(string.Format(@"Data Source={0};", LogfileFullName)))
                     {
                         conn.Open();
                         // The ? placeholders are bound by position. The parameters must be added
@@ -146,7 +147,7 @@ namespace CofreWinForm.Data
         {
             if (CreateLogTable())
             {
-                using (SQLiteConnection conn = new SQLiteConnection(string.Format(@"Data Source={0};", LogfileFullName.Replace(@"\", @"\\\\"))))
+                using (SQLiteConnection conn = new SQLiteConnection(string.Format(@"Data Source={0};", LogfileFullName)))
                 {
                     conn.Open();
                     SQLiteCommand command = null;
@@ -198,7 +199,7 @@ namespace CofreWinForm.Data
 
             if (CreateTable())
             {
-                using (SQLiteConnection conn = new SQLiteConnection(string.Format(@"Data Source={0};", fileFullName.Replace(@"\", @"\\\\"))))
+                using (SQLiteConnection conn = new SQLiteConnection(string.Format(@"Data Source={0};", fileFullName)))
                 {
                     conn.Open();
 
@@ -245,7 +246,7 @@ namespace CofreWinForm.Data
 
             if (CreateTable())
             {
-                using (SQLiteConnection conn = new SQLiteConnection(string.Format(@"Data Source={0};", fileFullName.Replace(@"\", @"\\\\"))))
+                using (SQLiteConnection conn = new SQLiteConnection(string.Format(@"Data Source={0};", fileFullName)))
                 {
                     conn.Open();
 
@@ -282,10 +283,8 @@ namespace CofreWinForm.Data
 
             try
             {
-                // CreateFile does not create folders. The Data folder must already exist, and
-                // CreateLogDBFile makes it as a parent of Data\Log.
                 CreateDBFile();
-                using (SQLiteConnection conn = new SQLiteConnection(string.Format(@"Data Source={0};", fileFullName.Replace(@"\", @"\\\\"))))
+                using (SQLiteConnection conn = new SQLiteConnection(string.Format(@"Data Source={0};", fileFullName)))
                 {
                     conn.Open();
                     // XmlKey has no unique constraint. Uniqueness is kept only by the existence
@@ -311,7 +310,7 @@ namespace CofreWinForm.Data
             {
                 if (CreateTable())
                 {
-                    using (SQLiteConnection conn = new SQLiteConnection(string.Format(@"Data Source={0};", fileFullName.Replace(@"\", @"\\\\"))))
+                    using (SQLiteConnection conn = new SQLiteConnection(string.Format(@"Data Source={0};", fileFullName)))
                     {
                         conn.Open();
 
@@ -396,7 +395,7 @@ namespace CofreWinForm.Data
             {
                 if (CreateTable())
                 {
-                    using (SQLiteConnection conn = new SQLiteConnection(string.Format(@"Data Source={0};", fileFullName.Replace(@"\", @"\\\\"))))
+                    using (SQLiteConnection conn = new SQLiteConnection(string.Format(@"Data Source={0};", fileFullName)))
                     {
                         conn.Open();
                         var results = Acess.Select(string.Format("SELECT FullPath FROM {0} WHERE Sended != 1 Limit 5", XmlFileTableName), conn);
@@ -429,7 +428,7 @@ namespace CofreWinForm.Data
             {
                 if (CreateTable())
                 {
-                    using (SQLiteConnection conn = new SQLiteConnection(string.Format(@"Data Source={0};", fileFullName.Replace(@"\", @"\\\\"))))
+                    using (SQLiteConnection conn = new SQLiteConnection(string.Format(@"Data Source={0};", fileFullName)))
                     {
                         conn.Open();
                         // Sended != 1 also excludes rows where Sended is NULL, since a NULL
@@ -470,7 +469,7 @@ namespace CofreWinForm.Data
             {
                 if (CreateTable())
                 {
-                    using (SQLiteConnection conn = new SQLiteConnection(string.Format(@"Data Source={0};", fileFullName.Replace(@"\", @"\\\\"))))
+                    using (SQLiteConnection conn = new SQLiteConnection(string.Format(@"Data Source={0};", fileFullName)))
                     {
                         conn.Open();
                         var results = Acess.Select(string.Format("SELECT FullPath FROM {0} WHERE Sended != 1 Limit {1}", XmlFileTableName, limitOfResults), conn);
@@ -499,7 +498,7 @@ namespace CofreWinForm.Data
             {
                 if (CreateTable())
                 {
-                    using (SQLiteConnection conn = new SQLiteConnection(string.Format(@"Data Source={0};", fileFullName.Replace(@"\", @"\\\\"))))
+                    using (SQLiteConnection conn = new SQLiteConnection(string.Format(@"Data Source={0};", fileFullName)))
                     {
                         conn.Open();
                         // Returns the compacted content of pending rows, not their keys.
@@ -530,7 +529,7 @@ namespace CofreWinForm.Data
             {
                 if (CreateTable())
                 {
-                    using (SQLiteConnection conn = new SQLiteConnection(string.Format(@"Data Source={0};", fileFullName.Replace(@"\", @"\\\\"))))
+                    using (SQLiteConnection conn = new SQLiteConnection(string.Format(@"Data Source={0};", fileFullName)))
                     {
                         conn.Open();
                         // Quotes are doubled so the value stays one SQL literal. A null key
@@ -560,7 +559,7 @@ namespace CofreWinForm.Data
             {
                 if (CreateTable())
                 {
-                    using (SQLiteConnection conn = new SQLiteConnection(string.Format(@"Data Source={0};", fileFullName.Replace(@"\", @"\\\\"))))
+                    using (SQLiteConnection conn = new SQLiteConnection(string.Format(@"Data Source={0};", fileFullName)))
                     {
                         conn.Open();
                         var results = Acess.Select(string.Format("SELECT FullPath FROM {0} WHERE FullPath = '{1}' Limit {2}", XmlFileTableName, filePath?.Replace("'", "''"), limitOfResults), conn);
@@ -608,7 +607,7 @@ namespace CofreWinForm.Data
         {
             // This method does not call CreateTable first. The early return inside using still
             // closes the connection through Dispose.
-            using (SQLiteConnection conne = new SQLiteConnection(string.Format(@"Data Source={0};", fileFullName.Replace(@"\", @"\\\\"))))
+            using (SQLiteConnection conne = new SQLiteConnection(string.Format(@"Data Source={0};", fileFullName)))
             {
                 conne.Open();
                 if (Acess.Select(string.Format("SELECT FullPath FROM {0} Where FullPath = '{1}'", XmlFileTableName, Fullpath?.Replace("'", "''")), conne).Count > 0)
@@ -625,8 +624,6 @@ namespace CofreWinForm.Data
             List<List<object>> retorno = null;
             if (CreateTable())
             {
-                // This connection string is built without the backslash replacement the other
-                // methods apply.
                 using (SQLiteConnection conne = new SQLiteConnection(string.Format(@"Data Source={0};", fileFullName)))
                 {
                     conne.Open();
@@ -675,7 +672,7 @@ namespace CofreWinForm.Data
 
         internal bool UpdateXml(string XmlKey)
         {
-            using (SQLiteConnection conne = new SQLiteConnection(string.Format(@"Data Source={0};", fileFullName.Replace(@"\", @"\\\\"))))
+            using (SQLiteConnection conne = new SQLiteConnection(string.Format(@"Data Source={0};", fileFullName)))
             {
                 conne.Open();
 
@@ -711,7 +708,7 @@ namespace CofreWinForm.Data
 
             if (CreateLogTable())
             {
-                using (SQLiteConnection conn = new SQLiteConnection(string.Format(@"Data Source={0};", fileFullName.Replace(@"\", @"\\\\"))))
+                using (SQLiteConnection conn = new SQLiteConnection(string.Format(@"Data Source={0};", fileFullName)))
                 {
                     conn.Open();
                     SQLiteCommand command = null;
@@ -747,7 +744,7 @@ namespace CofreWinForm.Data
 
         public static void PragmaCheck()
         {
-            using (SQLiteConnection conne = new SQLiteConnection(string.Format(@"Data Source={0};", fileFullName.Replace(@"\", @"\\\\"))))
+            using (SQLiteConnection conne = new SQLiteConnection(string.Format(@"Data Source={0};", fileFullName)))
             {
                 conne.Open();
                 var comand = new SQLiteCommand(string.Format("PRAGMA integrity_check;"), conne);
@@ -766,7 +763,7 @@ namespace CofreWinForm.Data
         {
             try
             {
-                using (SQLiteConnection conn = new SQLiteConnection(string.Format(@"Data Source={0};", LogfileFullName.Replace(@"\", @"\\\\"))))
+                using (SQLiteConnection conn = new SQLiteConnection(string.Format(@"Data Source={0};", LogfileFullName)))
                 {
                     conn.Open();
                     var a = Acess.Query(new SQLiteCommand(string.Format("DELETE FROM {0}", LogtableName), conn), conn);
@@ -787,7 +784,7 @@ namespace CofreWinForm.Data
         {
             try
             {
-                using (SQLiteConnection conn = new SQLiteConnection(string.Format(@"Data Source={0};", fileFullName.Replace(@"\", @"\\\\"))))
+                using (SQLiteConnection conn = new SQLiteConnection(string.Format(@"Data Source={0};", fileFullName)))
                 {
                     conn.Open();
                     var a = Acess.Query(new SQLiteCommand(string.Format("DELETE FROM {0}", XmlFileTableName), conn), conn);
@@ -836,7 +833,7 @@ namespace CofreWinForm.Data
         {
             bool flag;
 
-            using (var connection = new SQLiteConnection(@"Data Source=" + fileFullName.Replace(@"\", @"\\\\") + ";"))
+            using (var connection = new SQLiteConnection(@"Data Source=" + fileFullName + ";"))
             {
                 connection.Open();
 

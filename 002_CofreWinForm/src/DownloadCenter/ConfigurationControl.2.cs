@@ -10,7 +10,6 @@ using System.ServiceProcess;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Windows.Forms;
-using Utilities.Resources;
 
 namespace CofreWinForm.DownloadCenter
 {

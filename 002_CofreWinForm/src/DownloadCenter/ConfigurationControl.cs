@@ -1,7 +1,5 @@
 using CofreWinForm.DownloadCenter.Componentes;
 using CofreWinForm.DownloadCenter.Helper;
-using Ixvetec.Cloud.APIWrapper.Api;
-using Ixvetec.Utils.CompanyStorage;
 using System;
 using System.Collections.Generic;
 using System.Configuration;

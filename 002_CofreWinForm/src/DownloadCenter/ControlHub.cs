@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 using System.Data;
 using CofreWinForm.Hub.Data;
 using CofreWinForm.Data;
-using CofreWinForm.Data.info;
+using static CofreWinForm.Data.info;
 using System.Diagnostics;
 using HubData.Data;
 using System.ComponentModel;
@@ -24,7 +24,7 @@ namespace CofreWinForm.DownloadCenter
 {
     public partial class ControlHub : UserControl
     {
-        private ConfigurationControlHub configControl;
+        private ConfigurationControl configControl;
         internal System.Timers.Timer TimerConsulting;
 
 
@@ -38,13 +38,13 @@ namespace CofreWinForm.DownloadCenter
         private bool IsXmlPending { get; set; }
         private bool IsConfig { get; set; }
         private string TypeBinding { get; set; }
-        public ConfigurationControlHub ConfigControl
+        public ConfigurationControl ConfigControl
         {
             get
             {
                 if (configControl == null)
                 {
-                    configControl = new ConfigurationControlHub();
+                    configControl = new ConfigurationControl();
                     configControl.Dock = DockStyle.Fill;
                 }
                 return configControl;

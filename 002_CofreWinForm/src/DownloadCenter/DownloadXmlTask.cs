@@ -1,7 +1,7 @@
 namespace CofreWinForm.DownloadCenter
 {
     using Data;
-    using Data.info;
+    using static Data.info;
     using Logging;
     using System;
     using System.Collections.Concurrent;

@@ -1,7 +1,7 @@
 using AutomaticUpdaterReloaded.Util;
 using CofreWinForm.DownloadCenter.CryptoData;
 using CofreWinForm.DownloadCenter.Helper.NFSe_Services;
-using CofreWinForm.Data.info;
+using static CofreWinForm.Data.info;
 using CofreWinForm.Util;
 using Ionic.Zlib;
 using NFSeBrasil;

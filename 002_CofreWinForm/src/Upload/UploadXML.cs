@@ -9,7 +9,6 @@ using System.Threading;
 using CofreWinForm.Data;
 using CofreWinForm.DownloadCenter;
 using CofreWinForm.SendingXmls;
-using ProcessIconCofre;
 
 namespace CofreWinForm.Upload
 {

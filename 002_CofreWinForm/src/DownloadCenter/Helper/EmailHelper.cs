@@ -1,4 +1,3 @@
-using CofreWinForm.Forms;
 using System;
 using System.Collections.Specialized;
 using System.Configuration;

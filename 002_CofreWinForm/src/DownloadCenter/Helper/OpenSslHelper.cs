@@ -37,9 +37,9 @@ namespace CofreWinForm.DownloadCenter.Helper
                 Directory.CreateDirectory(appDataTemp);
             }
 
-            // The stored certificate password is encrypted and must be decrypted before loading
-            // the original pfx bytes.
-            ExportPfxCert(cert.BinaryText, CofreWinForm.Util.Encryption.Decrypt(cert.Password), pfxPath, passPfx);
+            // Certificate.Password is already the plain password (DownloadData decrypts the stored
+            // one), so it opens the original pfx bytes as it is.
+            ExportPfxCert(cert.BinaryText, cert.Password, pfxPath, passPfx);
             CreateCrt(pfxPath, passPfx, crtPath);
             CreateKey(pfxPath, passPfx, keyPath, passKey);
         }

@@ -1,5 +1,5 @@
 using CofreWinForm.Data;
-using CofreWinForm.Data.info;
+using static CofreWinForm.Data.info;
 using CofreWinForm.DownloadCenter.Helper;
 using CofreWinForm.DownloadCenter.Helper.NFSe_Services;
 using CofreWinForm.Util;

@@ -5,7 +5,7 @@ using System.Data;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using CofreWinForm.Data.info;
+using static CofreWinForm.Data.info;
 using CofreWinForm.ProcessData;
 using NFSeBrasil.NfseSpPortal;
 using NFSeBrasil.NfseSpPortal.Data;

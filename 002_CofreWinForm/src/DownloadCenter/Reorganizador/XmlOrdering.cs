@@ -116,10 +116,6 @@ namespace CofreWinForm.DownloadCenter.Reorganizador
         public string[] Tags { get; set; }
 
         public string InscMunicipal { get; set; }
-
-        public string NFIni { get; set; }
-
-        public string NFFin { get; set; }
         #endregion
 
         /// <summary>

@@ -15,6 +15,9 @@ namespace CofreWinForm.DownloadCenter.Helper.Sat_Services
     public partial class DownloadSatFileService : IDownloadSatFile
     {
         public bool IsRechecking { get; set; }
+        public DownloadSatFileService() : this(false)
+        {
+        }
         public DownloadSatFileService(bool isRechecking)
         {
             IsRechecking = isRechecking;

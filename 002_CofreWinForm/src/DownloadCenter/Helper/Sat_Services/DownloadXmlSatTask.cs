@@ -92,7 +92,7 @@ namespace CofreWinForm.DownloadCenter.Helper.Sat_Services
 
                     OpenSslHelper.GeneratingCertificateFilesForPhantomJs(c);
 
-                    var certificate = FazendaNFeHelper.GetCertificate(c.BinaryText, Encryption.Decrypt(c.Password));
+                    var certificate = FazendaNFeHelper.GetCertificate(c.BinaryText, c.Password);
 
 
                     sat = new DownloadSatV2(new DownloadSatFileService(), c.CNPJ,
@@ -214,7 +214,7 @@ namespace CofreWinForm.DownloadCenter.Helper.Sat_Services
                         {
                             if (ConfigDownCenter.GettingCertificateDocumentTypesToList(c.CNPJ + ".sat") != EnumDocumentTypesToList.Sat) continue;
                             OpenSslHelper.GeneratingCertificateFilesForPhantomJs(c);
-                            var certificate = FazendaNFeHelper.GetCertificate(c.BinaryText, Encryption.Decrypt(c.Password));
+                            var certificate = FazendaNFeHelper.GetCertificate(c.BinaryText, c.Password);
 
                             sat = new DownloadSatV2(new DownloadSatFileService(true), c.CNPJ,
                                 c.CertificateID.ToString(), certificate, c.IsProcuration,
@@ -300,7 +300,7 @@ namespace CofreWinForm.DownloadCenter.Helper.Sat_Services
             try
             {
                 var value = string.Empty;
-                var certificate = FazendaNFeHelper.GetCertificate(c.BinaryText, Encryption.Decrypt(c.Password));
+                var certificate = FazendaNFeHelper.GetCertificate(c.BinaryText, c.Password);
 
                 sat.SelectCompanyInPortalSat(cnpj, c.IsProcuration, out var cnpjCompanySelected);
 

@@ -1,0 +1,110 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using CofreWinForm.Data;
+using CofreWinForm.DownloadCenter;
+using Xunit;
+using static CofreWinForm.Tests.CofreEnvironment;
+
+namespace CofreWinForm.Tests
+{
+    /// <summary>
+    /// The Configuration screen: preferences saved, and the upload queue and log it shows.
+    /// </summary>
+    public class ConfigurationTests
+    {
+        public ConfigurationTests()
+        {
+            Prepare();
+        }
+
+        private static Configuration Opening()
+        {
+            return OnUiThread(() =>
+            {
+                var form = new Configuration();
+                form.Show();
+                return form;
+            });
+        }
+
+        private static void Closing(Configuration form)
+        {
+            form.Invoke(new MethodInvoker(form.Close));
+            WaitFor(() => !OpenForms().Contains(form));
+        }
+
+        private static string Saving(Configuration form, Action<Configuration> change)
+        {
+            form.Invoke(new MethodInvoker(() => change(form)));
+            form.BeginInvoke(new MethodInvoker(() => Field<Button>(form, "btnSave").PerformClick()));
+            return WaitForMessageBox();
+        }
+
+        [Fact]
+        public void SavesPreferencesAndShowsQueueCountsAndLog()
+        {
+            LogHelper.Binning.RemovingAllFiles();
+            LogHelper.Binning.InsertXmlFile("/xml/a.xml", "A", "<a/>");
+            LogHelper.Binning.InsertXmlFile("/xml/b.xml", "B", "<b/>");
+            LogHelper.Binning.InsertXmlFile("/xml/c.xml", "C", "<c/>");
+            LogHelper.Binning.UpdateXml("/xml/c.xml");
+            var second = Folder("second-" + Guid.NewGuid().ToString("N"));
+            var roboCopy = Folder("robocopy-" + Guid.NewGuid().ToString("N"));
+
+            var form = Opening();
+            try
+            {
+                Assert.Equal("Aguardando envio: 2", Field<Label>(form, "lblPending").Text);
+                Assert.Equal("Enviados: 1", Field<Label>(form, "lblSent").Text);
+
+                form.Invoke(new MethodInvoker(() =>
+                {
+                    Field<TabControl>(form, "tabControl").SelectedTab = Field<TabPage>(form, "tabLog");
+                    Field<Button>(form, "btnSearchLog").PerformClick();
+                }));
+                var log = (System.Data.DataTable)Field<DataGridView>(form, "gridLog").DataSource;
+                Assert.Contains(log.Rows.Cast<System.Data.DataRow>(), r => ((string)r["message"]).Contains("/xml/c.xml"));
+
+                var message = Saving(form, f =>
+                {
+                    Field<TextBox>(f, "txtXmlPath2").Text = second;
+                    Field<TextBox>(f, "txtFoldersRoboCopy").Text = roboCopy;
+                    Field<RadioButton>(f, "rbNoProxy").Checked = true;
+                });
+
+                Assert.Equal(MessageCenter.MessageSaveSuccess, message);
+                Assert.Equal(second, info.MyPrefer.XmlPath2);
+                Assert.Equal(0, info.MyPrefer.ProxyOption);
+                Assert.Equal(roboCopy, MyPreferences.FoldersPathRoboCopy);
+            }
+            finally
+            {
+                Closing(form);
+                var prefer = info.MyPrefer;
+                prefer.XmlPath2 = string.Empty;
+                prefer.ProxyOption = 1;
+                MyPreferences.Save(prefer);
+                MyPreferences.FoldersPathRoboCopy = string.Empty;
+            }
+        }
+
+        [Fact]
+        public void RefusesSendingFolderEqualToSentFolder()
+        {
+            var form = Opening();
+            try
+            {
+                var message = Saving(form, f => Field<TextBox>(f, "txtXmlPathSended").Text = Field<TextBox>(f, "txtXmlPath").Text);
+
+                Assert.Equal(MessageCenter.MessageErrorSaveFolder, message);
+                Assert.NotEqual(info.MyPrefer.XmlPath, info.MyPrefer.XmlPathSended);
+            }
+            finally
+            {
+                Closing(form);
+            }
+        }
+    }
+}
