@@ -6,7 +6,9 @@
 // The catalog that is kept in Vindi's own dashboard (products, plans) can be seeded through the
 // stand-in-only route POST /vindi/test/{resource}, which stores the posted object as it is.
 // Reached under /vindi (the client's BaseUrl is http://127.0.0.1:<port>/vindi). Setting VindiApiKey,
-// when given, is the only API key accepted (HTTP Basic user name).
+// when given, is the only API key accepted (HTTP Basic user name). Each API key is an account of its
+// own (a branch's Vindi account): what is created through the API is seen only with its key; the
+// seeded catalog is seen by every account, and the stand-in-only routes reach every account.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -36,6 +38,8 @@ namespace Servers
         private readonly object gate = new object();
         private readonly Dictionary<string, SortedDictionary<int, JObject>> store = Singular.Keys.ToDictionary(k => k, k => new SortedDictionary<int, JObject>());
         private int lastId;
+        private readonly Dictionary<int, string> owners = new Dictionary<int, string>();
+        private string account;
 
         public override bool Handle(HttpListenerContext context, string path)
         {
@@ -44,6 +48,7 @@ namespace Servers
             string method = context.Request.HttpMethod;
             lock (gate)
             {
+                account = null;
                 if (parts.Length == 4 && parts[0] == "test" && parts[1] == "bills" && parts[3] == "pay" && method == "POST")
                 {
                     JObject bill = Find("bills", parts[2]);
@@ -62,6 +67,7 @@ namespace Servers
                 {
                     return Answer(context, 401, Errors("unauthorized", "authorization", "Chave da API inválida"));
                 }
+                account = User(context);
                 string resource = parts[2];
                 if (resource == "merchant" && method == "GET")
                 {
@@ -93,17 +99,22 @@ namespace Servers
 
         private static bool Authorized(HttpListenerContext context)
         {
-            string header = context.Request.Headers["Authorization"];
-            if (header == null || !header.StartsWith("Basic ")) return false;
-            string user = Encoding.UTF8.GetString(Convert.FromBase64String(header.Substring(6))).Split(':')[0];
+            string user = User(context);
             string key = Setting("VindiApiKey", null);
-            return user.Length > 0 && (key == null || key == user);
+            return user != null && user.Length > 0 && (key == null || key == user);
+        }
+
+        private static string User(HttpListenerContext context)
+        {
+            string header = context.Request.Headers["Authorization"];
+            if (header == null || !header.StartsWith("Basic ")) return null;
+            return Encoding.UTF8.GetString(Convert.FromBase64String(header.Substring(6))).Split(':')[0];
         }
 
         private bool List(HttpListenerContext context, string resource)
         {
             var query = context.Request.QueryString;
-            IEnumerable<JObject> items = store[resource].Values.Select(i => Render(resource, i));
+            IEnumerable<JObject> items = store[resource].Values.Where(Visible).Select(i => Render(resource, i));
             foreach (Match term in Regex.Matches(query["query"] ?? string.Empty, @"(\w+)\s*(>=|<=|!=|=|>|<|:)\s*('[^']*'|[^\s&]+)"))
             {
                 string field = term.Groups[1].Value, op = term.Groups[2].Value, value = term.Groups[3].Value.Trim('\'');
@@ -202,6 +213,7 @@ namespace Servers
                     if (items.Count == 0 || items.Any(i => Find("products", (string)i["product_id"]) == null)) return "bill_items";
                     body["amount"] = items.Sum(i => (i["pricing_schema"]?.Value<decimal?>("price") ?? i.Value<decimal?>("amount") ?? 0) * (i.Value<int?>("quantity") ?? 1));
                     body["status"] = "pending";
+                    if (!(body["metadata"] is JObject)) body["metadata"] = new JObject();
                     if (body["due_at"] == null || body["due_at"].Type == JTokenType.Null) body["due_at"] = new DateTimeOffset(DateTime.Today.AddDays(5)).ToString("yyyy-MM-ddTHH:mm:ss.fffzzz", CultureInfo.InvariantCulture);
                     break;
                 case "discounts":
@@ -398,6 +410,7 @@ namespace Servers
             int id = ++lastId;
             item["id"] = id;
             store[resource][id] = item;
+            if (account != null) owners[id] = account;
             return item;
         }
 
@@ -405,7 +418,14 @@ namespace Servers
         {
             int key;
             JObject item;
-            return int.TryParse(id, out key) && store[resource].TryGetValue(key, out item) ? item : null;
+            return int.TryParse(id, out key) && store[resource].TryGetValue(key, out item) && Visible(item) ? item : null;
+        }
+
+        // Whether the account of the request sees the object (the stand-in-only routes see all).
+        private bool Visible(JObject item)
+        {
+            string owner;
+            return account == null || !owners.TryGetValue(item.Value<int>("id"), out owner) || owner == account;
         }
 
         // Value of a query field: the property itself, or for "x_id" the id of the embedded "x".

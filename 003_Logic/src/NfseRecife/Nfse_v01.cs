@@ -18,6 +18,7 @@ namespace Logic.NfseRecife {
 
         [SoapDocumentMethod("http://nfse.recife.pe.gov.br/GerarNfse", RequestNamespace = "http://nfse.recife.pe.gov.br/",
             ResponseNamespace = "http://nfse.recife.pe.gov.br/", Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+        [return: System.Xml.Serialization.XmlElement("outputXML")]
         public string GerarNfse(string inputXML) {
             object[] results = this.Invoke("GerarNfse", new object[] { inputXML });
             return ((string)(results[0]));

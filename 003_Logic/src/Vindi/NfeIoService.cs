@@ -81,7 +81,7 @@ namespace Logic.Vindi
 
         public void DeleteInvoiceById(string companyId, string invoiceId)
         {
-            NfeIo.DeleteInvoicesAsync(companyId, invoiceId);
+            Task.WaitAll(NfeIo.DeleteInvoicesAsync(companyId, invoiceId));
         }
 
         //n-fse

@@ -16,7 +16,7 @@ namespace Logic.Vindi {
         /// <summary>
         /// Bills of the MongoDB mirror (every branch but the SP ones, or the branch given) joined with their
         /// companies, filtered by company state, payment status, payment type (the company's: bank deposit rule,
-        /// credit card profile, else boleto), due and paid windows, days late and monthly fee; totalValue sums them.
+        /// else its current payment profile), due and paid windows, days late and monthly fee; totalValue sums them.
         /// </summary>
         public IEnumerable<object> ListBillsReport(EnumCompanyFilter companyFilter, EnumBranch? branch, EnumPaymentStatus paymentStatus, EnumPaymentType? paymentType,
             DateTime? dtDueAtFrom, DateTime? dtDueAtTo, DateTime? dtPaidAtFrom, DateTime? dtPaidAtTo, int lateDays, bool? refMonthlyFee, out double totalValue)
@@ -39,7 +39,7 @@ namespace Logic.Vindi {
                     if (company == null)
                         continue;
                     var rule = rules.FirstOrDefault(i => i.PaymentRulesID == company.PaymentRulesId);
-                    var type = rule?.IsBankDeposit == true ? EnumPaymentType.BankDeposit : company.VindiCurrentPaymentProfileID != null ? EnumPaymentType.CreditCard : EnumPaymentType.Boleto;
+                    var type = rule?.IsBankDeposit == true ? EnumPaymentType.BankDeposit : (EnumPaymentType)(company.VindiCurrentPaymentProfileID ?? 0);
                     rows.Add(Tuple.Create(company, bill, type));
                 }
             }
