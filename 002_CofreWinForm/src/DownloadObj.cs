@@ -11,6 +11,10 @@ namespace CofreWinForm
         public string pathOfFile;
         public string xmlPathToSave;
         public string s3FilePath;
+        /// <summary>
+        /// Only read, by the end-of-upload notice (files of a folder rather than folders); nothing sets it.
+        /// </summary>
+        public string returnAsset;
         public int rowIndexOfXpTable;
         /// <summary>
         /// Set by the worker task to the pool thread running the transfer.

@@ -135,7 +135,8 @@ namespace CofreWinForm
             }
 
             if (enumXMLorder == EnumXMLOrderTypes.AUTHORIZEDXMLS ||
-                enumXMLorder == EnumXMLOrderTypes.CANCELEDXMLS)
+                enumXMLorder == EnumXMLOrderTypes.CANCELEDXMLS ||
+                enumXMLorder == EnumXMLOrderTypes.YearDestCNPJ || enumXMLorder == EnumXMLOrderTypes.NFeDestCNPJ)
             {
                 AddingXMLtoListMongoDB("CNPJdest");
 
@@ -144,7 +145,8 @@ namespace CofreWinForm
                 ch.Text = "CNPJ Destinatário";
             }
             else if (enumXMLorder == EnumXMLOrderTypes.TAKENXMLS ||
-                enumXMLorder == EnumXMLOrderTypes.ACKNOWLEDGED)
+                enumXMLorder == EnumXMLOrderTypes.ACKNOWLEDGED ||
+                enumXMLorder == EnumXMLOrderTypes.YearEmitCNPJ || enumXMLorder == EnumXMLOrderTypes.NFeEmitCNPJ)
             {
                 AddingXMLtoListMongoDB("CNPJemit");
 
@@ -962,10 +964,8 @@ namespace CofreWinForm
                     if (string.IsNullOrEmpty(fileName)) continue;
 
                     Row row4 = null;
-                    // Keeps only the part after the last backslash; Substring keeps that backslash
-                    // and Replace strips it, so "C:\\docs\\a.xml" becomes "a.xml". A name with no
-                    // backslash gives LastIndexOf -1, which Substring rejects with an exception.
-                    string shortFileName = fileName.Substring(fileName.LastIndexOf('\\')).Replace("\\", "");
+                    // Keeps only the file's name, so "C:\\docs\\a.xml" becomes "a.xml".
+                    string shortFileName = System.IO.Path.GetFileName(fileName);
                     string pathAWS = currentPath + "/" + shortFileName;
 
                     // The new row is created in the queue first, so the pending entry can point to

@@ -3,6 +3,7 @@ using CofreWinForm;
 using CofreWinForm.AWSFactory;
 using CofreWinForm.DownloadCenter;
 using CofreWinForm.Util;
+using static CofreWinForm.Utility;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -133,9 +134,9 @@ namespace CofreWinForm
                 {
                     string path = FolderName(false);
 
-                    // listFiles is filled through ref by the same call that returns the
+                    // listFiles is filled through out by the same call that returns the
                     // directories.
-                    listDirectories = AWS.S3Files.listingFoldersAndFilesForDirectoryOfClient(path, 2000, ref listFiles);
+                    listDirectories = AWS.S3Files.listingFoldersAndFilesForDirectoryOfClient(path, 2000, out listFiles);
                 }
                 catch (Exception ex)
                 {
@@ -161,8 +162,10 @@ namespace CofreWinForm
         private void SetLoadVisibleToFalse()
         {
             // Panel visibility must be changed on the UI thread, so calls from the worker are sent
-            // back through Invoke.
-            if (this.pnlLoad.InvokeRequired)
+            // back through Invoke. The form's own thread is asked for: under Mono a control answers
+            // for the thread its handle was made on, not its parent's, and asking the panel could
+            // send the call back to itself forever.
+            if (this.InvokeRequired)
             {
                 SetPanelLoadCallback d = new SetPanelLoadCallback(SetLoadVisibleToFalse);
                 this.Invoke(d, new object[] { });
@@ -180,7 +183,7 @@ namespace CofreWinForm
 
         private void changeLoad(Panel load)
         {
-            if (load.InvokeRequired)
+            if (this.InvokeRequired)
             {
                 // Same marshaling as SetLoadVisibleToFalse. The worker only exists to show the
                 // loading panel from off the UI thread.
@@ -358,7 +361,7 @@ namespace CofreWinForm
 
                         // A folder is expanded into every file under its prefix before queuing, so
                         // one folder row becomes many queue rows.
-                        string pathJoin = AWS.CNPJ + "/" + currentPath  + item.SubItems[0].Text;
+                        string pathJoin = AWS.CNPJ + "/" + FolderName(false)  + item.SubItems[0].Text;
                        
                         List<string> file = null;
                         try
@@ -1012,8 +1015,8 @@ Por favor, entre em contato com o suporte.");
                     try
                     {
 
-                        ///Download From S3
-                        AWS.S3FilesRemote.downloadFilesAndFolders(s3FullPath, "", fileFullPath, progressBarChange);
+                        ///Upload to S3
+                        AWS.S3Files.UploadFile(item.pathOfFile, s3FullPath, progressBarChange, true);
 
 
                     }
@@ -1326,11 +1329,11 @@ Por favor, entre em contato com o suporte.");
                             // the removal call can treat it as a prefix.
                             string path = AWS.S3Files.PreKey + AWS.CNPJ + "/" + FolderName(false) + item.Text + "/";
                             folders.Add(path);
-                            keys.Add(new KeyVersion(path));
+                            keys.Add(new KeyVersion { Key = path });
                         }
                         else
                         {
-                            KeyVersion key = new KeyVersion(AWS.S3Files.PreKey + AWS.CNPJ + "/" + FolderName(false) + item.Text);
+                            KeyVersion key = new KeyVersion { Key = AWS.S3Files.PreKey + AWS.CNPJ + "/" + FolderName(false) + item.Text };
                             keys.Add(key);
                         }
 

@@ -14,11 +14,7 @@ namespace CofreWinForm
     using System.Linq;
     using System.Threading.Tasks;
     using System.Windows.Forms;
-    using XPTable.Editors;
-    using XPTable.Events;
     using XPTable.Models;
-    using XPTable.Renderers;
-    using XPTable.Sorting;
 
     #endregion Usings
 
@@ -706,6 +702,8 @@ namespace CofreWinForm
         /// </summary>
         private void listViewXML_MouseDoubleClick(object sender, MouseEventArgs e)
         {
+            // Every XML tab's list is wired here: the one clicked is walked.
+            ListView listViewXML = (ListView)sender;
             // Items[Count - 1] is read only when truncatedXML is set, so an empty list is not
             // indexed in that case. After loading more documents, the method still goes on to the
             // selection handling below.

@@ -29,6 +29,7 @@ namespace CofreWinForm
             ni = new NotifyIcon();
             menu.Items.Add(companyItem);
             menu.Items.Add(new ToolStripSeparator());
+            menu.Items.Add("Arquivos do Cofre", null, (s, e) => OpenForm(() => new Files()));
             menu.Items.Add(MessageCenter.MessageSettings, null, (s, e) => OpenForm(() => new Configuration()));
             menu.Items.Add(new ToolStripSeparator());
             menu.Items.Add("Desconectar", null, Logout_Click);

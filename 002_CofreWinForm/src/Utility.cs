@@ -112,5 +112,92 @@ namespace CofreWinForm
                 ProcessIconCofre.ProcessIcon.ShowBalloonTip(MessageCenter.MessageNfeName, MessageCenter.MessageSuccessfullyUpdated + ": " + MyPreferences.ProgramVersion, ToolTipIcon.Info);
             }
         }
+
+        /// <summary>
+        /// Saves the table as an Excel sheet (header in bold, columns fitted) in the download
+        /// centre's report folder as "{reportName}_{date and time}.xlsx"; firstColumnAsValue gives
+        /// the first column the format "#,##0.00". The file is then opened (openFile) or its path
+        /// shown. Returns the file's path.
+        /// </summary>
+        internal static string DumpExcel(System.Data.DataTable tbl, string workSheetName, bool firstColumnAsValue, bool openFile, string reportName)
+        {
+            Directory.CreateDirectory(ConfigDownCenter.DirXmlReport);
+            var fileName = CreatedFileNameByDateTime(reportName + ".xlsx", ConfigDownCenter.DirXmlReport);
+            using (var pck = new OfficeOpenXml.ExcelPackage())
+            {
+                // Excel allows at most 31 characters in a sheet name.
+                var ws = pck.Workbook.Worksheets.Add(workSheetName.Length > 31 ? workSheetName.Substring(0, 31) : workSheetName);
+                ws.Cells["A1"].LoadFromDataTable(tbl, true);
+                ws.Cells[1, 1, 1, Math.Max(1, tbl.Columns.Count)].Style.Font.Bold = true;
+                if (firstColumnAsValue)
+                    ws.Cells[2, 1, 1 + Math.Max(1, tbl.Rows.Count), 1].Style.Numberformat.Format = "#,##0.00";
+                for (var i = 1; i <= tbl.Columns.Count; i++)
+                    ws.Column(i).AutoFit();
+                pck.SaveAs(new FileInfo(fileName));
+            }
+
+            if (openFile)
+                System.Diagnostics.Process.Start(fileName);
+            else
+                MessageBox.Show("Relatório salvo em " + fileName);
+            return fileName;
+        }
+
+        /// <summary>
+        /// Warns the notice e-mail of the download centre (EmailToSendNotice, optional) about each
+        /// certificate that expires within 15 days or has expired, through the company API's
+        /// e-mail service; each notice goes once per certificate and expiration date.
+        /// </summary>
+        internal static void TaskSendAllEmailsCertificateExpired()
+        {
+            var email = ConfigDownCenter.EmailToSendNotice;
+            if (string.IsNullOrEmpty(email))
+                return;
+
+            foreach (var cert in Certificate.ListAllCertificatesData)
+            {
+                var expired = cert.ExpirationDate <= DateTime.Now;
+                if (!expired && cert.ExpirationDate > DateTime.Now.AddDays(15))
+                    continue;
+
+                var notice = (expired ? "Expired:" : "WillExpire:") + cert.ExpirationDate.ToString("yyyy-MM-dd");
+                var sent = string.Empty;
+                if (ConfigDownCenter.GettingValue(cert.CNPJ + ".ExpirationNotice", ref sent, string.Empty) == notice)
+                    continue;
+
+                try
+                {
+                    var result = expired
+                        ? DownloadCenter.Helper.EmailHelper.SendEmailCommunication(email, MessageCenter.MessageNotifyExpired, cert.CertName, cert.CNPJ,
+                            cert.ExpirationDate.ToShortDateString(), MessageCenter.MessageNotifyExpiredCert, MessageCenter.MessageNotifyDangerExpired)
+                        : DownloadCenter.Helper.EmailHelper.SendEmailCommunication(email, MessageCenter.MessageNotify15DaysWillExpire, cert.CertName, cert.CNPJ,
+                            cert.ExpirationDate.ToShortDateString(), MessageCenter.MessageNotifyWillExpire, MessageCenter.MessageNotifyDangerWillExpire);
+                    if (result == "success")
+                        ConfigDownCenter.SettingValue(cert.CNPJ + ".ExpirationNotice", notice, ref sent);
+                }
+                catch (Exception ex)
+                {
+                    LogHelper.InsertLog("Certificate expiration notice: " + ex.Message, LogEnumType.ErrorGeneral);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The certificate's document types include NF-e.
+        /// </summary>
+        internal static bool ConsultNfe(EnumDocumentTypesToList documentTypes)
+        {
+            return documentTypes == EnumDocumentTypesToList.All || documentTypes == EnumDocumentTypesToList.NFe
+                || documentTypes == EnumDocumentTypesToList.NFeAndCTe || documentTypes == EnumDocumentTypesToList.NfSeAndNFe;
+        }
+
+        /// <summary>
+        /// The certificate's document types include CT-e.
+        /// </summary>
+        internal static bool ConsultCte(EnumDocumentTypesToList documentTypes)
+        {
+            return documentTypes == EnumDocumentTypesToList.All || documentTypes == EnumDocumentTypesToList.CTe
+                || documentTypes == EnumDocumentTypesToList.NFeAndCTe || documentTypes == EnumDocumentTypesToList.CTeAndNfSe;
+        }
     }
 }

@@ -267,7 +267,7 @@ namespace Servers
         /// <summary>
         /// A one-page PDF with the lines in Helvetica.
         /// </summary>
-        private static byte[] Pdf(params string[] lines)
+        internal static byte[] Pdf(params string[] lines)
         {
             var text = "BT /F1 12 Tf 50 780 Td 16 TL " + string.Concat(lines.Select(l => "(" + l.Replace("\\", "\\\\").Replace("(", "\\(").Replace(")", "\\)") + ") '")) + " ET";
             var objects = new[]

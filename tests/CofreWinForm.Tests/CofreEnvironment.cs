@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Configuration;
 using System.Diagnostics;
 using System.IO;
@@ -8,6 +9,9 @@ using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using Amazon.S3;
+using Amazon.S3.Model;
+using AWSHelper.S3;
 using CofreWinForm.Data;
 using Microsoft.Win32;
 using Xunit;
@@ -17,14 +21,23 @@ namespace CofreWinForm.Tests
     /// <summary>
     /// What the program finds on a user's machine, made for the tests: its AppData (file.db,
     /// log.db, conf.dat, preferences.dat) in a temporary folder, the Run key Mono's registry
-    /// lacks, preferences pointing at temporary folders, and the stand-in servers (stubs/Servers)
-    /// on a free local port with the settings pointing at them. Every test class of 002 calls
-    /// Prepare before it touches the program, so the program's paths are made here.
+    /// lacks, preferences pointing at temporary folders, the local S3 server (python3 -m
+    /// moto.server) with the bucket, and the stand-in servers (stubs/Servers, in its own process)
+    /// on free local ports with the settings pointing at them; both servers end with the test
+    /// process. Every test class of 002 calls Prepare before it touches the program, so the
+    /// program's paths are made here.
     /// </summary>
     internal static class CofreEnvironment
     {
         internal static readonly string Root = Path.Combine(Path.GetTempPath(), "cofre-tests-" + Process.GetCurrentProcess().Id);
         internal static readonly string Url;
+
+        /// <summary>
+        /// A client of the local S3 server, which the program and the stand-ins use too.
+        /// </summary>
+        internal static readonly AmazonS3Client S3;
+
+        private static readonly List<Process> Servers = new List<Process>();
 
         /// <summary>
         /// The one UI thread of the tests, as the program has one: every form is made there.
@@ -83,10 +96,21 @@ namespace CofreWinForm.Tests
                 User + "|" + Password + "|" + Cnpj + "|Empresa Teste;" + InactiveUser + "|" + Password + "|" + Cnpj + "|Empresa Teste|cusinactive");
             Environment.SetEnvironmentVariable("STANDIN_StandInData", Folder("standins"));
             Environment.SetEnvironmentVariable("MongoDataFolder", Folder("mongodb"));
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            AppDomain.CurrentDomain.ProcessExit += (s, e) => Stopping();
+            AppDomain.CurrentDomain.DomainUnload += (s, e) => Stopping();
+
+            int s3Port = FreePort();
+            Starting("python3", "-m moto.server -H 127.0.0.1 -p " + s3Port, null);
+            var s3Url = "http://127.0.0.1:" + s3Port;
+            Environment.SetEnvironmentVariable("AWS_ENDPOINT_URL_S3", s3Url);
+            S3 = new AmazonS3Client("test", "test", new AmazonS3Config { ServiceURL = s3Url, ForcePathStyle = true });
+            WaitFor(() =>
+            {
+                try { S3.PutBucket(new PutBucketRequest { BucketName = S3Client.BucketName }); return true; }
+                catch (Exception) { return false; }
+            });
+
+            int port = FreePort();
             // Mono's System.Web puts its own configuration system in place when the first
             // web-service client is made; under the test host that one reads another file than
             // the test assembly's: keep the client one.
@@ -100,7 +124,9 @@ namespace CofreWinForm.Tests
             SetAppSetting("UrlCredentialForm", Url + "AWS/CredentialForm.asmx");
             foreach (var n in new[] { 1, 2, 3 })
                 SetAppSetting("UrlUpload" + n, prefix.TrimEnd('/'));
-            new Thread(() => Servers.Program.Main(new[] { prefix })) { IsBackground = true }.Start();
+            // Servers.exe runs from its own folder: its assemblies are not the test's (another
+            // System.Data.SQLite).
+            Starting("mono", "Servers.exe " + prefix, Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "stubs", "Servers", "bin", "Debug")));
             WaitFor(() =>
             {
                 try { using (new TcpClient("127.0.0.1", port)) return true; }
@@ -110,6 +136,46 @@ namespace CofreWinForm.Tests
 
         internal static void Prepare()
         {
+        }
+
+        private static int FreePort()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return port;
+        }
+
+        /// <summary>
+        /// A server for the tests, with this process's environment (the settings above).
+        /// </summary>
+        private static void Starting(string program, string arguments, string folder)
+        {
+            var process = Process.Start(new ProcessStartInfo(program, arguments)
+            {
+                UseShellExecute = false,
+                WorkingDirectory = folder ?? Environment.CurrentDirectory,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true
+            });
+            process.OutputDataReceived += (s, e) => { };
+            process.ErrorDataReceived += (s, e) => { };
+            process.BeginOutputReadLine();
+            process.BeginErrorReadLine();
+            lock (Servers) Servers.Add(process);
+        }
+
+        private static void Stopping()
+        {
+            lock (Servers)
+            {
+                foreach (var process in Servers)
+                {
+                    try { if (!process.HasExited) process.Kill(); } catch (InvalidOperationException) { }
+                }
+                Servers.Clear();
+            }
         }
 
         [System.Web.Services.WebServiceBinding(Name = "Probe", Namespace = "http://tempuri.org/")]

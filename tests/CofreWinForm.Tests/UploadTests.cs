@@ -22,40 +22,15 @@ using static CofreWinForm.Tests.CofreEnvironment;
 namespace CofreWinForm.Tests
 {
     /// <summary>
-    /// The local S3 server (python3 -m moto.server) on a free port with the bucket, for the
-    /// upload service stand-in; and the program's upload thread, signed in, while these tests run.
+    /// The program's upload thread, signed in, while these tests run (the upload service stand-in
+    /// files into the local S3 server of CofreEnvironment).
     /// </summary>
     public class UploadRunning : IDisposable
     {
-        private readonly Process process;
-        internal readonly AmazonS3Client Client;
+        internal readonly AmazonS3Client Client = S3;
 
         public UploadRunning()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            var url = "http://127.0.0.1:" + port;
-            process = Process.Start(new ProcessStartInfo("python3", "-m moto.server -H 127.0.0.1 -p " + port)
-            {
-                UseShellExecute = false,
-                RedirectStandardOutput = true,
-                RedirectStandardError = true
-            });
-            process.OutputDataReceived += (s, e) => { };
-            process.ErrorDataReceived += (s, e) => { };
-            process.BeginOutputReadLine();
-            process.BeginErrorReadLine();
-            Environment.SetEnvironmentVariable("AWS_ENDPOINT_URL_S3", url);
-
-            Client = new AmazonS3Client("test", "test", new AmazonS3Config { ServiceURL = url, ForcePathStyle = true });
-            WaitFor(() =>
-            {
-                try { Client.PutBucket(new PutBucketRequest { BucketName = S3Client.BucketName }); return true; }
-                catch (Exception) { return false; }
-            });
-
             Prepare();
             SigningIn();
             // Rounds every second instead of every 20, so the tests wait less.
@@ -77,10 +52,6 @@ namespace CofreWinForm.Tests
         {
             Running(false);
             ((Thread)typeof(UploadXML).GetField("uploadThred", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Join(10000);
-            Environment.SetEnvironmentVariable("AWS_ENDPOINT_URL_S3", null);
-            if (!process.HasExited)
-                process.Kill();
-            process.Dispose();
         }
     }
 

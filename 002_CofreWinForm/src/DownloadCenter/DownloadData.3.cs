@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Runtime.Serialization.Formatters.Binary;
 using CofreWinForm.Util;
+using NFSeBrasil.NfseSpPortal;
 using NFSeBrasil.NfseSpPortal.Data;
 
 namespace CofreWinForm.DownloadCenter

@@ -265,6 +265,14 @@ namespace CofreWinForm.DownloadCenter
             Execute($"UPDATE {CertificateTableName} SET LastVerificationSat = @date WHERE CertificateID = @id", "@date", lastVerificationSat, "@id", certificateId);
         }
 
+        /// <summary>
+        /// Sets the last NF-e/CT-e consult (by NSU) of the certificate.
+        /// </summary>
+        public static void UpdateCertificateVerification(int certificateId, DateTime lastVerification)
+        {
+            Execute($"UPDATE {CertificateTableName} SET LastVerification = @date WHERE CertificateID = @id", "@date", lastVerification, "@id", certificateId);
+        }
+
         #endregion
 
         #region Download queues

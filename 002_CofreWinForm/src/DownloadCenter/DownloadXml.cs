@@ -1,6 +1,5 @@
 using CofreWinForm.Data;
 using CofreWinForm.UI;
-using CofreWinForm.UI.Util;
 using CofreWinForm.Util;
 using CofreWinForm.XMLWatcher;
 using System;

@@ -12,7 +12,7 @@ namespace CofreWinForm.DownloadCenter
     using System.Threading;
     using System.Threading.Tasks;
     using System.Timers;
-    using System.Windows;
+    using System.Windows.Forms;
     using System.Xml.XPath;
     using Upload;
     using XMLWatcher;

@@ -521,5 +521,17 @@ namespace CofreWinForm.DownloadCenter
 
         #endregion
 
+        #region Files (download queue)
+
+        public static string MessageNameProblemWithFile => "Problema no nome ou caminho do arquivo:";
+        public static string MessageMemoryFull => "Memória insuficiente para concluir o download.";
+        public static string MessageDeniedPermissionTxt => "Sem permissão para gravar na pasta:";
+        /// <summary>
+        /// Subject of the error report e-mail; the CNPJ is appended.
+        /// </summary>
+        public static string MessageErrorForReport => "Erro no download de arquivos do Cofre - CNPJ ";
+
+        #endregion
+
     }
 }

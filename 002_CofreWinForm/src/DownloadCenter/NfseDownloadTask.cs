@@ -1,5 +1,3 @@
-using AutomaticUpdaterReloaded.Util;
-using CofreWinForm.DownloadCenter.CryptoData;
 using CofreWinForm.DownloadCenter.Helper.NFSe_Services;
 using static CofreWinForm.Data.info;
 using CofreWinForm.Util;

@@ -12,8 +12,6 @@ using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using XmlLib;
-using XmlLib.Compressao;
-using XmlLib.Extensions;
 using XmlLib.Helper;
 using XmlLib.Interfaces;
 using XmlLib.NFe;

@@ -1,4 +1,3 @@
-using CofreWinForm.DownloadCenter.DAO;
 using CofreWinForm.DownloadCenter.Helper.Sat_Services;
 using CofreWinForm.OldCodes;
 using OpenQA.Selenium;
@@ -128,9 +127,9 @@ namespace CofreWinForm.DownloadCenter.Helper
                 return;
             }
 
-            // Profiles are removed from a fixed folder on drive C by CNPJ name; failures to delete
-            // are ignored.
-            var profileDir = @"C:\FirefoxProfiles\" + profileName + @"\";
+            // Profiles are removed from the profiles folder by CNPJ name; failures to delete are
+            // ignored.
+            var profileDir = SatHelper.ProfilesFolderMain + @"\" + profileName + @"\";
             try
             {
                 if (Directory.Exists(profileDir))
@@ -174,9 +173,8 @@ namespace CofreWinForm.DownloadCenter.Helper
         static ProcessStartInfo CreateProcessStartInfo(string args)
         {
             ProcessStartInfo startInfo = new ProcessStartInfo();
-            // Resolved through the working directory and PATH, so openssl.exe must be findable
-            // there.
-            startInfo.FileName = "openssl.exe";
+            // Setting OpenSslPath, else openssl.exe resolved through the working directory and PATH.
+            startInfo.FileName = ConfigurationManager.AppSettings["OpenSslPath"] ?? "openssl.exe";
             startInfo.Arguments = args;
             startInfo.RedirectStandardOutput = true;
             startInfo.RedirectStandardError = true;

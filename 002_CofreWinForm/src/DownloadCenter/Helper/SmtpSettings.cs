@@ -3,14 +3,13 @@ using System;
 namespace CofreWinForm.DownloadCenter.Helper
 {
     /// <summary>
-    /// Static facade over ConfigDownCenter; Username and Password are read once at type load, while
-    /// the other members are read on every access.
+    /// Static facade over ConfigDownCenter; every member is read on each access.
     /// </summary>
     public class SmtpSettings
     {
         public static string DisplayName => ConfigDownCenter.FromSmtp;
-        public static string Username = ConfigDownCenter.UserNameSmtp;
-        public static string Password = ConfigDownCenter.PasswordSmtp;
+        public static string Username => ConfigDownCenter.UserNameSmtp;
+        public static string Password => ConfigDownCenter.PasswordSmtp;
         public static string Host => ConfigDownCenter.HostSmtp;
         public static string Port => ConfigDownCenter.PortSmtp;
 

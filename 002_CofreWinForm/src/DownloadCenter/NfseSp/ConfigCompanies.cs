@@ -309,6 +309,7 @@ namespace CofreWinForm.DownloadCenter.NfseSp
 
         private void btnConfigCompany_Click(object sender, EventArgs e)
         {
+            new ConfigSpNfse(ListClientsProcurator.First().DayOfProcessing, true, false, string.Empty, string.Empty) { StartPosition = FormStartPosition.CenterScreen }.ShowDialog();
         }
 
         private void lblExportExcel_Click(object sender, EventArgs e)

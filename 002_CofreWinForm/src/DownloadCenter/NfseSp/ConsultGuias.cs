@@ -6,7 +6,6 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using static CofreWinForm.Data.info;
-using CofreWinForm.ProcessData;
 using NFSeBrasil.NfseSpPortal;
 using NFSeBrasil.NfseSpPortal.Data;
 using NFSeBrasil.NfseSpPortal.Data.Enum;
@@ -419,7 +418,7 @@ namespace CofreWinForm.DownloadCenter.NfseSp
                                   }
                                   ));
             string fileName = string.Empty;
-            NfseSp.DownloadPendingIssGuide(InscMunicipal.EnsureNumericOnly()
+            NfseSp.DownloadPendingIssGuide(Utility.EnsureNumericOnly(InscMunicipal)
                                            , Month
                                            , Year
                                            , false
@@ -573,7 +572,7 @@ namespace CofreWinForm.DownloadCenter.NfseSp
             Month = cbMonthConsult.Text;
             Year = cbYearConsult.Text;
             string fileName = string.Empty;
-            NfseSp.DownloadPendingIssGuide(inscMunicipal.EnsureNumericOnly()
+            NfseSp.DownloadPendingIssGuide(Utility.EnsureNumericOnly(inscMunicipal)
                                            , Month
                                            , Year
                                            , false

@@ -207,7 +207,7 @@ namespace CofreWinForm.DownloadCenter.NfseSp
         private void btnLogin_Click(object sender, EventArgs e)
         {
             // Closes any ChromeDriver left running before a new portal session starts.
-            Util.KillInProcessChromeDriver();
+            NFSeBrasil.NfseSpPortal.Helper.Util.KillInProcessChromeDriver();
             pbLogin.Maximum = 100;
             pbLogin.Step = 1;
             pbLogin.Value = 0;

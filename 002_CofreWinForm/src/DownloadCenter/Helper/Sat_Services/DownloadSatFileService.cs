@@ -1,7 +1,5 @@
 using CofreWinForm.Data;
-using CofreWinForm.DownloadCenter.DAO;
 using CofreWinForm.DownloadCenter.DownloadSAT;
-using CofreWinForm.Forms;
 using CofreWinForm.OldCodes;
 using FazendaSchemas.Cfe;
 using System;

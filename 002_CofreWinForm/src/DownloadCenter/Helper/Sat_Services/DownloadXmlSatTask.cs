@@ -9,7 +9,8 @@ using FazendaSchemas.Cfe;
 using OpenQA.Selenium;
 using Ionic.Zip;
 using XmlLib;
-using XmlLib.Cfe;
+using CofreWinForm.DownloadCenter.DownloadSAT;
+using XmlLib.Fazenda;
 
 namespace CofreWinForm.DownloadCenter.Helper.Sat_Services
 {

@@ -69,7 +69,7 @@ namespace CofreWinForm.DownloadCenter.Helper.Sat_Services
             {
                 // Trust flags "TC,Cw,Tw" mark each root as trusted for SSL, mail and code signing
                 // in the profile.
-                var args = $"certutil -A -n \"{certFile.Name}\" -t \"TC,Cw,Tw\" -i \"{certFile.FullName}\" -d \"{ProfilePath}\"";
+                var args = $"-A -n \"{certFile.Name}\" -t \"TC,Cw,Tw\" -i \"{certFile.FullName}\" -d \"{ProfilePath}\"";
                 StartProcess("certutil", args);
             }
         }
@@ -136,7 +136,8 @@ namespace CofreWinForm.DownloadCenter.Helper.Sat_Services
         {
             return new ProcessStartInfo
             {
-                FileName = @"CertUtil\" + programName + ".exe",
+                // Setting "{programName}Path" (certutilPath, pk12utilPath), else the copy in CertUtil.
+                FileName = System.Configuration.ConfigurationManager.AppSettings[programName + "Path"] ?? @"CertUtil\" + programName + ".exe",
                 Arguments = args,
                 RedirectStandardOutput = true,
                 RedirectStandardError = true,
