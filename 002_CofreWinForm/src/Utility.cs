@@ -114,6 +114,35 @@ namespace CofreWinForm
         }
 
         /// <summary>
+        /// Writes again the downloaded XML that could not be saved (DownloadData's TempXmlSaver)
+        /// and marks each one saved; one that fails again stays for the next start.
+        /// </summary>
+        internal static void SavingTempXml()
+        {
+            try
+            {
+                foreach (System.Data.DataRow row in DownloadData.ListingTempXmlSaver().Rows)
+                {
+                    string fullPath = row["FullPath"].ToString();
+                    try
+                    {
+                        Directory.CreateDirectory(Path.GetDirectoryName(fullPath));
+                        File.WriteAllText(fullPath, row["XmlSource"].ToString());
+                        DownloadData.InsertOrUpdateTempXmlSaver(row["XmlKey"].ToString(), fullPath, row["XmlSource"].ToString(), true);
+                    }
+                    catch (Exception e)
+                    {
+                        LogHelper.InsertLog("The xml " + fullPath + " could not be saved again. Error:" + e.Message, LogEnumType.ErrorTempXmlSaver);
+                    }
+                }
+            }
+            catch (Exception e)
+            {
+                LogHelper.InsertLog("The xml saved for later could not be listed. Error:" + e.Message, LogEnumType.ErrorTempXmlSaver);
+            }
+        }
+
+        /// <summary>
         /// Saves the table as an Excel sheet (header in bold, columns fitted) in the download
         /// centre's report folder as "{reportName}_{date and time}.xlsx"; firstColumnAsValue gives
         /// the first column the format "#,##0.00". The file is then opened (openFile) or its path
@@ -198,6 +227,23 @@ namespace CofreWinForm
         {
             return documentTypes == EnumDocumentTypesToList.All || documentTypes == EnumDocumentTypesToList.CTe
                 || documentTypes == EnumDocumentTypesToList.NFeAndCTe || documentTypes == EnumDocumentTypesToList.CTeAndNfSe;
+        }
+
+        /// <summary>
+        /// The certificate's document types include NFC-e, whose keys come with the NF-e consult.
+        /// </summary>
+        internal static bool ConsultNfce(EnumDocumentTypesToList documentTypes)
+        {
+            return ConsultNfe(documentTypes);
+        }
+
+        /// <summary>
+        /// The certificate's document types include NFS-e.
+        /// </summary>
+        internal static bool ConsultNfse(EnumDocumentTypesToList documentTypes)
+        {
+            return documentTypes == EnumDocumentTypesToList.All || documentTypes == EnumDocumentTypesToList.NfSe
+                || documentTypes == EnumDocumentTypesToList.CTeAndNfSe || documentTypes == EnumDocumentTypesToList.NfSeAndNFe;
         }
     }
 }

@@ -77,16 +77,21 @@ namespace Servers
                 case "ListS3PathAutomaticV3":
                     var since = XmlConvert.ToDateTime(Value(request, "uploadedSince"), XmlDateTimeSerializationMode.RoundtripKind);
                     var keys = new List<string>();
+                    var newest = DateTime.MinValue;
                     foreach (IXmlMongoDB document in (System.Collections.IEnumerable)typeof(MongoDBV2).GetMethods()
                         .Single(m => m.Name == "QueringDbAll" && m.GetParameters().Length == 5)
                         .MakeGenericMethod(DocumentClass(type))
                         .Invoke(mongo, new object[] { cnpj, type, int.Parse(Value(request, "skip")), int.Parse(Value(request, "take")), Query.GTE("UploadDate", since) }))
                     {
+                        newest = document.UploadDate > newest ? document.UploadDate : newest;
                         if (bool.Parse(Value(request, "downloadEvents")) && document.Events != null)
                             keys.AddRange(document.Events.Where(e => !string.IsNullOrEmpty(e)).Select(e => mongo.XmlS3PathEvents(document, e)));
                         keys.Add(mongo.XmlS3Path(cnpj, document.CnpjEmit, document.CnpjDest, document.YearEmission, document.MonthEmission, document.DayEmission,
                             type == EnumXmlType.CTe ? document.InfCTeID : document.XmlKey, type));
                     }
+                    // A page with keys starts with the newest upload time among them (the client's next "since").
+                    if (keys.Count > 0)
+                        keys.Insert(0, newest.ToLocalTime().ToString("dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture));
                     Answer(context, request, Strings(keys));
                     break;
                 default:

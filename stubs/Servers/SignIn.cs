@@ -5,9 +5,11 @@
 // active, or cusinactive, cusdeleted, compinactive or exceedlimits for the refusals the program
 // handles; downloadCenter true turns the download centre on). A wrong password or an unknown user
 // gets "LoginError". Temporary credentials come from the STS at the setting StsUrl (moto) when it
-// is given, else they are dummy keys. Sessions live as long as this process.
+// is given, else they are dummy keys. Sessions are kept in {StandInData}/sessions.txt, so the
+// program's saved session stays valid when the stand-ins are started again.
 using System;
 using System.Collections.Concurrent;
+using System.IO;
 using System.Linq;
 using System.Net;
 using Amazon.Runtime;
@@ -23,10 +25,17 @@ namespace Servers
         /// <summary>CNPJ of each signed-in session, by session GUID.</summary>
         private static readonly ConcurrentDictionary<string, string> Sessions = new ConcurrentDictionary<string, string>();
 
+        private static string SessionsFile => Path.Combine(DataFolder, "sessions.txt");
+
         /// <summary>The CNPJ (client folder) of a signed-in session, or null when the session is unknown.</summary>
         public static string SessionCnpj(string sessionGuid)
         {
-            return sessionGuid != null && Sessions.TryGetValue(sessionGuid, out var cnpj) ? cnpj : null;
+            if (sessionGuid == null)
+                return null;
+            if (!Sessions.ContainsKey(sessionGuid) && File.Exists(SessionsFile))
+                foreach (var line in File.ReadAllLines(SessionsFile).Select(l => l.Split('|')).Where(l => l.Length == 2))
+                    Sessions[line[0]] = line[1];
+            return Sessions.TryGetValue(sessionGuid, out var cnpj) ? cnpj : null;
         }
 
         public override bool Handle(HttpListenerContext context, string path)
@@ -66,6 +75,7 @@ namespace Servers
             var cnpj = user[2].Trim();
             var sessionGuid = Guid.NewGuid().ToString();
             Sessions[sessionGuid] = cnpj;
+            File.AppendAllText(SessionsFile, sessionGuid + "|" + cnpj + Environment.NewLine);
             var banner = string.Join(Separator, email, user[3].Trim(), cnpj, Setting("SignInDomain", "cofre"), sessionGuid);
             var downloadCenter = user.Length > 5 && user[5].Trim() == "true" ? "true" : "false";
             return new[] { TemporaryCredentials(cnpj), banner, string.Empty, downloadCenter };

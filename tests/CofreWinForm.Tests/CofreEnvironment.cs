@@ -124,6 +124,12 @@ namespace CofreWinForm.Tests
             SetAppSetting("UrlCredentialForm", Url + "AWS/CredentialForm.asmx");
             foreach (var n in new[] { 1, 2, 3 })
                 SetAppSetting("UrlUpload" + n, prefix.TrimEnd('/'));
+            // The download centre window's Hub tab lists from the Hub API stand-in when it opens.
+            SetAppSetting("UrlHubApi", Url + "hub/api");
+            SetAppSetting("HubEncryptionKey", "cofre-hub-stand-in");
+            // One key for the stored certificate passwords, which the program started by a test
+            // reads too.
+            SetAppSetting("EncryptionKey", "cofre-tests");
             // Servers.exe runs from its own folder: its assemblies are not the test's (another
             // System.Data.SQLite).
             Starting("mono", "Servers.exe " + prefix, Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "stubs", "Servers", "bin", "Debug")));

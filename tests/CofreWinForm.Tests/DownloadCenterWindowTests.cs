@@ -23,6 +23,8 @@ namespace CofreWinForm.Tests
         public DownloadCenterWindowTests()
         {
             Prepare();
+            // The window's Hub tab reads the session.
+            SigningIn();
             new DownloadData().CreateDBTables();
             DownloadData.ListingAllCertificates().ForEach(i => DownloadData.RemoveCertificate(i.CertificateID));
         }

@@ -15,7 +15,6 @@ using System.Drawing;
 using HubData.Data.General;
 using CofreWinForm.Hub.Controls;
 using XmlLib.Helper;
-using XmlLib.Enums;
 using System.Threading;
 using HubData.Data.Enums;
 using CofreWinForm.Properties;
@@ -60,10 +59,21 @@ namespace CofreWinForm.DownloadCenter
         public ControlHub()
         {
             InitializeComponent();
+            CreatingHandles(this);
             lbTotalFiles.Text = "";
             BindDataGridStart();
             BindingConfig();
             lbWaitLabel.Visible = false;
+        }
+        /// <summary>
+        /// The workers set the controls through Invoke; under Mono a control whose handle is made
+        /// on a worker thread is then no longer reached from this one, so all are made here.
+        /// </summary>
+        private static void CreatingHandles(Control control)
+        {
+            var handle = control.Handle;
+            foreach (Control child in control.Controls)
+                CreatingHandles(child);
         }
         private void BindDataGridStart()
         {

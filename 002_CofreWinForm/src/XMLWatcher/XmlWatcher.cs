@@ -31,7 +31,9 @@ namespace CofreWinForm.XMLWatcher
 
         public XmlWatcher(string path)
         {
-            this.path = path;
+            // The preferences write their paths with backslashes, which Mono's folder watcher
+            // takes literally: it is given the platform's separator.
+            this.path = path.Replace('\\', Path.DirectorySeparatorChar);
         }
 
         /// <summary>

@@ -37,10 +37,7 @@ namespace CofreWinForm.Hub.Helper
 		internal static bool CreateAutoDownTable()
 		{
 			CreateDbFile();
-			// Backslashes in the path are quadrupled before it goes into the connection string, so
-			// each path separator reaches SQLite escaped. The other methods build the same string
-			// and must stay in step with this one.
-			using (var connect = new SQLiteConnection(string.Format(ConnStr, FileFullDbPath.Replace("\\", "\\\\\\\\"))))
+			using (var connect = new SQLiteConnection(string.Format(ConnStr, FileFullDbPath)))
 			{
 
 				connect.Open();
@@ -65,7 +62,7 @@ namespace CofreWinForm.Hub.Helper
 		internal static bool CleanAndShrink()
 		{
 			var r = true;
-			using (var connect = new SQLiteConnection(string.Format(ConnStr, FileFullDbPath.Replace("\\", "\\\\\\\\"))))
+			using (var connect = new SQLiteConnection(string.Format(ConnStr, FileFullDbPath)))
 			{
 				connect.Open();
 				// The cutoff is 60 days before today, compared as a yyyy-MM-dd string. For
@@ -88,7 +85,7 @@ namespace CofreWinForm.Hub.Helper
 			// run.
 			CreateAutoDownTable();
 			var r = true;
-			using (var connect = new SQLiteConnection(string.Format(ConnStr, FileFullDbPath.Replace("\\", "\\\\\\\\"))))
+			using (var connect = new SQLiteConnection(string.Format(ConnStr, FileFullDbPath)))
 			{
 				connect.Open();
 				r = Acess.Query($"DELETE From {TableName}", connect);
@@ -112,7 +109,7 @@ namespace CofreWinForm.Hub.Helper
 		internal static bool InsertUpdateAutoDownFile(AutomaticDownloadFile autoDownFile, bool update, bool checkIfSuccess)
 		{
 			var asSuccess = true;
-			using (var connect = new SQLiteConnection(string.Format(ConnStr, FileFullDbPath.Replace("\\", "\\\\\\\\"))))
+			using (var connect = new SQLiteConnection(string.Format(ConnStr, FileFullDbPath)))
 			{
 
  			  connect.Open();
@@ -170,7 +167,7 @@ namespace CofreWinForm.Hub.Helper
 			try
 			{
 				var listAutoDownFile = new List<AutomaticDownloadFile>();
-				using (var connect = new SQLiteConnection(string.Format(ConnStr, FileFullDbPath.Replace("\\", "\\\\\\\\"))))
+				using (var connect = new SQLiteConnection(string.Format(ConnStr, FileFullDbPath)))
 				{
 					connect.Open();
 				  // Only rows not yet downloaded are returned, at most the given limit, and in no

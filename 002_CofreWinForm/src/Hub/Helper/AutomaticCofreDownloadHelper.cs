@@ -185,7 +185,7 @@ namespace CofreWinForm.Hub.Helper
                             {
                                 DanfeDacteHelper danfeDacteHelper = new DanfeDacteHelper();
 
-                                danfeDacteHelper.GenerateDanfeDacteSingleFile(pathFile, isAutomatic: true, uniqueFolderId: uniqueFolderId);
+                                danfeDacteHelper.GenerateDanfeDacteSingleFile(pathFile, isHubAutomatic: true, hubSavedPath: uniqueFolderId);
                             }
                         }
                         catch (Exception ex)
@@ -261,7 +261,7 @@ namespace CofreWinForm.Hub.Helper
             // The row is marked as in progress before the download. If the process stops here,
             // that comment remains on the row.
             autoDownFile.Comment = "Trying Saving...";
-            AutoDownSqLiteHelper.InsertUpdateAutoDownFile(autoDownFile, isUpdateExisting: true, isInsertIfNotExist: false);
+            AutoDownSqLiteHelper.InsertUpdateAutoDownFile(autoDownFile, update: true, checkIfSuccess: false);
 
             while (true)
             {
@@ -314,7 +314,7 @@ namespace CofreWinForm.Hub.Helper
                             if (HubDataConfig.AutomaticDanfe && ! string.IsNullOrEmpty(pathFile) && canGenerateDanfe)
                             {
                                 DanfeDacteHelper danfeDacteHelper = new DanfeDacteHelper();
-                                danfeDacteHelper.GenerateDanfeDacteSingleFile(pathFile, isAutomatic: true, uniqueFolderId: uniqueFolderId);
+                                danfeDacteHelper.GenerateDanfeDacteSingleFile(pathFile, isHubAutomatic: true, hubSavedPath: uniqueFolderId);
                             }
                         }
                         catch (Exception ex)
@@ -364,7 +364,7 @@ namespace CofreWinForm.Hub.Helper
                     // Any other S3 error is recorded on the row and retried every 10 seconds, with
                     // no limit on attempts.
                     autoDownFile.Comment = $"Error Save File - Message: {s3Ex.Message} CODE: {s3Ex.ErrorCode}";
-                    AutoDownSqLiteHelper.InsertUpdateAutoDownFile(autoDownFile, isUpdateExisting: true, isInsertIfNotExist: false);
+                    AutoDownSqLiteHelper.InsertUpdateAutoDownFile(autoDownFile, update: true, checkIfSuccess: false);
 
                     Thread.Sleep(10000); // timeout 10s
                     continue;
@@ -374,7 +374,7 @@ namespace CofreWinForm.Hub.Helper
                     // Non-S3 failures, such as a parse or disk error, are retried every 5 seconds
                     // with no limit. The row keeps the latest message.
                     autoDownFile.Comment = $"ERROR Save File - Message: {exception3.Message}";
-                    AutoDownSqLiteHelper.InsertUpdateAutoDownFile(autoDownFile, isUpdateExisting: true, isInsertIfNotExist: false);
+                    AutoDownSqLiteHelper.InsertUpdateAutoDownFile(autoDownFile, update: true, checkIfSuccess: false);
                     Thread.Sleep(5000); // timeout 5s
 
                     continue;
@@ -411,7 +411,7 @@ namespace CofreWinForm.Hub.Helper
                             if (HubDataConfig.AutomaticDanfe && !string.IsNullOrEmpty(pathFile) && canGenerateDanfe)
                             {
                                 DanfeDacteHelper danfeDacteHelper = new DanfeDacteHelper();
-                                danfeDacteHelper.GenerateDanfeDacteSingleFile(pathFile, isAutomatic: true, uniqueFolderId: uniqueFolderId);
+                                danfeDacteHelper.GenerateDanfeDacteSingleFile(pathFile, isHubAutomatic: true, hubSavedPath: uniqueFolderId);
                             }
                         }
                         catch (Exception ex)
@@ -743,7 +743,7 @@ namespace CofreWinForm.Hub.Helper
                 {
                     // Inserting without updating keeps existing rows as they are, so keys seen
                     // again are not reset.
-                    var isSavedSuccess = AutoDownSqLiteHelper.InsertUpdateAutoDownFile(AutomaticDownloadFile.CreateAutoDownFile(awsS3Key), isUpdateExisting: false, isInsertIfNotExist: true);
+                    var isSavedSuccess = AutoDownSqLiteHelper.InsertUpdateAutoDownFile(AutomaticDownloadFile.CreateAutoDownFile(awsS3Key), update: false, checkIfSuccess: true);
 
                     if (! isSavedSuccess)
                     {

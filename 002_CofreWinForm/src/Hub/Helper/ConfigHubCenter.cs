@@ -55,13 +55,14 @@ namespace CofreWinForm.Hub.Helper
         }
 
         /// <summary>
-        /// Creates the Hub's download folders that do not exist yet; a folder that cannot be
-        /// created is skipped.
+        /// Creates the Hub's download folders and the folder of its download log that do not exist
+        /// yet; a folder that cannot be created is skipped.
         /// </summary>
         public static void CreatingFolders()
         {
             foreach (var dir in new[] { HubDataConfig.PathNfe, HubDataConfig.PathDanfeNfe, HubDataConfig.PathCte, HubDataConfig.PathDacteCte, HubDataConfig.PathCfe,
-                         HubDataConfig.PathNfce, HubDataConfig.PathDanfeNfce, HubDataConfig.PathNfse, HubDataConfig.PathEvent })
+                         HubDataConfig.PathNfce, HubDataConfig.PathDanfeNfce, HubDataConfig.PathNfse, HubDataConfig.PathEvent,
+                         Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\IXVETEC\\Cofre\\DownloadCenter" })
             {
                 try
                 {

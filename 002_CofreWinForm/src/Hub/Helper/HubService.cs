@@ -5,7 +5,7 @@ using HubData.Data;
 using HubData.Data.Enums;
 using HubData.Data.Internal;
 using HubData.Data.Json;
-using Utilities.Encrypt;
+using Encryption = Utilities.Encrypt.Encryption;
 using XmlLib.Fazenda;
 using EnumXmlType = XmlLib.EnumXmlType;
 using CofreWinForm.DownloadCenter;

@@ -1,0 +1,27 @@
+#!/usr/bin/env bash
+# Starts the tray program (002) under Mono with what it talks to here: moto (S3 and STS), the stand-ins of
+# stubs/Servers and an SMTP server, all on 127.0.0.1, as 002's App.config names them. Arguments go to the
+# program (e.g. noopenfile). Sign-in users: STANDIN_SignInUsers (email|password|cnpj|company|state|downloadCenter).
+set -euo pipefail
+cd "$(dirname "$0")"
+root="$PWD"
+
+dotnet build Cofre.sln
+# Mono's registry lacks the Run key that the program's auto-start setting writes to.
+mkdir -p ~/.mono/registry/CurrentUser/software/microsoft/windows/currentversion/run
+
+trap 'kill $(jobs -p) 2>/dev/null || true' EXIT
+python3 -m moto.server -H 127.0.0.1 -p 5000 >/dev/null 2>&1 &
+until curl -sf -X PUT http://127.0.0.1:5000/CofreIXVETEC >/dev/null; do sleep 1; done
+python3 -m smtpd -n -c DebuggingServer 127.0.0.1:2525 &
+
+export AWS_ENDPOINT_URL_S3=http://127.0.0.1:5000 AWS_ENDPOINT_URL_STS=http://127.0.0.1:5000
+export STANDIN_SignInUsers="${STANDIN_SignInUsers:-user@mail.example|password|12345678000195|Company|active|true}"
+export STANDIN_StsUrl=http://127.0.0.1:5000 STANDIN_SmtpHost=127.0.0.1 STANDIN_SmtpPort=2525
+(cd stubs/Servers/bin/Debug && exec mono Servers.exe http://127.0.0.1:8089/) &
+until curl -s -o /dev/null http://127.0.0.1:8089/; do sleep 1; done
+
+# Without a display (a server, CI) the program gets a virtual one.
+run=(xvfb-run -a); [ -n "${DISPLAY:-}" ] && run=()
+cd "$root/002_CofreWinForm/bin/Debug"
+MONO_IOMAP=all "${run[@]}" mono CofreWinForm.exe "$@"
