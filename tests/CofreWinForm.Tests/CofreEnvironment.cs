@@ -263,10 +263,10 @@ namespace CofreWinForm.Tests
         /// <summary>
         /// Reads the text of the message box the program shows and closes it.
         /// </summary>
-        internal static string WaitForMessageBox()
+        internal static string WaitForMessageBox(int seconds = 30)
         {
             Form box = null;
-            WaitFor(() => (box = OpenForms().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm" && f.IsHandleCreated)) != null);
+            WaitFor(() => (box = OpenForms().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm" && f.IsHandleCreated)) != null, seconds);
             var text = (string)box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(box);
             box.Invoke(new MethodInvoker(box.Close));
             WaitFor(() => !OpenForms().Contains(box));

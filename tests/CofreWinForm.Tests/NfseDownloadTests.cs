@@ -147,7 +147,8 @@ namespace CofreWinForm.Tests
                 Field<TextBox>(login, "txtPassword").Text = "errada";
             }));
             Pressing(login, "btnLogin_Click");
-            Assert.Equal("CPF/CNPJ ou senha inválidos.", WaitForMessageBox());
+            // The first sign-in also starts the browser.
+            Assert.Equal("CPF/CNPJ ou senha inválidos.", WaitForMessageBox(90));
             WaitForWorker(login);
             Assert.Empty(DownloadData.GetConfigAllOrByProcurator());
 

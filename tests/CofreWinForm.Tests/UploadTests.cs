@@ -36,6 +36,8 @@ namespace CofreWinForm.Tests
             // Rounds every second instead of every 20, so the tests wait less.
             typeof(UploadXML).GetField("milisecondsOfSendSpace", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 1000);
             Running(true);
+            // Rows other tests queued are not theirs to send.
+            LogHelper.Binning.RemovingAllFiles();
             UploadXML.UploadXmls();
         }
 
