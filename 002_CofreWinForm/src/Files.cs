@@ -283,11 +283,12 @@ namespace CofreWinForm
         /// <summary>
         /// Rebuilds the file list from listDirectories and listFiles. It may be called from the
         /// worker thread, so it re-posts itself to the UI thread and touches the ListView only
-        /// there.
+        /// there. The form's thread is asked for, as in SetLoadVisibleToFalse (Mono answers for the
+        /// thread a control's own handle was made on).
         /// </summary>
         private void bounce_filesS3(ListView view)
         {
-            if (view.InvokeRequired)
+            if (this.InvokeRequired)
             {
                 BeginInvoke(new MethodInvoker(() => { this.bounce_filesS3(view); }));
             }
