@@ -118,7 +118,8 @@ namespace CofreWinForm.Tests
 
         private static void WaitForWorker(Form form)
         {
-            WaitFor(() => form.IsHandleCreated && !Field<BackgroundWorker>(form, "bgWork").IsBusy);
+            // The portal's work ends with the browser closed, which may be slow on its first start.
+            WaitFor(() => form.IsHandleCreated && !Field<BackgroundWorker>(form, "bgWork").IsBusy, 90);
         }
 
         /// <summary>
