@@ -40,7 +40,6 @@ namespace CofreWinForm.Tests
     /// </summary>
     public class HubTests : IClassFixture<HubRunning>
     {
-        private static readonly string NfeSample = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "nfe.xml"));
         private static readonly string HubFolder = Path.Combine(Folder("standins"), "hub", Cnpj);
 
         public HubTests(HubRunning running)
@@ -57,11 +56,6 @@ namespace CofreWinForm.Tests
             DownloadCenterTests.AddingCertificate();
             var returnJson = HubService.AddCertificateHub(Certificate.ListAllCertificatesData.Single());
             Assert.True(returnJson.Success, returnJson.Message);
-        }
-
-        private static string Nfe(int number)
-        {
-            return NfeSample.Replace("000001234", number.ToString("D9")).Replace("<nNF>1234<", "<nNF>" + number + "<");
         }
 
         private static string NfeKey(int number)
@@ -190,7 +184,7 @@ namespace CofreWinForm.Tests
             HubDataConfig.PathDanfeNfe = Folder("hub-danfe");
             HubDataConfig.AutomaticDanfe = true;
             HubDataConfig.ActivateAutomaticDownload(true);
-            Assert.True(UploadXML.UploadOnlyOneFile(Nfe(7001)));
+            Assert.True(UploadXML.UploadOnlyOneFile(UploadTests.Nfe(7001)));
             var key = NfeKey(7001);
 
             // As Main starts it: one round now, the next after 15 minutes.
@@ -201,7 +195,7 @@ namespace CofreWinForm.Tests
                 string saved = null;
                 WaitFor(() => (saved = Directory.GetFiles(HubDataConfig.PathNfe, key + ".xml", SearchOption.AllDirectories).FirstOrDefault()) != null, 120);
                 Assert.Equal(Path.Combine(HubDataConfig.PathNfe, Cnpj, "Saida"), Path.GetDirectoryName(Path.GetDirectoryName(Path.GetDirectoryName(saved))));
-                Assert.Equal(Nfe(7001), File.ReadAllText(saved));
+                Assert.Equal(UploadTests.Nfe(7001), File.ReadAllText(saved));
                 WaitFor(() => Directory.GetFiles(HubDataConfig.PathDanfeNfe, key + ".pdf", SearchOption.AllDirectories).Any(), 60);
                 HubDataConfig.AutomaticDanfe = false;
 
@@ -248,7 +242,7 @@ namespace CofreWinForm.Tests
         public void GridListsPendingAndDownloadedXmlAndDeletesASingleKeyFromTheHub()
         {
             RegisteringCertificate();
-            Assert.True(UploadXML.UploadOnlyOneFile(Nfe(7002)));
+            Assert.True(UploadXML.UploadOnlyOneFile(UploadTests.Nfe(7002)));
             WritingPending(
                 new { XmlKey = NfeKey(7101), XmlType = 1, DownloadType = 0, DtOfAdd = DateTime.UtcNow.AddMinutes(-2) },
                 new { XmlKey = NfeKey(7102), XmlType = 1, DownloadType = 1, DtOfAdd = DateTime.UtcNow.AddMinutes(-1) });

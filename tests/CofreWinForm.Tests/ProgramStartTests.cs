@@ -25,8 +25,7 @@ namespace CofreWinForm.Tests
         {
             var nfe = AddNFe(Other, 901, autXml: CertCnpj);
             var queued = Path.Combine(info.MyPrefer.XmlPath, "inicio.xml");
-            File.WriteAllText(queued, File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "nfe.xml"))
-                .Replace("000001234", "000000901").Replace("<nNF>1234<", "<nNF>901<"));
+            File.WriteAllText(queued, UploadTests.Nfe(901));
             // The program gets an AppData of its own, with this run's session (the download centre
             // on), preferences and download-centre database (the certificate, its settings).
             var appData = Folder("program-appdata");

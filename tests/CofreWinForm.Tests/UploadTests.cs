@@ -93,7 +93,7 @@ namespace CofreWinForm.Tests
             return Convert.ToInt32(QueueRow(fullPath)["Sended"]) == 1;
         }
 
-        private static string Nfe(int number)
+        internal static string Nfe(int number)
         {
             return NfeSample.Replace("000001234", number.ToString("D9")).Replace("<nNF>1234<", "<nNF>" + number + "<");
         }
