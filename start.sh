@@ -10,7 +10,18 @@ dotnet build Cofre.sln
 # Mono's registry lacks the Run key that the program's auto-start setting writes to.
 mkdir -p ~/.mono/registry/CurrentUser/software/microsoft/windows/currentversion/run
 
-trap 'kill $(jobs -p) 2>/dev/null || true' EXIT
+# A print queue for the download centre's printing (CUPS, printing to /dev/null), so its print dialog lists one.
+if [ -z "$(lpstat -p 2>/dev/null)" ]; then
+  SUDO=""; [ "$(id -u)" != "0" ] && SUDO="sudo"
+  lpstat -r 2>/dev/null | grep -q "is running" || $SUDO cupsd
+  until lpstat -r 2>/dev/null | grep -q "is running"; do sleep 1; done
+  $SUDO lpadmin -p Cofre -E -v file:/dev/null
+fi
+
+# moto holds S3 in memory: each start begins with an empty bucket, and so with an empty MongoDB index
+# (the replacement's folder, MongoDataFolder, is made for this start and removed at its end).
+export MongoDataFolder="$(mktemp -d)"
+trap 'kill $(jobs -p) 2>/dev/null || true; rm -rf "$MongoDataFolder"' EXIT
 python3 -m moto.server -H 127.0.0.1 -p 5000 >/dev/null 2>&1 &
 until curl -sf -X PUT http://127.0.0.1:5000/CofreIXVETEC >/dev/null; do sleep 1; done
 python3 -m smtpd -n -c DebuggingServer 127.0.0.1:2525 &

@@ -92,6 +92,7 @@ namespace CofreWinForm
             prefer.ProxyUser = txtProxyUser.Text;
             prefer.ProxyPassword = txtProxyPassword.Text;
             MyPreferences.Save(prefer);
+            XMLWatcher.XmlWatcher.WatchingOnly(prefer.XmlPath, prefer.XmlPath2);
 
             MyPreferences.FoldersPathRoboCopy = txtFoldersRoboCopy.Text;
             prefer.IniciateWithTheSystem = cbIniciateWithTheSystem.Checked;

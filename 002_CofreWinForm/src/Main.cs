@@ -201,12 +201,28 @@ namespace CofreWinForm
             catch (Exception)
             {
                 // If the WMI query fails, any other process with the same name counts, whatever
-                // its owner.
-                int count = Process.GetProcessesByName(Path.GetFileNameWithoutExtension(Assembly.GetEntryAssembly().Location)).Count();
+                // its owner. Under Mono another copy is named after mono: it counts when its
+                // command line runs this program and it belongs to the same user.
+                string name = Path.GetFileNameWithoutExtension(Assembly.GetEntryAssembly().Location);
+                int count = Process.GetProcessesByName(name).Count();
+                count += Process.GetProcesses().Count(p => p.Id != Process.GetCurrentProcess().Id && MonoRunsForCurrentUser(p, name + ".exe"));
                 return count > 1;
             }
 
             return false;
+        }
+
+        private static bool MonoRunsForCurrentUser(Process process, string program)
+        {
+            try
+            {
+                Func<string, string> uid = id => File.ReadAllLines("/proc/" + id + "/status").First(l => l.StartsWith("Uid:"));
+                return process.ProcessName.StartsWith("mono") && File.ReadAllText("/proc/" + process.Id + "/cmdline").Split('\0').Any(a => Path.GetFileName(a) == program) && uid(process.Id.ToString()) == uid("self");
+            }
+            catch (Exception)
+            {
+                return false;
+            }
         }
 
 

@@ -23,6 +23,7 @@ namespace CofreWinForm
         internal readonly NotifyIcon ni;
         private readonly ContextMenuStrip menu = new ContextMenuStrip();
         private readonly ToolStripMenuItem companyItem = new ToolStripMenuItem { Enabled = false };
+        private readonly ToolStripMenuItem downloadCenterItem = new ToolStripMenuItem("Central de Downloads");
 
         public ProcessIcon()
         {
@@ -31,9 +32,11 @@ namespace CofreWinForm
             menu.Items.Add(new ToolStripSeparator());
             menu.Items.Add("Arquivos do Cofre", null, (s, e) => OpenForm(() => new Files()));
             menu.Items.Add(MessageCenter.MessageSettings, null, (s, e) => OpenForm(() => new Configuration()));
+            downloadCenterItem.Click += (s, e) => OpenForm(() => new DownloadCenterForm());
+            menu.Items.Add(downloadCenterItem);
             menu.Items.Add(new ToolStripSeparator());
             menu.Items.Add("Desconectar", null, Logout_Click);
-            menu.Items.Add(MessageCenter.MessageExit, null, (s, e) => Application.Exit());
+            menu.Items.Add(MessageCenter.MessageExit, null, Exit_Click);
             ni.ContextMenuStrip = menu;
         }
 
@@ -58,6 +61,7 @@ namespace CofreWinForm
             }
 
             companyItem.Text = info.MyInformation?.companyName;
+            downloadCenterItem.Visible = info.MyInformation?.DownloadCenterActive == true;
         }
 
         /// <summary>
@@ -106,11 +110,22 @@ namespace CofreWinForm
         {
             info.resetCredentials();
             companyItem.Text = string.Empty;
+            downloadCenterItem.Visible = false;
 
             for (int i = Application.OpenForms.Count - 1; i >= 0; i--)
             {
                 Application.OpenForms[i].Close();
             }
+        }
+
+        /// <summary>
+        /// Ends the program as its other exits do: the download centre's threads would keep it
+        /// alive after the message loops end.
+        /// </summary>
+        private void Exit_Click(object sender, EventArgs e)
+        {
+            ni.Visible = false;
+            Environment.Exit(0);
         }
 
         public void Dispose()

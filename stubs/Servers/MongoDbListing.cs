@@ -87,7 +87,7 @@ namespace Servers
                         if (bool.Parse(Value(request, "downloadEvents")) && document.Events != null)
                             keys.AddRange(document.Events.Where(e => !string.IsNullOrEmpty(e)).Select(e => mongo.XmlS3PathEvents(document, e)));
                         keys.Add(mongo.XmlS3Path(cnpj, document.CnpjEmit, document.CnpjDest, document.YearEmission, document.MonthEmission, document.DayEmission,
-                            type == EnumXmlType.CTe ? document.InfCTeID : document.XmlKey, type));
+                            type == EnumXmlType.CTe ? document.InfCTeID : document.XmlKey, type).Replace("//", "/"));
                     }
                     // A page with keys starts with the newest upload time among them (the client's next "since").
                     if (keys.Count > 0)

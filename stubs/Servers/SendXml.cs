@@ -2,10 +2,11 @@
 // upload thread (002 UploadXML through SendingXmls.sendXml). The session must be one the SignIn
 // stand-in gave ("LoginError" otherwise). Each XML is stored the way the back office stores an
 // upload, through the project's own code: read and validated by 004 MongoDBV2, filed into S3 by
-// 001 S3Files under Cofre/XML/<cnpj>/… (the S3 server at AwsServiceUrl or AWS_ENDPOINT_URL_S3:
-// moto; without one nothing is filed) and indexed by MongoDBV2.UpsertXml on the MongoDB replacement
-// at the setting UrlMongoDb. An empty answer means stored; an XML that cannot be read is answered
-// "XML inválido: <reason>".
+// 001 S3Files under the key of MongoDBV2.XmlS3Path (the S3 server at AwsServiceUrl or
+// AWS_ENDPOINT_URL_S3: moto; without one nothing is filed) and indexed by MongoDBV2.UpsertXml on the
+// MongoDB replacement at the setting UrlMongoDb. An empty answer means handled: stored, or, as the
+// back office's upload does, an XML that is not valid or whose CNPJs are not allowed (setting
+// RestrictsCnpjs), with nothing stored.
 using System;
 using System.Configuration;
 using System.Linq;
@@ -45,23 +46,24 @@ namespace Servers
         private static string Saving(string cnpj, string xmlBase64)
         {
             var xml = Encoding.UTF8.GetString(Convert.FromBase64String(xmlBase64));
-            var mongo = new MongoDBV2 { UrlMongoDb = Setting("UrlMongoDb", "mongodb://127.0.0.1:27017") };
-            if (!mongo.IsXmlValid(xml, out var status, out var document, out var type))
-                return "XML inválido: " + status;
+            var mongo = new MongoDBV2 { UrlMongoDb = Setting("UrlMongoDb", "mongodb://127.0.0.1:27017"), RestrictsCnpjs = Setting("RestrictsCnpjs", null) };
+            // As the back office's upload: an XML that is not valid, or whose CNPJs are not
+            // allowed, counts as handled and nothing is stored.
+            if (!mongo.IsXmlValid(xml, out _, out var document, out var type) || !mongo.XmlIsAllow(document.CnpjEmit, document.CnpjDest, document.CnpjRem, document.CnpjTom))
+                return string.Empty;
 
-            string fileName;
-            string folder;
+            // Filed under the key the listing and the download read back (004's XmlS3Path); the
+            // Files download asks for it with "//" collapsed.
+            string key;
             if (type == EnumXmlType.Events)
-                folder = AwsHelperUtility.MountingS3XmlPathEvent(cnpj, document.InfEventID, "/", out fileName);
-            else if (type == EnumXmlType.CTe)
-                folder = AwsHelperUtility.MountingS3XmlPath(true, cnpj, document.CnpjEmit, document.YearEmission.ToString(), document.MonthEmission.ToString(), document.DayEmission.ToString(), document.XmlKey, "/", out fileName);
+                key = AwsHelperUtility.MountingS3XmlPathEvent(cnpj, document.InfEventID, "/", out var fileName) + "/" + fileName;
             else
-                folder = AwsHelperUtility.MountingS3XmlPath(false, cnpj, document.CnpjDest, document.YearEmission.ToString(), document.MonthEmission.ToString(), document.DayEmission.ToString(), document.XmlKey, "/", out fileName);
+                key = mongo.XmlS3Path(cnpj, document.CnpjEmit, document.CnpjDest, document.YearEmission, document.MonthEmission, document.DayEmission, document.XmlKey, type).Replace("//", "/");
 
             if (string.IsNullOrEmpty(ConfigurationManager.AppSettings["AwsServiceUrl"]) && string.IsNullOrEmpty(Environment.GetEnvironmentVariable("AWS_ENDPOINT_URL_S3")))
                 return "Error Upload: no S3 server";
             var s3 = new S3Files(new AWSCredentials { cnpj = cnpj, ICredentialsType = new ClientCredentials() }) { ClientFolderName = cnpj + "/" };
-            if (!s3.UploadFileS3Task(null, s3.PreKey + folder.Replace(" ", "") + "/" + fileName, null, out var exception, xml))
+            if (!s3.UploadFileS3Task(null, s3.PreKey + key.Replace(" ", ""), null, out var exception, xml))
                 return "Error Upload: " + exception?.Message;
 
             document.ClientCnpj = cnpj;

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Windows.Forms;
 using CofreWinForm.Data;
 using CofreWinForm.DownloadCenter;
+using Microsoft.Win32;
 using Xunit;
 using static CofreWinForm.Tests.CofreEnvironment;
 
@@ -19,7 +20,7 @@ namespace CofreWinForm.Tests
             Prepare();
         }
 
-        private static Configuration Opening()
+        internal static Configuration Opening()
         {
             return OnUiThread(() =>
             {
@@ -29,13 +30,13 @@ namespace CofreWinForm.Tests
             });
         }
 
-        private static void Closing(Configuration form)
+        internal static void Closing(Configuration form)
         {
             form.Invoke(new MethodInvoker(form.Close));
             WaitFor(() => !OpenForms().Contains(form));
         }
 
-        private static string Saving(Configuration form, Action<Configuration> change)
+        internal static string Saving(Configuration form, Action<Configuration> change)
         {
             form.Invoke(new MethodInvoker(() => change(form)));
             form.BeginInvoke(new MethodInvoker(() => Field<Button>(form, "btnSave").PerformClick()));
@@ -87,6 +88,35 @@ namespace CofreWinForm.Tests
                 prefer.ProxyOption = 1;
                 MyPreferences.Save(prefer);
                 MyPreferences.FoldersPathRoboCopy = string.Empty;
+            }
+        }
+
+        /// <summary>
+        /// A fresh install: the preferences' folders don't exist yet when the first login makes
+        /// them, and the screen saves at once.
+        /// </summary>
+        [Fact]
+        public void SavesOnAFreshInstall()
+        {
+            var before = info.MyPrefer;
+            var fresh = Path.Combine(Root, "fresh-" + Guid.NewGuid().ToString("N"));
+            MyPreferences.Save(new MyPreferences { XmlPath = Path.Combine(fresh, "XML"), XmlPathSended = Path.Combine(fresh, "XML Enviados"), DownloadFolder = Path.Combine(fresh, "Downloads") });
+            // As on a fresh install, the preferences in use name folders that don't exist yet.
+            Assert.Equal(Path.Combine(fresh, "XML"), info.MyPrefer.XmlPath);
+            Directory.Delete(fresh, true);
+            Registry.CurrentUser.OpenSubKey(@"SOFTWARE\IXVETEC\Cofre", true).DeleteValue("FirstTimeExecutation", false);
+            info.resetCredentials();
+            SigningIn();
+
+            var form = Opening();
+            try
+            {
+                Assert.Equal(MessageCenter.MessageSaveSuccess, Saving(form, f => { }));
+            }
+            finally
+            {
+                Closing(form);
+                MyPreferences.Save(before);
             }
         }
 

@@ -7,6 +7,7 @@ using System.Linq;
 using System.Reflection;
 using System.Security.Cryptography.X509Certificates;
 using System.Windows.Forms;
+using CofreWinForm.Data;
 using CofreWinForm.DownloadCenter;
 using CofreWinForm.DownloadCenter.Forms;
 using CofreWinForm.DownloadCenter.Helper.Sat_Services;
@@ -49,8 +50,33 @@ namespace CofreWinForm.Tests
             var settingTabs = DownloadCenterTests.Reading(form, () => Field<TabControl>(form.Controls.OfType<TabControl>().Single().TabPages[1].Controls.OfType<ConfigurationControl>().Single(), "tabControl")
                 .TabPages.Cast<TabPage>().Select(i => i.Text).ToList());
             Assert.Equal(new[] { "CT-e", "Download", "Geral", "NF-e", "NFC-e", "NFS-e", "Outros", "Proxy", "SAT", "SMTP" }, settingTabs.OrderBy(i => i, StringComparer.Ordinal));
+            // The certificates tab's button row shows every button at the window's default size.
+            var buttons = Field<FlowLayoutPanel>(form, "panelButtons");
+            Assert.All(DownloadCenterTests.Reading(form, () => buttons.Controls.OfType<Button>().Select(b => b.Bottom - buttons.Height).ToList()), overflow => Assert.True(overflow <= 0));
 
             DownloadCenterTests.Closing(form);
+        }
+
+        [Fact]
+        public void TrayMenuOpensTheWindowOnlyWhenTheSessionHasTheDownloadCentre()
+        {
+            var session = info.MyInformation;
+            var icon = OnUiThread(() => new ProcessIcon());
+            var entry = icon.ni.ContextMenuStrip.Items.Cast<ToolStripItem>().Single(i => i.Text == "Central de Downloads");
+            try
+            {
+                session.DownloadCenterActive = false;
+                Assert.False(OnUiThread(() => { icon.ChangingContextMenu(); return entry.Available; }));
+
+                session.DownloadCenterActive = true;
+                OnUiThread(() => { icon.ChangingContextMenu(); entry.PerformClick(); return true; });
+                DownloadCenterTests.Closing(WaitForForm<DownloadCenterForm>());
+            }
+            finally
+            {
+                session.DownloadCenterActive = false;
+                OnUiThread(() => { icon.Dispose(); return true; });
+            }
         }
 
         [Fact]

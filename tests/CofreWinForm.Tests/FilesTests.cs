@@ -3,9 +3,11 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text;
 using System.Windows.Forms;
 using Amazon.S3.Model;
 using AWSHelper.S3;
+using CofreWinForm.Data;
 using MongoDBHelper;
 using XmlLib;
 using XPTable.Models;
@@ -15,8 +17,9 @@ using static CofreWinForm.Tests.CofreEnvironment;
 namespace CofreWinForm.Tests
 {
     /// <summary>
-    /// Signed in, with the listing service's address set, and one XML of every kind uploaded
-    /// earlier: indexed by 004 MongoDBV2 and filed in S3 where the program reads it back.
+    /// Signed in, with the listing service's address set, and one XML of every kind sent earlier
+    /// as the upload thread sends it, to the upload service stand-in, which indexes it with 004
+    /// MongoDBV2 and files it in S3 where the program reads it back.
     /// </summary>
     public class FilesRunning
     {
@@ -31,23 +34,15 @@ namespace CofreWinForm.Tests
             SetAppSetting("UrlMongoDbService", Url + "AWS/MongoDB.asmx");
 
             var mongo = new MongoDBV2 { UrlMongoDb = "mongodb://127.0.0.1:27017" };
+            var upload = new CofreWinForm.SendingXmls.sendXml { Url = Url + "AWS/sendXml.asmx" };
+            // The NFC-e has no recipient.
             foreach (var sample in new[] { "nfe.xml", "cte.xml", "nfse-abrasf.xml", "nfce.xml", "cfe.xml" })
             {
                 var xml = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", sample));
-                // An NFC-e with a recipient: without one its S3 folder has an empty name.
-                xml = xml.Replace("</emit>", sample == "nfce.xml" ? "</emit><dest><CNPJ>98765432000110</CNPJ></dest>" : "</emit>");
-                Assert.True(mongo.IsXmlValid(xml, out var status, out var document, out var type), status);
-                document.ClientCnpj = Cnpj;
-                document.UploadDate = DateTime.Now;
-                Assert.True(mongo.UpsertXml(document, Cnpj, type));
-                // A CT-e's S3 object is named by its InfCTeID.
-                Keys[sample] = type == EnumXmlType.CTe ? document.InfCTeID : document.XmlKey;
-                S3.PutObject(new PutObjectRequest
-                {
-                    BucketName = S3Client.BucketName,
-                    Key = "Cofre/" + mongo.XmlS3Path(Cnpj, document.CnpjEmit, document.CnpjDest, document.YearEmission, document.MonthEmission, document.DayEmission, Keys[sample], type),
-                    ContentBody = xml
-                });
+                Assert.Equal(string.Empty, upload.SaveXMLNfeBase64(info.MyInformation.sessionGuid, Convert.ToBase64String(Encoding.UTF8.GetBytes(xml))));
+                Assert.True(mongo.IsXmlValid(xml, out var status, out var document, out _), status);
+                // A CT-e's key is its InfCTeID.
+                Keys[sample] = document.XmlKey;
                 Documents[sample] = document;
                 Xml[sample] = xml;
             }

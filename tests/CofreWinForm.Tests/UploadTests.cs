@@ -7,6 +7,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
+using System.Windows.Forms;
 using Amazon.S3;
 using Amazon.S3.Model;
 using AWSHelper.S3;
@@ -116,14 +117,44 @@ namespace CofreWinForm.Tests
         }
 
         [Fact]
-        public void MalformedXmlIsAnsweredInvalidAndItsRowStaysQueued()
+        public void UnreadableXmlPendingDoesNotStopAValidOneFromBeingSent()
         {
-            var malformed = Dropping("quebrada.xml", "<nfeProc><NFe><infNFe>");
+            // As many unreadable files as one round sends, queued first.
+            var unreadable = Enumerable.Range(0, 50).Select(i => Path.Combine(Root, "quebrada" + i + ".xml")).ToList();
+            unreadable.ForEach(i => LogHelper.Binning.InsertXmlFile(i, Path.GetFileNameWithoutExtension(i), "<nfeProc><NFe><infNFe>"));
 
-            WaitFor(() => LogHelper.Binning.ListingLog(DateTime.Today, DateTime.Today, "XML inválido").Rows.Count > 0, 60);
-            var logged = (string)LogHelper.Binning.ListingLog(DateTime.Today, DateTime.Today, "XML inválido").Rows[0]["message"];
-            Assert.StartsWith(MessageCenter.MessageUploadError2 + "XML inválido", logged);
-            Assert.False(Sent(malformed));
+            var valid = Dropping("valida.xml", Nfe(5004));
+
+            WaitFor(() => Sent(valid), 60);
+            Assert.True(unreadable.All(Sent));
+        }
+
+        [Fact]
+        public void FileDroppedInAFolderChosenInConfigurationIsSentAndTheFolderLeftIsNoLongerWatched()
+        {
+            var chosen = Folder("chosen-" + Guid.NewGuid().ToString("N"));
+            var form = ConfigurationTests.Opening();
+            try
+            {
+                Assert.Equal(MessageCenter.MessageSaveSuccess, ConfigurationTests.Saving(form, f => Field<TextBox>(f, "txtXmlPath2").Text = chosen));
+                var dropped = Path.Combine(chosen, "escolhida.xml");
+                File.WriteAllText(dropped, Nfe(5005));
+                WaitFor(() => !File.Exists(dropped));
+                WaitFor(() => Sent(dropped), 60);
+
+                Assert.Equal(MessageCenter.MessageSaveSuccess, ConfigurationTests.Saving(form, f => Field<TextBox>(f, "txtXmlPath2").Text = string.Empty));
+                var left = Path.Combine(chosen, "deixada.xml");
+                File.WriteAllText(left, Nfe(5006));
+                Thread.Sleep(3000);
+                Assert.True(File.Exists(left));
+            }
+            finally
+            {
+                ConfigurationTests.Closing(form);
+                var prefer = info.MyPrefer;
+                prefer.XmlPath2 = string.Empty;
+                MyPreferences.Save(prefer);
+            }
         }
 
         [Fact]

@@ -464,7 +464,7 @@ namespace CofreWinForm.Data
                     loginForm = new Login();
                     loginForm.ShowDialog();
 
-                    // Create XML and Downloads folders the first time
+                    // Create XML, sent XML and Downloads folders the first time
                     if (MyPrefer.FirstTimeExecutation)
                     {
 
@@ -473,6 +473,9 @@ namespace CofreWinForm.Data
 
                         if (!Directory.Exists(MyPrefer.DownloadFolder))
                             Directory.CreateDirectory(MyPrefer.DownloadFolder);
+
+                        if (!Directory.Exists(MyPrefer.XmlPathSended))
+                            Directory.CreateDirectory(MyPrefer.XmlPathSended);
 
                     }
 

@@ -68,7 +68,7 @@ namespace CofreWinForm.DownloadCenter
             btnEquipamentSat.Click += btnEquipamentSat_Click;
             new ToolTip().SetToolTip(cbProcuration, MessageCenter.ResponseToolTip4);
 
-            panelButtons = new FlowLayoutPanel { Dock = DockStyle.Top, Height = 34, Padding = new Padding(3) };
+            panelButtons = new FlowLayoutPanel { Dock = DockStyle.Top, AutoSize = true, Padding = new Padding(3) };
             panelButtons.Controls.Add(new Label { Text = "Senha do certificado:", AutoSize = true, Margin = new Padding(3, 8, 3, 3) });
             panelButtons.Controls.AddRange(new Control[] { txtCertificatePassword, cbProcuration, btnAddCertificate, btnRemoveCertificate, btnEquipamentSat });
             tabCertificates.Controls.Add(dataGridCertificates);

@@ -3,6 +3,7 @@ using CofreWinForm.DownloadCenter;
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using XmlLib;
@@ -59,6 +60,25 @@ namespace CofreWinForm.XMLWatcher
                     OnChanged(this, new FileSystemEventArgs(WatcherChangeTypes.Created, path, Path.GetFileName(file)));
                 }
             });
+        }
+
+        /// <summary>
+        /// After the preferences are saved: the folders no longer chosen stop being watched, and
+        /// the chosen ones not watched yet start (an empty path is no folder).
+        /// </summary>
+        public static void WatchingOnly(params string[] paths)
+        {
+            var chosen = paths.Where(i => !string.IsNullOrEmpty(i)).Select(i => new XmlWatcher(i)).ToList();
+            lock (Watchers)
+            {
+                foreach (var watcher in Watchers.Where(w => !chosen.Any(c => c.path == w.Path)).ToList())
+                {
+                    watcher.Dispose();
+                    Watchers.Remove(watcher);
+                }
+                chosen.RemoveAll(c => Watchers.Any(w => w.Path == c.path));
+            }
+            chosen.ForEach(c => c.RunSearch());
         }
 
         private void OnChanged(object source, FileSystemEventArgs e)
