@@ -1,5 +1,5 @@
 -- Schema of Logic's database (CofreEntities and ZalvetiaEntities share it): the tables and columns the services use,
--- then the settings the code reads. Safe to run again on an existing database.
+-- then the settings, roles and city codes the code reads. Safe to run again on an existing database.
 CREATE TABLE IF NOT EXISTS Companies (CompanyID INTEGER PRIMARY KEY AUTOINCREMENT, SocialName TEXT, FantasyName TEXT,
     CNPJorCPF TEXT, CNPJorCPFForBilling TEXT, InscState TEXT, Phone1 TEXT, Phone2 TEXT, Obs TEXT, EmailReceiver TEXT,
     BillingEmail TEXT, SimpleDBDomain TEXT, EldeRenERPName TEXT, LastVindiSyncStatus TEXT, ReasonCancelled TEXT,
@@ -208,6 +208,9 @@ INSERT OR IGNORE INTO Settings (Name, Value, Description) VALUES
     ('NFSe.CityTributationCode', '010700188', 'CodigoTributacaoMunicipio'),
     ('NFSe.CityCode', '2611606', 'IBGE code of the issuer''s city'),
     ('NFSe.CNPJEmit', '11222333000181', 'CNPJ of the issuer');
+
+-- The roles of Logic.Users.EnumRoles.
+INSERT OR IGNORE INTO Roles (RoleID, Name) VALUES (2, 'NormalUser'), (3, 'Administrator'), (4, 'LimitedUser');
 
 -- IBGE codes of the branches' cities (NFS-e).
 INSERT OR IGNORE INTO NFSeMunicipioCodes (Name, UF, CodMunicipio) VALUES
