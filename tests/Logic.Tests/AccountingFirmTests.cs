@@ -11,12 +11,25 @@ namespace Logic.Tests
 {
     public class AccountingFirmTests
     {
-        private static HttpContext Request(HttpCookie cookie)
+        /// <summary>
+        /// One call as LogicHost runs it: in a request of its own, with the cookie the browser holds; a cookie the call
+        /// sets is held for the next request.
+        /// </summary>
+        private static T Call<T>(ref HttpCookie cookie, Func<IAccountingFirmService, T> call)
         {
-            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/cadastro", ""), new HttpResponse(TextWriter.Null));
-            if (cookie != null)
-                context.Request.Cookies.Add(cookie);
-            return context;
+            var sent = cookie;
+            HttpCookie set = null;
+            var result = LogicEnvironment.InNewRequest(() =>
+            {
+                HttpContext.Current = new HttpContext(new HttpRequest("", "http://127.0.0.1/cadastro", ""), new HttpResponse(TextWriter.Null));
+                if (sent != null)
+                    HttpContext.Current.Request.Cookies.Add(sent);
+                var value = call(IoC.Resolve<IAccountingFirmService>());
+                set = HttpContext.Current.Response.Cookies.AllKeys.Select(name => HttpContext.Current.Response.Cookies[name]).FirstOrDefault();
+                return value;
+            });
+            cookie = set == null ? cookie : new HttpCookie(set.Name, set.Value);
+            return result;
         }
 
         [SkippableFact]
@@ -31,27 +44,15 @@ namespace Logic.Tests
             db.SaveChanges();
 
             HttpCookie cookie = null;
-            LogicEnvironment.InNewRequest(() =>
-            {
-                HttpContext.Current = Request(null);
-                var service = IoC.Resolve<IAccountingFirmService>();
-                Assert.Equal("%3fcofreacc%3d" + firm.CompanyID, service.SettingAccountingFirmQueryString(firm.CompanyID));
-                Assert.True(service.SaveAccountingCookie(firm.CompanyID.ToString()));
-                cookie = HttpContext.Current.Response.Cookies["cofreacc"];
-                return 0;
-            });
-            LogicEnvironment.InNewRequest(() =>
-            {
-                HttpContext.Current = Request(new HttpCookie(cookie.Name, cookie.Value));
-                IoC.Resolve<IAccountingFirmService>().RegisterClientInAccountingFirm(client.CompanyID, 3);
-                return 0;
-            });
+            Assert.Equal("%3fcofreacc%3d" + firm.CompanyID, Call(ref cookie, s => s.SettingAccountingFirmQueryString(firm.CompanyID)));
+            Assert.True(Call(ref cookie, s => s.SaveAccountingCookie(firm.CompanyID.ToString())));
+            Call(ref cookie, s => { s.RegisterClientInAccountingFirm(client.CompanyID, 3); return 0; });
+            Assert.Equal(new[] { client.CompanyID }, Call(ref cookie, s => s.GetAccountingClients(true, firm.CompanyID)).Select(i => i.CompanyID));
+            Assert.True(Call(ref cookie, s => s.VerifyIfClientBelongsToAccounting(client, firm.CompanyID)));
+            Assert.False(Call(ref cookie, s => s.VerifyIfClientBelongsToAnyAccounting(firm)));
 
-            var firms = IoC.Resolve<IAccountingFirmService>();
-            Assert.Equal(new[] { client.CompanyID }, firms.GetAccountingClients(true, firm.CompanyID).Select(i => i.CompanyID));
-            Assert.True(firms.VerifyIfClientBelongsToAccounting(client, firm.CompanyID));
-            Assert.False(firms.VerifyIfClientBelongsToAnyAccounting(firm));
-            Assert.False(firms.SaveAccountingCookie(firm.CompanyID.ToString()));
+            // Outside a request there is no cookie to save.
+            Assert.False(IoC.Resolve<IAccountingFirmService>().SaveAccountingCookie(firm.CompanyID.ToString()));
         }
     }
 }

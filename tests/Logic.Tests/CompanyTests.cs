@@ -108,6 +108,22 @@ namespace Logic.Tests
         }
 
         [SkippableFact]
+        public void CustomersRoleIsChangedToOneOfTheSchemasRoles()
+        {
+            LogicEnvironment.Start();
+            var customer = NewCustomer(Register("61000011000166", "Zeta Calçados"), "zeca@zetacalcados.test");
+            var customers = IoC.Resolve<ICustomerService>();
+            Assert.Equal(new[] { 2, 3, 4 }, customers.GetAllRoles().Select(i => i.RoleID));
+
+            string status;
+            customers.ChangeRole(customer.CustomerID, (int)EnumRoles.NormalUser, out status);
+            Assert.Equal(string.Empty, status);
+            Assert.Equal("NormalUser", customers.GetCustomerRole(customer.CustomerID).Name);
+            customers.ChangeRole(customer.CustomerID, 1, out status);
+            Assert.Equal("Usuário não encontrado.", status);
+        }
+
+        [SkippableFact]
         public void CompanyAndContractLogsAreKept()
         {
             LogicEnvironment.Start();

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Configuration;
 using System.Diagnostics;
 using System.Globalization;
@@ -22,12 +23,14 @@ namespace Logic.Tests
     /// IoC with the UnityDependencyResolver, the stand-in servers (stubs/Servers, in this process on a free port) with
     /// the settings pointing at them, the MongoDB replacement's folder, the work folders of the app settings, S3 and
     /// STS on a local moto server (started on first use), and a company with its administrator as the current customer.
+    /// The servers it starts as processes are stopped at the end of the run (LogicTestFramework).
     /// </summary>
     public static class LogicEnvironment
     {
         private static readonly object sync = new object();
         private static bool started;
         private static string motoUrl;
+        private static readonly List<Process> servers = new List<Process>();
 
         public static readonly string Root = Path.Combine(Path.GetTempPath(), "logic-tests-" + Guid.NewGuid().ToString("N"));
         public static string StandIns { get; private set; }
@@ -84,7 +87,8 @@ namespace Logic.Tests
                 moto.ErrorDataReceived += (s, e) => { };
                 moto.BeginOutputReadLine();
                 moto.BeginErrorReadLine();
-                AppDomain.CurrentDomain.ProcessExit += (s, e) => { if (!moto.HasExited) moto.Kill(); };
+                lock (servers)
+                    servers.Add(moto);
                 Environment.SetEnvironmentVariable("AWS_ENDPOINT_URL_S3", url);
                 Environment.SetEnvironmentVariable("AWS_ENDPOINT_URL_STS", url);
                 WaitForPort(port);
@@ -110,7 +114,8 @@ namespace Logic.Tests
             smtp.ErrorDataReceived += (s, e) => { };
             smtp.BeginOutputReadLine();
             smtp.BeginErrorReadLine();
-            AppDomain.CurrentDomain.ProcessExit += (s, e) => { if (!smtp.HasExited) smtp.Kill(); };
+            lock (servers)
+                servers.Add(smtp);
             WaitForPort(port);
             return () => { lock (output) return output.ToString(); };
         }
@@ -163,6 +168,20 @@ namespace Logic.Tests
             finally
             {
                 Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        /// <summary>Stops the servers started as processes, each by its own handle.</summary>
+        public static void StopServers()
+        {
+            lock (servers)
+            {
+                foreach (var server in servers)
+                {
+                    if (!server.HasExited)
+                        server.Kill();
+                }
+                servers.Clear();
             }
         }
 

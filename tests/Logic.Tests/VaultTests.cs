@@ -31,7 +31,7 @@ namespace Logic.Tests
         }
 
         [SkippableFact]
-        public void UploadedXmlIsFoundInMongoDbAndS3AndDownloadedAsAZip()
+        public void UploadedXmlAreFoundInMongoDbAndS3AndDownloadedInOneZip()
         {
             LogicEnvironment.StartS3();
             var cnpj = "98765432000110";
@@ -44,12 +44,17 @@ namespace Logic.Tests
             using (var reader = new StreamReader(factory.S3Files.DownloadXmlStream(s3Path)))
                 Assert.Equal(Xml, reader.ReadToEnd());
             var cte = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "cte.xml"));
+            var cteKey = "43200512345678000195570010000007891123456786";
             Upload(cnpj, cte);
-            using (var reader = new StreamReader(factory.S3Files.DownloadXmlStream(factory.MongoDb.XmlFormatingS3Path("43200512345678000195570010000007891123456786", cnpj, EnumXmlType.CTe))))
+            var cteS3Path = factory.MongoDb.XmlFormatingS3Path(cteKey, cnpj, EnumXmlType.CTe);
+            using (var reader = new StreamReader(factory.S3Files.DownloadXmlStream(cteS3Path)))
                 Assert.Equal(cte, reader.ReadToEnd());
 
-            var downloading = new Downloading(factory);
+            // The page's download, as LogicHost runs it: a new Downloading on a new request's factory from IoC, a key per
+            // document, the timers, the flag, then the wait for the zip.
+            var downloading = LogicEnvironment.InNewRequest(() => new Downloading(IoC.Resolve<IAWSnMongoDBFactory>()));
             downloading.AddXmlKey(Key + ".xml", s3Path);
+            downloading.AddXmlKey(cteKey + ".xml", cteS3Path);
             downloading.DownloadingXmls();
             downloading.downloadXmlFineshed = true;
             for (var i = 0; i < 300 && !downloading.zippingFineshed; i++)
@@ -58,8 +63,11 @@ namespace Logic.Tests
             var token = downloading.linkDownloadXml.Split('=').Last();
             Assert.Equal("/Handler/DownloadFile.ashx?token=" + token, downloading.linkDownloadXml);
             using (var zip = ZipFile.Read(System.Configuration.ConfigurationManager.AppSettings["tempZipDownload"] + token + ".zip"))
-            using (var reader = new StreamReader(zip[Key + ".xml"].OpenReader()))
-                Assert.Equal(Xml, reader.ReadToEnd());
+            {
+                Assert.Equal(new[] { Key + ".xml", cteKey + ".xml" }, zip.EntryFileNames.OrderBy(n => n));
+                using (var reader = new StreamReader(zip[Key + ".xml"].OpenReader()))
+                    Assert.Equal(Xml, reader.ReadToEnd());
+            }
         }
 
         [SkippableFact]
