@@ -64,6 +64,32 @@ namespace CofreWinForm.Tests
 
         internal static T Reading<T>(Control control, Func<T> read) => (T)control.Invoke(read);
 
+        /// <summary>
+        /// Opens the settings of the CNPJ's certificate from the window's Certificados tab, fills
+        /// them and saves them.
+        /// </summary>
+        internal static void SettingCertificate(string cnpj, Action<CertificateSettings> filling)
+        {
+            var form = OnUiThread(() =>
+            {
+                var window = new DownloadCenterForm();
+                window.Show();
+                return window;
+            });
+            form.Invoke(new MethodInvoker(() =>
+            {
+                var grid = Field<DataGridView>(form, "dataGridCertificates");
+                grid.CurrentCell = grid.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells["CNPJ"].Value == cnpj).Cells["CNPJ"];
+            }));
+            form.BeginInvoke(new MethodInvoker(() => Field<Button>(form, "btnCertificateSettings").PerformClick()));
+            var settings = WaitForForm<CertificateSettings>();
+            settings.Invoke(new MethodInvoker(() => filling(settings)));
+            settings.BeginInvoke(new MethodInvoker(() => Field<Button>(settings, "btnSave").PerformClick()));
+            Assert.Equal(MessageCenter.MessageSaveSuccess, WaitForMessageBox());
+            WaitFor(() => !OpenForms().Contains(settings));
+            Closing(form);
+        }
+
         [Fact]
         public void CertificateWithWrongPasswordOrAlreadyRegisteredIsRefused()
         {

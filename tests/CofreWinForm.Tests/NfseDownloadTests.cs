@@ -64,16 +64,11 @@ namespace CofreWinForm.Tests
 
         private static void AddingNfseCertificate(string municipality)
         {
-            DownloadData.InsertCertificate(new Certificate
+            DownloadCenterTests.AddingCertificate();
+            DownloadCenterTests.SettingCertificate(Cnpj, settings =>
             {
-                CNPJ = Cnpj,
-                CertName = "EMPRESA TESTE LTDA",
-                BinaryText = File.ReadAllBytes(DownloadCenterTests.MakePfx(Cnpj)),
-                Password = DownloadCenterTests.CertificatePassword,
-                ExpirationDate = DateTime.Now.AddYears(1),
-                MunincipioName = municipality,
-                MunincipioId = 3304557,
-                InscMuninincipal = "12345"
+                Field<ComboBox>(settings, "cbMunicipio").SelectedItem = municipality;
+                Field<TextBox>(settings, "txtInscMunicipal").Text = "12345";
             });
         }
 
@@ -104,14 +99,14 @@ namespace CofreWinForm.Tests
         }
 
         [Fact]
-        public void MunicipalityWithoutSupportedLayoutIsLoggedAndSkipped()
+        public void CertificateWithoutItsMunicipalityIsLoggedAndSkipped()
         {
-            AddingNfseCertificate("Curitiba");
+            DownloadCenterTests.AddingCertificate();
             PortalNfse("70201", DateTime.Now.AddDays(-5), Cnpj, "12345");
 
             NfSeDownloadTask.SearchingDownloadXmlNfSe();
 
-            WaitFor(() => DownloadXmlTask.DownloadXmlStatus.Contains("não disponível para o município Curitiba"));
+            WaitFor(() => DownloadXmlTask.DownloadXmlStatus.Contains($"não disponível para o município  (0) - Empresa: {Cnpj}"));
             Assert.Empty(Directory.GetFiles(ConfigDownCenter.DirNFSe, "*.xml", SearchOption.AllDirectories));
             Assert.Equal(0, NotesInDatabase("70201"));
         }

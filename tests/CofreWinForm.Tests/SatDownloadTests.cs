@@ -38,8 +38,7 @@ namespace CofreWinForm.Tests
         private static void AddingSatCertificate(string cnpj)
         {
             Assert.True(Certificate.AddCertificateFromFile(DownloadCenterTests.MakePfx(cnpj), DownloadCenterTests.CertificatePassword, false, out var message), message);
-            var documents = string.Empty;
-            ConfigDownCenter.SettingValue(cnpj + ".sat.DocumentTypesToList", EnumDocumentTypesToList.Sat.ToString(), ref documents);
+            DownloadCenterTests.SettingCertificate(cnpj, settings => Field<CheckBox>(settings, "cbxSat").Checked = true);
             DownloadData.RemoveAllEquipamentSat(cnpj);
         }
 

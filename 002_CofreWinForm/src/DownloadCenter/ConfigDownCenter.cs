@@ -312,6 +312,12 @@ namespace CofreWinForm.DownloadCenter
             return (EnumDocumentTypesToList)Enum.Parse(typeof(EnumDocumentTypesToList), value);
         }
 
+        public static void SettingCertificateDocumentTypesToList(string cnpj, EnumDocumentTypesToList documentTypes)
+        {
+            var value = string.Empty;
+            SettingValue(cnpj + ".DocumentTypesToList", documentTypes.ToString(), ref value);
+        }
+
         /// <summary>
         /// First issue date consulted for a certificate, as a date text; 90 days back when none is
         /// set.
@@ -322,10 +328,22 @@ namespace CofreWinForm.DownloadCenter
             return GettingValue(cnpj + ".RetroactiveDate", ref value, DateTime.Now.AddDays(-90).ToShortDateString());
         }
 
+        public static void SettingCertificateRetroactiveDate(string cnpj, string date)
+        {
+            var value = string.Empty;
+            SettingValue(cnpj + ".RetroactiveDate", date, ref value);
+        }
+
         public static string GettingCertificateEmail(string cnpj)
         {
             var value = string.Empty;
             return GettingValue(cnpj + ".Email", ref value, string.Empty);
+        }
+
+        public static void SettingCertificateEmail(string cnpj, string email)
+        {
+            var value = string.Empty;
+            SettingValue(cnpj + ".Email", email, ref value);
         }
 
         public static bool GettingCnpjIntegrationContabilSefazRs(string cnpj)

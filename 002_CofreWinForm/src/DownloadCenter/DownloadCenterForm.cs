@@ -8,7 +8,7 @@ namespace CofreWinForm.DownloadCenter
 {
     /// <summary>
     /// Main window of the download centre: the registered certificates (add, remove, SAT
-    /// equipment of the selected one), the settings screen and the download status line. The Hub
+    /// equipment and settings of the selected one), the settings screen and the download status line. The Hub
     /// grid, the NFS-e SP portal screens and the download status come from the other parts of this
     /// class.
     /// </summary>
@@ -23,6 +23,7 @@ namespace CofreWinForm.DownloadCenter
         private Button btnAddCertificate;
         private Button btnRemoveCertificate;
         private Button btnEquipamentSat;
+        private Button btnCertificateSettings;
         private FlowLayoutPanel panelButtons;
         private Label lbStatus;
         private Timer timerStatus;
@@ -63,14 +64,16 @@ namespace CofreWinForm.DownloadCenter
             btnAddCertificate = new Button { Text = "Adicionar certificado", AutoSize = true };
             btnRemoveCertificate = new Button { Text = "Remover certificado", AutoSize = true };
             btnEquipamentSat = new Button { Text = "Equipamentos SAT", AutoSize = true };
+            btnCertificateSettings = new Button { Text = "Configurar", AutoSize = true };
             btnAddCertificate.Click += btnAddCertificate_Click;
             btnRemoveCertificate.Click += btnRemoveCertificate_Click;
             btnEquipamentSat.Click += btnEquipamentSat_Click;
+            btnCertificateSettings.Click += btnCertificateSettings_Click;
             new ToolTip().SetToolTip(cbProcuration, MessageCenter.ResponseToolTip4);
 
             panelButtons = new FlowLayoutPanel { Dock = DockStyle.Top, Height = 34, Padding = new Padding(3) };
             panelButtons.Controls.Add(new Label { Text = "Senha do certificado:", AutoSize = true, Margin = new Padding(3, 8, 3, 3) });
-            panelButtons.Controls.AddRange(new Control[] { txtCertificatePassword, cbProcuration, btnAddCertificate, btnRemoveCertificate, btnEquipamentSat });
+            panelButtons.Controls.AddRange(new Control[] { txtCertificatePassword, cbProcuration, btnAddCertificate, btnRemoveCertificate, btnEquipamentSat, btnCertificateSettings });
             tabCertificates.Controls.Add(dataGridCertificates);
             tabCertificates.Controls.Add(panelButtons);
             tabConfiguration.Controls.Add(new ConfigurationControl { Dock = DockStyle.Fill });
@@ -152,6 +155,19 @@ namespace CofreWinForm.DownloadCenter
 
             using (var viewer = new ViewerEquipamentSat(certificate.CNPJ) { StartPosition = FormStartPosition.CenterParent })
                 viewer.ShowDialog(this);
+        }
+
+        private void btnCertificateSettings_Click(object sender, EventArgs e)
+        {
+            var certificate = SelectedCertificate();
+            if (certificate == null)
+            {
+                MessageBox.Show(MessageCenter.MessageSelectCertificateCnpj);
+                return;
+            }
+
+            using (var settings = new CertificateSettings(certificate) { StartPosition = FormStartPosition.CenterParent })
+                settings.ShowDialog(this);
         }
     }
 }

@@ -273,6 +273,16 @@ namespace CofreWinForm.DownloadCenter
             Execute($"UPDATE {CertificateTableName} SET LastVerification = @date WHERE CertificateID = @id", "@date", lastVerification, "@id", certificateId);
         }
 
+        /// <summary>
+        /// Sets the municipality (name and IBGE code) and the municipal registration the certificate's
+        /// NFS-e are consulted with.
+        /// </summary>
+        public static void UpdateCertificateMunicipio(int certificateId, string municipioName, int municipioId, string inscMunicipal)
+        {
+            Execute($"UPDATE {CertificateTableName} SET MunincipioName = @name, MunincipioId = @munId, InscMuninincipal = @insc WHERE CertificateID = @id",
+                "@name", municipioName, "@munId", municipioId, "@insc", inscMunicipal, "@id", certificateId);
+        }
+
         #endregion
 
         #region Download queues

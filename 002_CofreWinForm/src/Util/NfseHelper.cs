@@ -19,6 +19,12 @@ namespace CofreWinForm.Util
             return ConfigDownCenter.GettingValue(cnpj + ".MunicipioPassword", ref value, string.Empty);
         }
 
+        public static void SettingMunicipioPassword(string cnpj, string password)
+        {
+            var value = string.Empty;
+            ConfigDownCenter.SettingValue(cnpj + ".MunicipioPassword", password, ref value);
+        }
+
         /// <summary>
         /// Login or pass phrase of the municipality's NFS-e service, for the layouts that ask for one.
         /// </summary>
@@ -26,6 +32,12 @@ namespace CofreWinForm.Util
         {
             var value = string.Empty;
             return ConfigDownCenter.GettingValue(cnpj + ".MunicipioPhraseOrLogin", ref value, string.Empty);
+        }
+
+        public static void SettingMunicipioPhraseOrLogin(string cnpj, string phraseOrLogin)
+        {
+            var value = string.Empty;
+            ConfigDownCenter.SettingValue(cnpj + ".MunicipioPhraseOrLogin", phraseOrLogin, ref value);
         }
 
         /// <summary>
@@ -37,6 +49,12 @@ namespace CofreWinForm.Util
             return ConfigDownCenter.GettingValue(cnpj + ".NfseServicePrestado", ref value, true);
         }
 
+        public static void SetEnableNfseServicePrestado(string cnpj, bool enable)
+        {
+            bool? value = null;
+            ConfigDownCenter.SettingValue(cnpj + ".NfseServicePrestado", enable, ref value);
+        }
+
         /// <summary>
         /// Whether the notes the company's providers issued to it are downloaded (on unless turned off).
         /// </summary>
@@ -44,6 +62,12 @@ namespace CofreWinForm.Util
         {
             bool? value = null;
             return ConfigDownCenter.GettingValue(cnpj + ".NfseServiceTomado", ref value, true);
+        }
+
+        public static void SetEnableNfseServiceTomado(string cnpj, bool enable)
+        {
+            bool? value = null;
+            ConfigDownCenter.SettingValue(cnpj + ".NfseServiceTomado", enable, ref value);
         }
 
         /// <summary>

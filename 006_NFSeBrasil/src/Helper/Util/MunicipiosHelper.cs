@@ -20,13 +20,13 @@ namespace NFSeBrasil.Helper.Util
         };
 
         /// <summary>
-        /// Municipalities NfseProcess downloads from, with the layout of their web service and its
-        /// address. A municipality not listed here is skipped.
+        /// Municipalities NfseProcess downloads from, with the layout of their web service, their
+        /// IBGE code and the service's address. A municipality not listed here is skipped.
         /// </summary>
-        public static readonly Dictionary<string, (EnumNFSeType Layout, string Url)> MunicipioLayout = new Dictionary<string, (EnumNFSeType, string)>
+        public static readonly Dictionary<string, (EnumNFSeType Layout, int Id, string Url)> MunicipioLayout = new Dictionary<string, (EnumNFSeType, int, string)>
         {
-            { "Rio de Janeiro", (EnumNFSeType.Abrasf, "https://notacarioca.rio.gov.br/WSNacional/nfse.asmx") },
-            { "Franca", (EnumNFSeType.Ginfes, "https://producao.ginfes.com.br/ServiceGinfesImpl") },
+            { "Rio de Janeiro", (EnumNFSeType.Abrasf, 3304557, "https://notacarioca.rio.gov.br/WSNacional/nfse.asmx") },
+            { "Franca", (EnumNFSeType.Ginfes, 3516200, "https://producao.ginfes.com.br/ServiceGinfesImpl") },
         };
 
         /// <summary>
