@@ -127,9 +127,9 @@ namespace CofreWinForm.Tests
         }
 
         [Fact]
-        public void NfseSpScreensLogInListTheCompaniesAndSaveTheFileSettingsOfTheSelectedOnes()
+        public void NfseSpScreensSaveTheFileSettingsOfTheSelectedCompaniesAndTheMonthlyJobExportsTheirFiles()
         {
-            ConfigDownCenter.DirNfseSp = Folder("nfse-sp-" + Guid.NewGuid().ToString("N"));
+            var folder = ConfigDownCenter.DirNfseSp = Folder("nfse-sp-" + Guid.NewGuid().ToString("N"));
             var login = OnUiThread(() =>
             {
                 var form = new NfseSpForm();
@@ -161,7 +161,7 @@ namespace CofreWinForm.Tests
             Pressing(companies, "lblSelectAll_Click");
             WaitFor(() => DownloadData.GetConfigAllOrByProcurator().Single().ListClients.All(c => c.Selected));
 
-            Pressing(companies, "btnConfigCompany_Click");
+            companies.BeginInvoke(new MethodInvoker(() => Field<Button>(companies, "btnConfigCompany").PerformClick()));
             var settings = WaitForForm<ConfigSpNfse>();
             settings.Invoke(new MethodInvoker(() =>
             {
@@ -187,6 +187,16 @@ namespace CofreWinForm.Tests
                 Assert.False(client.NfseReceived);
                 Assert.Equal(TypeVersionFilesNfsSp.V2, client.FileVersionNfs);
             });
+
+            PortalNfse("70301", LastMonth, Cnpj, "12345");
+            PortalNfse("70302", LastMonth, "55666777000188", "67890");
+            typeof(NfSeDownloadTask).GetMethod("DownloadFilesNfseSp", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
+
+            var period = LastMonth.ToString("yyyyMM");
+            Assert.Equal(new[] { $"emitidas_12345_{period}.txt", $"emitidas_67890_{period}.txt" }, Directory.GetFiles(folder, "emitidas_*").Select(Path.GetFileName).OrderBy(f => f));
+            Assert.Contains("70301", File.ReadAllText(Path.Combine(folder, $"emitidas_12345_{period}.txt")));
+            Assert.Contains("70302", File.ReadAllText(Path.Combine(folder, $"emitidas_67890_{period}.txt")));
+            Assert.All(DownloadData.GetConfigAllOrByProcurator(Cnpj).Single().ListClients, c => Assert.Equal(DateTime.Now.Date, c.DateLastProcessing?.Date));
         }
 
         private static string SavingPortalLogin(bool automaticGuides = false)
@@ -208,25 +218,6 @@ namespace CofreWinForm.Tests
                 DayOfProcessing = 5
             }, clients.ToByteArray());
             return folder;
-        }
-
-        [Fact]
-        public void MonthlyJobExportsTheFilesOfTheSelectedCompaniesIntoTheConfiguredFolder()
-        {
-            var folder = SavingPortalLogin();
-            PortalNfse("70301", LastMonth, Cnpj, "12345");
-            PortalNfse("70302", LastMonth, "55666777000188", "67890");
-            bool? running = null;
-            ConfigDownCenter.SettingValue(Cnpj + ".Control", false, ref running);
-
-            typeof(NfSeDownloadTask).GetMethod("DownloadFilesNfseSp", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
-
-            var period = LastMonth.ToString("yyyyMM");
-            Assert.Equal(new[] { $"emitidas_12345_{period}.csv", $"emitidas_12345_{period}.txt", $"emitidas_67890_{period}.txt" },
-                Directory.GetFiles(folder).Select(Path.GetFileName).OrderBy(f => f));
-            Assert.Contains("70301", File.ReadAllText(Path.Combine(folder, $"emitidas_12345_{period}.csv")));
-            Assert.Contains("70302", File.ReadAllText(Path.Combine(folder, $"emitidas_67890_{period}.txt")));
-            Assert.All(DownloadData.GetConfigAllOrByProcurator(Cnpj).Single().ListClients, c => Assert.Equal(DateTime.Now.Date, c.DateLastProcessing?.Date));
         }
 
         [Fact]

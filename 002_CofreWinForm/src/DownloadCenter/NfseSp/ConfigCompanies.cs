@@ -288,6 +288,7 @@ namespace CofreWinForm.DownloadCenter.NfseSp
                 dataGridCompanys.Columns[1].Width = 335;
                 //insc municipal
                 dataGridCompanys.Columns[2].Width = 70;
+                btnConfigCompany.Visible = true;
             }
             else
                 btnConfigCompany.Visible = false;
