@@ -17,8 +17,9 @@ using static CofreWinForm.Tests.CofreEnvironment;
 namespace CofreWinForm.Tests
 {
     /// <summary>
-    /// Signed in, the download centre's folders and tables made as Main makes them, and the
-    /// listing service and the company API at the stand-ins (the Hub API: CofreEnvironment).
+    /// Signed in, the download centre's tables and folders made, and the listing service and the
+    /// company API at the stand-ins (the Hub API: CofreEnvironment). The tables come first: a test
+    /// of a new installation may have removed them after this process first made them.
     /// </summary>
     public class HubRunning
     {
@@ -28,9 +29,9 @@ namespace CofreWinForm.Tests
             SigningIn();
             SetAppSetting("UrlMongoDbService", Url + "AWS/MongoDB.asmx");
             SetAppSetting("UrlApi", Url + "api");
+            new DownloadData().CreateDBTables();
             ConfigDownCenter.CreatingFolders();
             ConfigHubCenter.CreatingFolders();
-            new DownloadData().CreateDBTables();
         }
     }
 
@@ -177,13 +178,22 @@ namespace CofreWinForm.Tests
         }
 
         [Fact]
-        public void UploadedXmlOfACompanyUnderControlIsDownloadedIntoTheOrganisedFolderOnce()
+        public void AutomaticDownloadSwitchedOnInTheHubSettingsSavesTheUploadedXmlOfACompanyUnderControlOnce()
         {
             RegisteringCertificate();
             HubDataConfig.PathNfe = Folder("hub-nfe");
             HubDataConfig.PathDanfeNfe = Folder("hub-danfe");
             HubDataConfig.AutomaticDanfe = true;
-            HubDataConfig.ActivateAutomaticDownload(true);
+            var form = OpeningWindow();
+            var hub = OpeningHub(form);
+            hub.Invoke(new MethodInvoker(() =>
+            {
+                Field<Button>(hub, "btnConfigHub").PerformClick();
+                Field<CheckBox>(hub, "cbAutomaticDownload").Checked = true;
+            }));
+            hub.BeginInvoke(new MethodInvoker(() => Field<Button>(hub, "btnSave").PerformClick()));
+            Assert.Equal(MessageCenter.MessageSaveSuccess, WaitForMessageBox());
+            DownloadCenterTests.Closing(form);
             Assert.True(UploadXML.UploadOnlyOneFile(UploadTests.Nfe(7001)));
             var key = NfeKey(7001);
 

@@ -43,6 +43,7 @@ namespace CofreWinForm.DownloadCenter
             this.groupBox5 = new System.Windows.Forms.GroupBox();
             this.label32 = new System.Windows.Forms.Label();
             this.cbSelectApp = new System.Windows.Forms.ComboBox();
+            this.cbAutomaticDownload = new System.Windows.Forms.CheckBox();
             this.btnSave = new System.Windows.Forms.Button();
             this.dataGridXmlHub = new System.Windows.Forms.DataGridView();
             this.bgWorker = new System.ComponentModel.BackgroundWorker();
@@ -390,6 +391,7 @@ namespace CofreWinForm.DownloadCenter
             // 
             this.groupBox5.Controls.Add(this.label32);
             this.groupBox5.Controls.Add(this.cbSelectApp);
+            this.groupBox5.Controls.Add(this.cbAutomaticDownload);
             this.groupBox5.ForeColor = System.Drawing.SystemColors.ControlText;
             this.groupBox5.Location = new System.Drawing.Point(8, 38);
             this.groupBox5.Margin = new System.Windows.Forms.Padding(2);
@@ -420,6 +422,17 @@ namespace CofreWinForm.DownloadCenter
             this.cbSelectApp.Name = "cbSelectApp";
             this.cbSelectApp.Size = new System.Drawing.Size(161, 21);
             this.cbSelectApp.TabIndex = 29;
+            // 
+            // cbAutomaticDownload
+            // 
+            this.cbAutomaticDownload.AutoSize = true;
+            this.cbAutomaticDownload.ForeColor = System.Drawing.Color.FromArgb(64, 64, 64);
+            this.cbAutomaticDownload.Location = new System.Drawing.Point(300, 20);
+            this.cbAutomaticDownload.Name = "cbAutomaticDownload";
+            this.cbAutomaticDownload.Size = new System.Drawing.Size(170, 17);
+            this.cbAutomaticDownload.TabIndex = 30;
+            this.cbAutomaticDownload.Text = "Download automático da nuvem";
+            this.cbAutomaticDownload.UseVisualStyleBackColor = true;
             // 
             // btnSave
             // 
@@ -510,6 +523,7 @@ namespace CofreWinForm.DownloadCenter
         private System.Windows.Forms.GroupBox groupBox5;
         private System.Windows.Forms.Label label32;
         private System.Windows.Forms.ComboBox cbSelectApp;
+        private System.Windows.Forms.CheckBox cbAutomaticDownload;
         private System.Windows.Forms.Button btnSave;
         private System.Windows.Forms.Label lblConfig;
         private System.Windows.Forms.RadioButton rdbNfse;

@@ -282,6 +282,7 @@ namespace CofreWinForm.DownloadCenter
             cbSelectApp.DisplayMember = "Value";
 
             SelectAppSettings();
+            cbAutomaticDownload.Checked = HubDataConfig.AutomaticCofreDownload;
         }
         #endregion
 
@@ -725,6 +726,22 @@ namespace CofreWinForm.DownloadCenter
                 // The cast throws when nothing is selected, and the catch then shows the
                 // save-error message.
                 KeyValuePair<string, string> keyValuePair = (KeyValuePair<string, string>)cbSelectApp.SelectedValue;
+                // The automatic download from the cloud is switched on only when the Hub's folders
+                // can be written; a change of it alone is saved without the restart question.
+                if (cbAutomaticDownload.Checked != HubDataConfig.AutomaticCofreDownload)
+                {
+                    if (cbAutomaticDownload.Checked && !HubDataConfig.ValidatePathsToSave())
+                    {
+                        MessageBox.Show(MessageCenter.MessageSaveErrorConfig);
+                        return;
+                    }
+                    HubDataConfig.ActivateAutomaticDownload(cbAutomaticDownload.Checked);
+                    if (HubDataConfig.AppType == keyValuePair.Key)
+                    {
+                        MessageBox.Show(MessageCenter.MessageSaveSuccess);
+                        return;
+                    }
+                }
                 if (HubDataConfig.AppType != keyValuePair.Key)
                 {
                     HubDataConfig.AppType = keyValuePair.Key;
