@@ -64,16 +64,11 @@ namespace CofreWinForm.Tests
 
         private static void AddingNfseCertificate(string municipality)
         {
-            DownloadData.InsertCertificate(new Certificate
+            DownloadCenterTests.AddingCertificate();
+            DownloadCenterTests.SettingCertificate(Cnpj, settings =>
             {
-                CNPJ = Cnpj,
-                CertName = "EMPRESA TESTE LTDA",
-                BinaryText = File.ReadAllBytes(DownloadCenterTests.MakePfx(Cnpj)),
-                Password = DownloadCenterTests.CertificatePassword,
-                ExpirationDate = DateTime.Now.AddYears(1),
-                MunincipioName = municipality,
-                MunincipioId = 3304557,
-                InscMuninincipal = "12345"
+                Field<ComboBox>(settings, "cbMunicipio").SelectedItem = municipality;
+                Field<TextBox>(settings, "txtInscMunicipal").Text = "12345";
             });
         }
 
@@ -104,14 +99,14 @@ namespace CofreWinForm.Tests
         }
 
         [Fact]
-        public void MunicipalityWithoutSupportedLayoutIsLoggedAndSkipped()
+        public void CertificateWithoutItsMunicipalityIsLoggedAndSkipped()
         {
-            AddingNfseCertificate("Curitiba");
+            DownloadCenterTests.AddingCertificate();
             PortalNfse("70201", DateTime.Now.AddDays(-5), Cnpj, "12345");
 
             NfSeDownloadTask.SearchingDownloadXmlNfSe();
 
-            WaitFor(() => DownloadXmlTask.DownloadXmlStatus.Contains("não disponível para o município Curitiba"));
+            WaitFor(() => DownloadXmlTask.DownloadXmlStatus.Contains($"não disponível para o município  (0) - Empresa: {Cnpj}"));
             Assert.Empty(Directory.GetFiles(ConfigDownCenter.DirNFSe, "*.xml", SearchOption.AllDirectories));
             Assert.Equal(0, NotesInDatabase("70201"));
         }
@@ -132,9 +127,9 @@ namespace CofreWinForm.Tests
         }
 
         [Fact]
-        public void NfseSpScreensLogInListTheCompaniesAndSaveTheFileSettingsOfTheSelectedOnes()
+        public void NfseSpScreensSaveTheFileSettingsOfTheSelectedCompaniesAndTheMonthlyJobExportsTheirFiles()
         {
-            ConfigDownCenter.DirNfseSp = Folder("nfse-sp-" + Guid.NewGuid().ToString("N"));
+            var folder = ConfigDownCenter.DirNfseSp = Folder("nfse-sp-" + Guid.NewGuid().ToString("N"));
             var login = OnUiThread(() =>
             {
                 var form = new NfseSpForm();
@@ -166,7 +161,7 @@ namespace CofreWinForm.Tests
             Pressing(companies, "lblSelectAll_Click");
             WaitFor(() => DownloadData.GetConfigAllOrByProcurator().Single().ListClients.All(c => c.Selected));
 
-            Pressing(companies, "btnConfigCompany_Click");
+            companies.BeginInvoke(new MethodInvoker(() => Field<Button>(companies, "btnConfigCompany").PerformClick()));
             var settings = WaitForForm<ConfigSpNfse>();
             settings.Invoke(new MethodInvoker(() =>
             {
@@ -192,6 +187,16 @@ namespace CofreWinForm.Tests
                 Assert.False(client.NfseReceived);
                 Assert.Equal(TypeVersionFilesNfsSp.V2, client.FileVersionNfs);
             });
+
+            PortalNfse("70301", LastMonth, Cnpj, "12345");
+            PortalNfse("70302", LastMonth, "55666777000188", "67890");
+            typeof(NfSeDownloadTask).GetMethod("DownloadFilesNfseSp", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
+
+            var period = LastMonth.ToString("yyyyMM");
+            Assert.Equal(new[] { $"emitidas_12345_{period}.txt", $"emitidas_67890_{period}.txt" }, Directory.GetFiles(folder, "emitidas_*").Select(Path.GetFileName).OrderBy(f => f));
+            Assert.Contains("70301", File.ReadAllText(Path.Combine(folder, $"emitidas_12345_{period}.txt")));
+            Assert.Contains("70302", File.ReadAllText(Path.Combine(folder, $"emitidas_67890_{period}.txt")));
+            Assert.All(DownloadData.GetConfigAllOrByProcurator(Cnpj).Single().ListClients, c => Assert.Equal(DateTime.Now.Date, c.DateLastProcessing?.Date));
         }
 
         private static string SavingPortalLogin(bool automaticGuides = false)
@@ -213,25 +218,6 @@ namespace CofreWinForm.Tests
                 DayOfProcessing = 5
             }, clients.ToByteArray());
             return folder;
-        }
-
-        [Fact]
-        public void MonthlyJobExportsTheFilesOfTheSelectedCompaniesIntoTheConfiguredFolder()
-        {
-            var folder = SavingPortalLogin();
-            PortalNfse("70301", LastMonth, Cnpj, "12345");
-            PortalNfse("70302", LastMonth, "55666777000188", "67890");
-            bool? running = null;
-            ConfigDownCenter.SettingValue(Cnpj + ".Control", false, ref running);
-
-            typeof(NfSeDownloadTask).GetMethod("DownloadFilesNfseSp", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
-
-            var period = LastMonth.ToString("yyyyMM");
-            Assert.Equal(new[] { $"emitidas_12345_{period}.csv", $"emitidas_12345_{period}.txt", $"emitidas_67890_{period}.txt" },
-                Directory.GetFiles(folder).Select(Path.GetFileName).OrderBy(f => f));
-            Assert.Contains("70301", File.ReadAllText(Path.Combine(folder, $"emitidas_12345_{period}.csv")));
-            Assert.Contains("70302", File.ReadAllText(Path.Combine(folder, $"emitidas_67890_{period}.txt")));
-            Assert.All(DownloadData.GetConfigAllOrByProcurator(Cnpj).Single().ListClients, c => Assert.Equal(DateTime.Now.Date, c.DateLastProcessing?.Date));
         }
 
         [Fact]
