@@ -59,6 +59,10 @@ namespace CofreWinForm.Tests
                 control = new Control();
                 control.CreateControl();
                 ready.Set();
+                // Without a handler, Mono ends the thread's message loop on an exception in a
+                // window procedure (Xvfb counts as not interactive), and every later test waits on
+                // it for ever: it is written out instead, and each test's own checks decide.
+                Application.ThreadException += (s, e) => Console.WriteLine(e.Exception);
                 Application.Run();
             }) { IsBackground = true };
             uiThread.SetApartmentState(ApartmentState.STA);
