@@ -30,10 +30,15 @@ namespace CofreWinForm.Tests
             });
         }
 
+        /// <summary>
+        /// Closes the screen, and the folders a save started watching are left: the program that
+        /// other tests start in a process of its own watches the same folders.
+        /// </summary>
         internal static void Closing(Configuration form)
         {
             form.Invoke(new MethodInvoker(form.Close));
             WaitFor(() => !OpenForms().Contains(form));
+            XMLWatcher.XmlWatcher.WatchingOnly();
         }
 
         internal static string Saving(Configuration form, Action<Configuration> change)
