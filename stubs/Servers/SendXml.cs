@@ -52,13 +52,11 @@ namespace Servers
             if (!mongo.IsXmlValid(xml, out _, out var document, out var type) || !mongo.XmlIsAllow(document.CnpjEmit, document.CnpjDest, document.CnpjRem, document.CnpjTom))
                 return string.Empty;
 
-            // Filed under the key the listing and the download read back (004's XmlS3Path); the
-            // Files download asks for it with "//" collapsed.
-            string key;
-            if (type == EnumXmlType.Events)
-                key = AwsHelperUtility.MountingS3XmlPathEvent(cnpj, document.InfEventID, "/", out var fileName) + "/" + fileName;
-            else
-                key = mongo.XmlS3Path(cnpj, document.CnpjEmit, document.CnpjDest, document.YearEmission, document.MonthEmission, document.DayEmission, document.XmlKey, type).Replace("//", "/");
+            // Filed under the key the listing and the download read back (004's XmlS3Path and
+            // XmlS3PathSingleEvent); the Files download asks for it with "//" collapsed.
+            var key = type == EnumXmlType.Events
+                ? mongo.XmlS3PathSingleEvent(document.InfEventID, cnpj)
+                : mongo.XmlS3Path(cnpj, document.CnpjEmit, document.CnpjDest, document.YearEmission, document.MonthEmission, document.DayEmission, document.XmlKey, type).Replace("//", "/");
 
             if (string.IsNullOrEmpty(ConfigurationManager.AppSettings["AwsServiceUrl"]) && string.IsNullOrEmpty(Environment.GetEnvironmentVariable("AWS_ENDPOINT_URL_S3")))
                 return "Error Upload: no S3 server";
