@@ -545,6 +545,8 @@ namespace CofreWinForm
 
                                 nsu = EnsureNumericOnly(item.SubItems[2].Text);
                                 schema = EnsureNumericOnly(item.SubItems[3].Text);
+                                if (string.IsNullOrEmpty(schema))
+                                    schema = item.SubItems[3].Text;
 
                                 fileName = infos[0];
                                 xmlChave = infos[1];
@@ -754,7 +756,7 @@ namespace CofreWinForm
                         //If the file does not exists, than it downloads.
                         {
                             ///S3 call to downlaod the Object with the methodDownload
-                            AWS.S3Files.downloadFileForCompleteName(fileFullPath, onlyPath);
+                            AWS.S3Files.downloadFileForCompleteName(fileFullPath, Path.Combine(onlyPath, fileNewName));
                         }
 
                         // This is reached both after a fetch and when the file already exists.

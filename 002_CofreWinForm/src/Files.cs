@@ -187,6 +187,9 @@ namespace CofreWinForm
             pnlLoad.BringToFront();
             // Both workers start before the constructor returns. The loading panel is brought to
             // the front first so it covers the list while the first page of files is fetched.
+            // The window is made first, so that the workers hand their changes to the panel and
+            // the list to this thread (without a window, InvokeRequired is false).
+            CreateHandle();
             backWorkerLoad.RunWorkerAsync(pnlLoad);
             backWorkerFiles.RunWorkerAsync(listView1);
             creatingTableColumns();

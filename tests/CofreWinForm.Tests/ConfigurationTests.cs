@@ -72,6 +72,14 @@ namespace CofreWinForm.Tests
                 }));
                 var log = (System.Data.DataTable)Field<DataGridView>(form, "gridLog").DataSource;
                 Assert.Contains(log.Rows.Cast<System.Data.DataRow>(), r => ((string)r["message"]).Contains("/xml/c.xml"));
+                // Status de Upload's default period ends today, and the files queued today are listed.
+                form.Invoke(new MethodInvoker(() =>
+                {
+                    Field<TabControl>(form, "tabControl").SelectedTab = Field<TabPage>(form, "tabUpload");
+                    Field<Button>(form, "btnSearchXml").PerformClick();
+                }));
+                var queued = (System.Data.DataTable)Field<DataGridView>(form, "gridXml").DataSource;
+                Assert.Equal(new[] { "/xml/a.xml", "/xml/b.xml", "/xml/c.xml" }, queued.Rows.Cast<System.Data.DataRow>().Select(r => (string)r["FullPath"]).OrderBy(p => p));
 
                 var message = Saving(form, f =>
                 {

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Amazon.S3.Model;
 using AWSHelper.S3;
@@ -35,10 +36,12 @@ namespace CofreWinForm.Tests
 
             var mongo = new MongoDBV2 { UrlMongoDb = "mongodb://127.0.0.1:27017" };
             var upload = new CofreWinForm.SendingXmls.sendXml { Url = Url + "AWS/sendXml.asmx" };
-            // The NFC-e has no recipient.
-            foreach (var sample in new[] { "nfe.xml", "cte.xml", "nfse-abrasf.xml", "nfce.xml", "cfe.xml" })
+            var samples = new[] { "nfe.xml", "cte.xml", "nfse-abrasf.xml", "nfce.xml", "cfe.xml" }
+                .ToDictionary(sample => sample, sample => File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", sample)));
+            // The NFC-e has no recipient, nor has this second CT-e (filed under "SemDestinatário").
+            samples["cte-sem-destinatario"] = Regex.Replace(samples["cte.xml"], "<dest>.*</dest>", "").Replace("123456786\"", "123456787\"");
+            foreach (var (sample, xml) in samples.Select(s => (s.Key, s.Value)))
             {
-                var xml = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", sample));
                 Assert.Equal(string.Empty, upload.SaveXMLNfeBase64(info.MyInformation.sessionGuid, Convert.ToBase64String(Encoding.UTF8.GetBytes(xml))));
                 Assert.True(mongo.IsXmlValid(xml, out var status, out var document, out _), status);
                 // A CT-e's key is its InfCTeID.
@@ -312,15 +315,20 @@ namespace CofreWinForm.Tests
         }
 
         [Theory]
-        [InlineData(1, "listViewXML", "btnDownloadXml", "nfe.xml", "Março")]
-        [InlineData(2, "listViewXMLCTe", "btnDownloadXmlCTe", "cte.xml", "Maio")]
-        [InlineData(3, "listViewXMLNFSe", "btnDownloadXmlNFSe", "nfse-abrasf.xml", "Setembro")]
-        [InlineData(4, "listViewXMLNFCe", "btnDownloadXmlNFCe", "nfce.xml", "Abril")]
-        [InlineData(5, "listViewXMLCFe", "btnDownloadXmlCFe", "cfe.xml", "Junho")]
-        public void XmlTabWalksYearsMonthsCnpjsToTheDocumentAndDownloadsIt(int tab, string listName, string download, string sample, string month)
+        [InlineData(1, "listViewXML", "btnDownloadXml", "nfe.xml", "Março", "1234", false)]
+        [InlineData(1, "listViewXML", "btnDownloadXml", "nfe.xml", "Março", "1234", true)]
+        [InlineData(2, "listViewXMLCTe", "btnDownloadXmlCTe", "cte.xml", "Maio", null, false)]
+        [InlineData(2, "listViewXMLCTe", "btnDownloadXmlCTe", "cte-sem-destinatario", "Maio", null, false)]
+        [InlineData(3, "listViewXMLNFSe", "btnDownloadXmlNFSe", "nfse-abrasf.xml", "Setembro", null, false)]
+        [InlineData(4, "listViewXMLNFCe", "btnDownloadXmlNFCe", "nfce.xml", "Abril", null, false)]
+        [InlineData(5, "listViewXMLCFe", "btnDownloadXmlCFe", "cfe.xml", "Junho", null, false)]
+        public void XmlTabWalksYearsMonthsCnpjsToTheDocumentAndDownloadsIt(int tab, string listName, string download, string sample, string month, string namedByNumber, bool wholeFolder)
         {
             var document = running.Documents[sample];
             var key = running.Keys[sample];
+            // A copy already there (from another case) would be kept and the download skipped.
+            var downloaded = Path.Combine(Downloads, (namedByNumber ?? key) + ".xml");
+            File.Delete(downloaded);
             var form = Opening();
             try
             {
@@ -331,16 +339,24 @@ namespace CofreWinForm.Tests
                 DoubleClicking(list, "2020");
                 Until(() => Texts(list).SequenceEqual(new[] { "...", month }));
                 DoubleClicking(list, month);
-                Until(() => Texts(list).SequenceEqual(new[] { "...", document.CnpjEmit }));
-                DoubleClicking(list, document.CnpjEmit);
-                Until(() => OnUiThread(() => list.Items.Cast<ListViewItem>().Any(i => i.SubItems.Cast<ListViewItem.ListViewSubItem>().Any(s => s.Text == key))));
-
-                Selecting(list, i => i.SubItems.Cast<ListViewItem.ListViewSubItem>().Any(s => s.Text == key));
+                // Other tests' queues may have sent NF-e of other issuers in the same month.
+                Until(() => Texts(list).Contains(document.CnpjEmit));
+                if (wholeFolder)
+                    Selecting(list, i => i.Text == document.CnpjEmit);
+                else
+                {
+                    DoubleClicking(list, document.CnpjEmit);
+                    Until(() => OnUiThread(() => list.Items.Cast<ListViewItem>().Any(i => i.SubItems.Cast<ListViewItem.ListViewSubItem>().Any(s => s.Text == key))));
+                    Selecting(list, i => i.SubItems.Cast<ListViewItem.ListViewSubItem>().Any(s => s.Text == key));
+                }
                 OnUiThread(() => Field<Button>(form, download).PerformClick());
                 var choice = WaitForForm<DownloadXmlForm>();
-                OnUiThread(() => Field<Button>(choice, "btnDownload").PerformClick());
+                OnUiThread(() =>
+                {
+                    Field<CheckBox>(choice, "cbRenameXmlNumber").Checked = namedByNumber != null;
+                    Field<Button>(choice, "btnDownload").PerformClick();
+                });
 
-                var downloaded = Path.Combine(Downloads, key + ".xml");
                 Until(() => File.Exists(downloaded) && QueueRows(form).Length == 0);
                 Assert.Equal(running.Xml[sample], File.ReadAllText(downloaded));
             }

@@ -62,9 +62,8 @@ namespace CofreWinForm.Tests
                 + "<RazaoSocial>TOMADOR</RazaoSocial></TomadorServico></InfNfse></Nfse></CompNfse>");
         }
 
-        private static void AddingNfseCertificate(string municipality)
+        private static void SettingMunicipality(string municipality)
         {
-            DownloadCenterTests.AddingCertificate();
             DownloadCenterTests.SettingCertificate(Cnpj, settings =>
             {
                 Field<ComboBox>(settings, "cbMunicipio").SelectedItem = municipality;
@@ -86,7 +85,8 @@ namespace CofreWinForm.Tests
         [Fact]
         public void NfseTimerDownloadsTheCertificatesNfseFromItsMunicipalityIntoTheFolderAndDatabase()
         {
-            AddingNfseCertificate("Rio de Janeiro");
+            DownloadCenterTests.AddingCertificate();
+            SettingMunicipality("Rio de Janeiro");
             PortalNfse("70101", DateTime.Now.AddDays(-5), Cnpj, "12345");
             PortalNfse("70102", DateTime.Now.AddDays(-5), "55666777000188", "4444");
 
@@ -98,8 +98,12 @@ namespace CofreWinForm.Tests
             Assert.True(DownloadData.ListingAllCertificates().Single().LastVerificationNfse > DateTime.Now.AddMinutes(-5));
         }
 
+        /// <summary>
+        /// A certificate without its municipality is logged and skipped; given one through its
+        /// settings, it is consulted on the next pass.
+        /// </summary>
         [Fact]
-        public void CertificateWithoutItsMunicipalityIsLoggedAndSkipped()
+        public void CertificateWithoutItsMunicipalityIsLoggedAndSkippedUntilItIsSet()
         {
             DownloadCenterTests.AddingCertificate();
             PortalNfse("70201", DateTime.Now.AddDays(-5), Cnpj, "12345");
@@ -109,6 +113,10 @@ namespace CofreWinForm.Tests
             WaitFor(() => DownloadXmlTask.DownloadXmlStatus.Contains($"não disponível para o município  (0) - Empresa: {Cnpj}"));
             Assert.Empty(Directory.GetFiles(ConfigDownCenter.DirNFSe, "*.xml", SearchOption.AllDirectories));
             Assert.Equal(0, NotesInDatabase("70201"));
+
+            SettingMunicipality("Rio de Janeiro");
+            NfSeDownloadTask.SearchingDownloadXmlNfSe();
+            WaitFor(() => NotesInDatabase("70201") == 1);
         }
 
         private static void WaitForWorker(Form form)

@@ -241,14 +241,13 @@ namespace AWSHelper.S3
         }
 
         /// <summary>
-        /// Downloads the object at PreKey + filePathS3 into whereToSave under the key's last
-        /// segment, overwriting a local file of that name.
+        /// Downloads the object at PreKey + filePathS3 to the local file whereToSave (its complete
+        /// name), overwriting it.
         /// </summary>
         public bool downloadFileForCompleteName(string filePathS3, string whereToSave)
         {
             int filesThatAlreadyExisted;
-            var fileName = filePathS3.Split('/').Last();
-            return downloadXml(filePathS3, Path.Combine(whereToSave, fileName), true, out filesThatAlreadyExisted, false, null);
+            return downloadXml(filePathS3, whereToSave, true, out filesThatAlreadyExisted, false, null);
         }
 
         /// <summary>

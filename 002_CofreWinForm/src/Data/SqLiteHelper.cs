@@ -218,9 +218,9 @@ namespace CofreWinForm.Data
 
                     }
 
-                    // The time part set here is dropped again by .Date below. For a dataFinal of
-                    // day 10, the value sent is day 10 at 00:00.
-                    DateTime formatedDatafinal = new DateTime(dataFinal.Year, dataFinal.Month, dataFinal.Day, 23, 59, 59);
+                    // The end day is included: a dataFinal of day 10 becomes day 11 at 00:00, as in
+                    // ListingLog.
+                    DateTime formatedDatafinal = dataFinal.AddDays(1).Date;
 
                     command.Parameters.Add("datainicial", DbType.Date).Value = dataInicial.Date;
                     command.Parameters.Add("datafinal", DbType.Date).Value = formatedDatafinal.Date;

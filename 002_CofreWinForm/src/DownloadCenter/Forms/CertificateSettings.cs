@@ -80,6 +80,9 @@ namespace CofreWinForm.DownloadCenter.Forms
             var municipio = (string)cbMunicipio.SelectedItem;
             DownloadData.UpdateCertificateMunicipio(certificate.CertificateID, municipio,
                 string.IsNullOrEmpty(municipio) ? 0 : MunicipiosHelper.MunicipioLayout[municipio].Id, txtInscMunicipal.Text);
+            // Another municipality or registration is consulted on the next NFS-e pass, from the retroactive date.
+            if (municipio != (certificate.MunincipioName ?? string.Empty) || txtInscMunicipal.Text != (certificate.InscMuninincipal ?? string.Empty))
+                DownloadData.UpdateCertificate(certificate.CertificateID, null);
             NfseHelper.SettingMunicipioPassword(cnpj, txtMunicipioPassword.Text);
             NfseHelper.SettingMunicipioPhraseOrLogin(cnpj, txtPhraseOrLogin.Text);
             NfseHelper.SetEnableNfseServicePrestado(cnpj, cbxPrestado.Checked);
