@@ -7,12 +7,17 @@ cd "$(dirname "$0")"
 root="$PWD"
 
 dotnet build Cofre.sln
+SUDO=""; [ "$(id -u)" != "0" ] && SUDO="sudo"
+# The program runs in its users' culture, pt-BR (README); the locale is made when the machine lacks it.
+if ! locale -a | grep -qx pt_BR.utf8; then
+  dpkg -s locales >/dev/null 2>&1 || $SUDO apt-get install -y --no-install-recommends locales
+  $SUDO localedef -i pt_BR -f UTF-8 pt_BR.UTF-8
+fi
 # Mono's registry lacks the Run key that the program's auto-start setting writes to.
 mkdir -p ~/.mono/registry/CurrentUser/software/microsoft/windows/currentversion/run
 
 # A print queue for the download centre's printing (CUPS, printing to /dev/null), so its print dialog lists one.
 if [ -z "$(lpstat -p 2>/dev/null)" ]; then
-  SUDO=""; [ "$(id -u)" != "0" ] && SUDO="sudo"
   lpstat -r 2>/dev/null | grep -q "is running" || $SUDO cupsd
   until lpstat -r 2>/dev/null | grep -q "is running"; do sleep 1; done
   $SUDO lpadmin -p Cofre -E -v file:/dev/null
@@ -35,4 +40,4 @@ until curl -s -o /dev/null http://127.0.0.1:8089/; do sleep 1; done
 # Without a display (a server, CI) the program gets a virtual one.
 run=(xvfb-run -a); [ -n "${DISPLAY:-}" ] && run=()
 cd "$root/002_CofreWinForm/bin/Debug"
-MONO_IOMAP=all "${run[@]}" mono CofreWinForm.exe "$@"
+LANG=pt_BR.UTF-8 MONO_IOMAP=all "${run[@]}" mono CofreWinForm.exe "$@"

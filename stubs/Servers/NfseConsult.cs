@@ -4,7 +4,7 @@
 // ConsultarNfseEnvio signed with the client's certificate). Both answer the notes stored as XML files
 // (one CompNfse/Nfse each) in the folder of setting NfseFolder (default {StandInData}/nfse) that the
 // request's provider issued in its period, or, when the request names a Tomador, those the provider
-// issued to it; each in the namespaces of that layout's answer.
+// issued to it, in the order of their file names; each in the namespaces of that layout's answer.
 using System;
 using System.IO;
 using System.Linq;
@@ -93,7 +93,7 @@ namespace Servers
             var end = DateTime.Parse(Value(periodo, "DataFinal"));
             Directory.CreateDirectory(NfseFolder);
 
-            return Directory.GetFiles(NfseFolder, "*.xml").Select(f => XElement.Load(f)).Select(CompNfse).Where(note =>
+            return Directory.GetFiles(NfseFolder, "*.xml").OrderBy(f => f).Select(f => XElement.Load(f)).Select(CompNfse).Where(note =>
             {
                 var emission = DateTime.Parse(Value(note, "DataEmissao")).Date;
                 var provider = Child(note, "PrestadorServico");

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data.SQLite;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -73,12 +74,17 @@ namespace CofreWinForm.Tests
 
         private static long NotesInDatabase(string number)
         {
+            return (long)Scalar("SELECT COUNT(*) FROM DownloadXml WHERE NumNFe = @num", number);
+        }
+
+        private static object Scalar(string sql, string number)
+        {
             using (var connection = new SQLiteConnection(string.Format(DownloadData.connStr, DownloadData.DataBaseFullName)))
-            using (var command = new SQLiteCommand("SELECT COUNT(*) FROM DownloadXml WHERE NumNFe = @num", connection))
+            using (var command = new SQLiteCommand(sql, connection))
             {
                 connection.Open();
                 command.Parameters.AddWithValue("@num", number);
-                return (long)command.ExecuteScalar();
+                return command.ExecuteScalar();
             }
         }
 
@@ -96,6 +102,18 @@ namespace CofreWinForm.Tests
             Assert.Single(Directory.GetFiles(ConfigDownCenter.DirNFSe, "70101.xml", SearchOption.AllDirectories));
             Assert.Empty(Directory.GetFiles(ConfigDownCenter.DirNFSe, "70102.xml", SearchOption.AllDirectories));
             Assert.True(DownloadData.ListingAllCertificates().Single().LastVerificationNfse > DateTime.Now.AddMinutes(-5));
+            // The note's value (100.00 in the note) is read in the program's culture (pt-BR).
+            Assert.Equal(100m, decimal.Parse((string)Scalar("SELECT ValorNFe FROM DownloadXml WHERE NumNFe = @num", "70101"), CultureInfo.InvariantCulture));
+
+            // A second pass over the same days skips the note already downloaded (by its key); the
+            // stand-in serves its notes in the order of their numbers, so 70103 comes after it.
+            File.Delete(Directory.GetFiles(ConfigDownCenter.DirNFSe, "70101.xml", SearchOption.AllDirectories).Single());
+            DownloadData.UpdateCertificate(DownloadData.ListingAllCertificates().Single().CertificateID, null);
+            PortalNfse("70103", DateTime.Now.AddDays(-5), Cnpj, "12345");
+            NfSeDownloadTask.SearchingDownloadXmlNfSe();
+            WaitFor(() => NotesInDatabase("70103") == 1);
+            Assert.Equal(1, NotesInDatabase("70101"));
+            Assert.Empty(Directory.GetFiles(ConfigDownCenter.DirNFSe, "70101.xml", SearchOption.AllDirectories));
         }
 
         /// <summary>

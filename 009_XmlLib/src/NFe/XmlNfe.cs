@@ -125,7 +125,7 @@ namespace XmlLib.NFe
                 return xmlDownload;
             }
 
-            xmlDownload.XmlKey = nfse.XmlKey;
+            xmlDownload.XmlKey = nfse.InfNFeID;
             xmlDownload.DateEmissaoNFe = nfse.EmissionDate;
             xmlDownload.NumNFe = nfse.NumNFe.ToString();
             xmlDownload.ValorNFe = nfse.Value.ToString(CultureInfo.InvariantCulture);
