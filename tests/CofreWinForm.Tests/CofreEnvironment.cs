@@ -63,7 +63,15 @@ namespace CofreWinForm.Tests
                 // window procedure (Xvfb counts as not interactive), and every later test waits on
                 // it for ever: it is written out instead, and each test's own checks decide.
                 Application.ThreadException += (s, e) => Console.WriteLine(e.Exception);
-                Application.Run();
+                // Mono raises a timer's Tick outside the window procedure: an exception there leaves
+                // Application.Run, and under the test host's legacy policy the thread ended without a
+                // word (the SAT viewer's refresh timer outlives its window and once ticked while a
+                // test had deleted the database). It is written out too, and the loop runs again.
+                while (true)
+                {
+                    try { Application.Run(); }
+                    catch (Exception e) when (!(e is ThreadAbortException)) { Console.WriteLine("UI thread: " + e); }
+                }
             }) { IsBackground = true };
             uiThread.SetApartmentState(ApartmentState.STA);
             uiThread.Start();
