@@ -180,7 +180,7 @@ namespace AWSHelper.MongoDB
             }
             catch(Exception)
             {
-
+                throw;
             }
         }
 
@@ -408,47 +408,47 @@ namespace AWSHelper.MongoDB
 
                 if (xmlOrder == XmlLib.EnumXMLOrderTypes.CNPJdest)
                 {
-                    foreach (var _Xml in _XmlCFe.AsQueryable().Skip(BackLimiteMark).Take(LimiteMarkSave).Where(y 
+                    foreach (var _Xml in _XmlCFe.AsQueryable().Where(y 
                         => y.YearEmission == Convert.ToInt32(year) 
                         && y.MonthEmission == Convert.ToInt32(month) 
-                        && y.CnpjDest == cnpjDest))
+                        && y.CnpjDest == cnpjDest).Skip(BackLimiteMark).Take(LimiteMarkSave))
                     {
                         CFeTosave.Add(CfeAdd(_Xml, cnpjClient));
                     }
                 }
                 else if (xmlOrder == XmlLib.EnumXMLOrderTypes.CNPJemit)
                 {
-                    foreach (var _Xml in _XmlCFe.AsQueryable().Skip(BackLimiteMark).Take(LimiteMarkSave).Where(y 
+                    foreach (var _Xml in _XmlCFe.AsQueryable().Where(y 
                         => y.YearEmission == yearSelect 
                         && y.MonthEmission == monthSelect 
-                        && y.CnpjEmit == cnpjEmit))
+                        && y.CnpjEmit == cnpjEmit).Skip(BackLimiteMark).Take(LimiteMarkSave))
                     {
                         CFeTosave.Add(CfeAdd(_Xml, cnpjClient));
                     }
                 }
                 else if (xmlOrder == XmlLib.EnumXMLOrderTypes.CNPJemitEmissao)
                 {
-                    foreach (var _Xml in _XmlCFe.AsQueryable().Skip(BackLimiteMark).Take(LimiteMarkSave).Where(y 
+                    foreach (var _Xml in _XmlCFe.AsQueryable().Where(y 
                         => y.CnpjEmit == cnpjEmit 
                         && y.YearEmission == Convert.ToInt32(year) 
-                        && y.MonthEmission == Convert.ToInt32(month)))
+                        && y.MonthEmission == Convert.ToInt32(month)).Skip(BackLimiteMark).Take(LimiteMarkSave))
                     {
                         CFeTosave.Add(CfeAdd(_Xml, cnpjClient));
                     }
                 }
                 else if (xmlOrder == XmlLib.EnumXMLOrderTypes.CNPJdestEmissao)
                 {
-                    foreach (var _Xml in _XmlCFe.AsQueryable().Skip(BackLimiteMark).Take(LimiteMarkSave).Where(y 
+                    foreach (var _Xml in _XmlCFe.AsQueryable().Where(y 
                         => y.CnpjDest == cnpjDest 
                         && y.YearEmission == Convert.ToInt32(year) 
-                        && y.MonthEmission == Convert.ToInt32(month)))
+                        && y.MonthEmission == Convert.ToInt32(month)).Skip(BackLimiteMark).Take(LimiteMarkSave))
                     {
                         CFeTosave.Add(CfeAdd(_Xml, cnpjClient));
                     }
                 }
                 else
                 {
-                    foreach (var _Xml in _XmlCFe.AsQueryable().Skip(BackLimiteMark).Take(LimiteMarkSave).Where(y => y.YearEmission == Convert.ToInt32(year)))
+                    foreach (var _Xml in _XmlCFe.AsQueryable().Where(y => y.YearEmission == Convert.ToInt32(year)).Skip(BackLimiteMark).Take(LimiteMarkSave))
                     {
                         CFeTosave.Add(CfeAdd(_Xml, cnpjClient));
                     }
@@ -652,7 +652,7 @@ namespace AWSHelper.MongoDB
 
             }
             
-            queryString = queryString.Remove(queryString.Length - 1);
+            if (queryString.EndsWith(",")) { queryString = queryString.Remove(queryString.Length - 1); }
             queryString += "}";
 
             return queryString;
