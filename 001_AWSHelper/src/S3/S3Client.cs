@@ -216,10 +216,10 @@ namespace AWSHelper.S3
         /// <param name="pathS3">s3Path where the file is, it takes the parts prefixKey and CLIENT_CNPJ and changes</param>
         /// <returns></returns>
         public string gettingLocalPathToSave(string whereToSave, string pathS3) {
-            // PreKey and cnpj are removed separately, so cnpj is removed wherever it appears in
-            // the path, not only at the start.
+            // PreKey and cnpj are removed separately, so a cnpj folder is removed wherever it
+            // appears in the path, not only at the start.
             pathS3 = pathS3.Replace(PreKey, string.Empty);
-            pathS3 = pathS3.Replace(cnpj, string.Empty);
+            pathS3 = pathS3.Replace(cnpj + "/", "/");
             pathS3 = pathS3.Replace("/", @"\");
             string localPath = whereToSave + pathS3;
             return localPath;
