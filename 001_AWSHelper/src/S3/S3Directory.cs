@@ -70,9 +70,9 @@ namespace AWSHelper.S3
 
             do
             {
-                // The listing always uses "Cliente/", whatever folder is passed in. The loop runs
+                // The listing uses the folder passed in. The loop runs
                 // until S3Files reports that no more pages remain.
-                List<string> lsFiles =  S3Files.listingFilesForDirectoryOfClientAllSub("Cliente/", out haveMoreFiles);
+                List<string> lsFiles =  S3Files.listingFilesForDirectoryOfClientAllSub(folder, out haveMoreFiles);
                 foreach (string filePath in lsFiles) {
                     int notDownloaded = 0;
                     S3Files.downloadFile(filePath, true, out notDownloaded, null);
