@@ -23,20 +23,25 @@ namespace AWSHelper.S3
             var success = false;
             bool uploadFailed = false;
             int tries = 0;
+            long startPosition = fileStream != null && fileStream.CanSeek ? fileStream.Position : 0;
             do
             {
                 tries++;
                 try
                 {
-                    // The stream is disposed after the first attempt, so retries cannot reread it.
-                    using (var stream = fileStream)
+                    // The stream stays open across attempts and is rewound before each retry.
+                    if (tries > 1 && fileStream.CanSeek)
+                    {
+                        fileStream.Position = startPosition;
+                    }
+                    var stream = fileStream;
                     {
                         using (var fileTransferUtility = new TransferUtility(awsAccessKeyId, awsSecretAccessKey, regionEndpoint))
                         {
                             var requestS3 = new TransferUtilityUploadRequest();
                             requestS3.BucketName = bucketName;
                             requestS3.InputStream = fileStream;
-                            requestS3.AutoCloseStream = true;
+                            requestS3.AutoCloseStream = false;
                             requestS3.Key = s3Path;
 
                             fileTransferUtility.Upload(requestS3);
@@ -56,6 +61,11 @@ namespace AWSHelper.S3
                     }
                 }
             } while (uploadFailed && !isMaxRetries);
+
+            if (fileStream != null)
+            {
+                fileStream.Dispose();
+            }
 
             return success;
         }
