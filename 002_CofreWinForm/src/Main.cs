@@ -68,6 +68,9 @@ namespace CofreWinForm
             AppDomain.CurrentDomain.UnhandledException += CurrentDomain_UnhandledException;
 
             var information = info.MyInformation;
+            // The login was closed without signing in: the program ends.
+            if (information == null)
+                return;
 
             Task.Factory.StartNew(DownloadToken.DownloadTokenHelper.StartDownloadTokens);
 

@@ -366,10 +366,12 @@ namespace CofreWinForm.Data
             string another = creds[1];
 
 
-            // Only shows a message. Execution continues, so an empty login still reaches the split
-            // below.
-            if (String.IsNullOrEmpty(login))
+            // Shows a message and stops when the login is empty or has fewer than three values.
+            if (String.IsNullOrEmpty(login) || login.Split(' ').Length < 3)
+            {
                 System.Windows.Forms.MessageBox.Show(MessageCenter.MessageLoginInvalid);
+                return;
+            }
 
             string pwd = string.Empty;
             string refrictedFolderPass = string.Empty;
@@ -427,8 +429,7 @@ namespace CofreWinForm.Data
                 info.Save(credentialsArray[0], credentialsArray[1], credentialsArray[2], saveDateTime, bannerArray[0], bannerArray[1], bannerArray[2], bannerArray[3], bannerArray[4], refrictedFolderPass, refrictedCNPJsPass, downloadCenterActive, portMongo);
 
 
-            // Refreshes the tray menu after every non-error response, including one where nothing
-            // was saved because login was null.
+            // Refreshes the tray menu after every non-error response.
             ProcessIconCofre.ProcessIcon.ChangingContextMenu();
         }
 
@@ -479,9 +480,9 @@ namespace CofreWinForm.Data
 
                     }
 
-                    // Recurses until the login writes conf.dat. If the user closes the dialog
-                    // without logging in, this loops by reopening the login.
-                    return info.Load();
+                    // Reads conf.dat once the login has written it. If the user closes the dialog
+                    // without logging in, returns null.
+                    return File.Exists(pathConfigure) ? info.Load() : null;
                 }
                 else
                     return null;
@@ -495,8 +496,11 @@ namespace CofreWinForm.Data
         public string[] binListCredentials()
         {
 
-            // Returns null only when all three credentials are empty. Reading MyInformation here
-            // can trigger the login flow.
+            // Returns null when no session is loaded or all three credentials are empty. Reading
+            // MyInformation here can trigger the login flow.
+            if (info.MyInformation == null)
+                return null;
+
             if (info.MyInformation.awsAccessKeyId == "" && info.MyInformation.awsSecretKey == "" && info.MyInformation.awsToken == "")
                 return null;
 
