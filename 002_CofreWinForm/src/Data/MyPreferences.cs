@@ -83,10 +83,10 @@ namespace CofreWinForm.Data
                         else
                             rkApp.DeleteValue(startAtt);
                     }
-                    // Reassigning the property re-enters the setter. It stops only if the registry
-                    // now matches the value, and when the Run key is missing it recurses until the
-                    // stack overflows.
-                    this.IniciateWithTheSystem = value;
+                    // Reassigning the property re-enters the setter. It stops once the registry
+                    // matches the value; when the Run key is missing nothing is written or reread.
+                    if (rkApp != null)
+                        this.IniciateWithTheSystem = value;
 
                 }
 
@@ -297,7 +297,8 @@ namespace CofreWinForm.Data
                             software.DeleteValue(keptFolderAtt);
                     }
 
-                    KeptFolderOptMarked = value;
+                    if (software != null)
+                        KeptFolderOptMarked = value;
                 }
 
             }
@@ -530,7 +531,8 @@ namespace CofreWinForm.Data
                         software.DeleteValue(robocopyAtt);
                 }
 
-                RoboCopyDateUpdate = value;
+                if (software != null)
+                    RoboCopyDateUpdate = value;
             }
 
         }
@@ -575,7 +577,8 @@ namespace CofreWinForm.Data
                         software.DeleteValue(robocopyMarkedAtt);
                 }
 
-                RoboCopyRechecking = value;
+                if (software != null)
+                    RoboCopyRechecking = value;
             }
         }
 
@@ -615,7 +618,8 @@ namespace CofreWinForm.Data
                         software.DeleteValue(uploadByRoboCopyFoldersNfeIxvetecAtt);
                 }
 
-                UploadByRoboCopyFoldersNfeIxvetec = value;
+                if (software != null)
+                    UploadByRoboCopyFoldersNfeIxvetec = value;
             }
 
         }
