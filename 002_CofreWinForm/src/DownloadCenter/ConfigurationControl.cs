@@ -470,8 +470,11 @@ namespace CofreWinForm.DownloadCenter
             ConfigDownCenter.DeviceName = txtDeviceName.Text;
 
             // Failures from the service lookup or from installing or removing the service are
-            // caught and discarded. The success message below is shown anyway, and the
-            // StartAsService settings stay stored even if the service state did not change.
+            // caught. When the save changes the start-as-service choice, the failure is shown, the
+            // stored StartAsService flag goes back to its previous value, and the success message
+            // is not shown; otherwise it is discarded (Mono has no service manager, so the lookup
+            // throws on every save).
+            bool previousStartAsService = ConfigDownCenter.StartAsService;
             try
             {
                 ConfigDownCenter.StartAsService = cbStartAsService.Checked;
@@ -494,6 +497,13 @@ namespace CofreWinForm.DownloadCenter
                 {
                     UninstallIxvetecService();
                 }
+            }
+            catch (Exception ex) when (cbStartAsService.Checked != previousStartAsService)
+            {
+                ConfigDownCenter.StartAsService = previousStartAsService;
+                MessageBox.Show(ex.Message);
+                Binding();
+                return;
             }
             catch (Exception)
             {
