@@ -239,7 +239,7 @@ namespace CofreWinForm.DownloadCenter
                 MessageBox.Show(returnJson.Message);
                 return;
             };
-            if (returnJson.ListXmlDownload?.Count == 0)
+            if (returnJson.ListXmlDownload == null || returnJson.ListXmlDownload.Count == 0)
             {
                 BindingButtons(IsCertificate, 0, 0);
                 StrLabelTotalPage(new List<XmlDownload>(), 0);
@@ -898,7 +898,7 @@ namespace CofreWinForm.DownloadCenter
         }
         /// <summary>
         /// Runs on the worker thread. At most 15 delete requests are in flight at once: the loop
-        /// sleeps in 100 ms steps while the counter is 15. Rows whose cell 1 reads "Consulta
+        /// sleeps in 100 ms steps while the counter is 15. Rows whose cell 2 reads "Consulta
         /// Automática" are skipped. Certificates are deleted by the CNPJ/CPF in cell 1, pending
         /// keys by the key in cell 0. The started tasks are not awaited; UpdateInitTimer reloads
         /// the list after about five seconds.
@@ -910,7 +910,7 @@ namespace CofreWinForm.DownloadCenter
             int countError = 0;
             foreach (DataGridViewRow rowSelected in dataGridXmlHub.SelectedRows)
             {
-                if (rowSelected.Cells[1].Value.ToString() != "Consulta Automática")
+                if (rowSelected.Cells[2].Value.ToString() != "Consulta Automática")
                 {
                     var success = false;
 
