@@ -75,7 +75,7 @@ namespace CofreWinForm.DownloadCenter.DanfeDacte
             if (ChoosePeriod)
             {
                 // verifica se a data da NFe está dentro do periodo pedido (entre dataInicio e dataFim)
-                if (!(xml.DateEmissaoNFe.Date >= DtFrom && xml.DateEmissaoNFe <= DtTo))
+                if (!(xml.DateEmissaoNFe.Date >= DtFrom && xml.DateEmissaoNFe.Date <= DtTo))
                     return;
             }
 
@@ -133,26 +133,27 @@ namespace CofreWinForm.DownloadCenter.DanfeDacte
             if (isCte)
             {
                 savePath = pathDanfe + "\\" + xml.XmlKey + ".pdf";
-                SavingDacte(d, savePath);
+                var savedDacte = SavingDacte(d, savePath);
                 // Printing only happens outside hub mode.
-                if (PrintFilesToo && !isHubAutomatic)
+                if (savedDacte && PrintFilesToo && !isHubAutomatic)
                     PrintFormPdfData(savePath);
             }
             else
             {
                 // Naming by note number can collide across series or issuers.
-                // VerifyAndRenameFileIfNecessary adds " (n)" for this case.
+                // A free " (n)" suffix is added for this case.
                 if (ConfigDownCenter.SaveXmlByNumNFe || (isHubAutomatic && HubDataConfig.RenameFileByXmlNumber))
-                    savePath = pathDanfe + "\\" + xml.NumNFe + ".pdf";
+                    savePath = GetFreeFilePath(pathDanfe + "\\" + xml.NumNFe + ".pdf");
                 else
                     savePath = pathDanfe + "\\" + xml.XmlKey + ".pdf";
 
+                bool saved;
                 if (isModCupom)
-                    SavingDanfeNfce(d, xml.XmlKey, savePath);
+                    saved = SavingDanfeNfce(d, xml.XmlKey, savePath);
                 else
-                    SavingDanfe(d, xml.XmlKey, savePath);
+                    saved = SavingDanfe(d, xml.XmlKey, savePath);
 
-                if (PrintFilesToo && !isHubAutomatic)
+                if (saved && PrintFilesToo && !isHubAutomatic)
                     PrintFormPdfData(savePath);
             }
         }
@@ -193,9 +194,9 @@ namespace CofreWinForm.DownloadCenter.DanfeDacte
                     Thread.Sleep(300);
             }
             while (tries < 6 && result == false);
-            // The method returns true even after 6 failed tries, so callers can't tell a failure
-            // apart. Up to about 1.8 s is spent sleeping in total (6 × 300 ms).
-            return true;
+            // The method returns false after 6 failed tries. Up to about 1.8 s is spent sleeping
+            // in total (6 × 300 ms).
+            return result;
         }
 
         internal static bool SavingDanfeNfce(string fileData, string xmlKey, string savePath)
@@ -228,7 +229,7 @@ namespace CofreWinForm.DownloadCenter.DanfeDacte
                     Thread.Sleep(300);
             }
             while (tries < 6 && result == false);
-            return true;
+            return result;
         }
 
         /// <summary>
@@ -258,7 +259,7 @@ namespace CofreWinForm.DownloadCenter.DanfeDacte
                     Thread.Sleep(300);
             }
             while (tries < 6 && result == false);
-            return true;
+            return result;
         }
 
 
@@ -302,6 +303,15 @@ namespace CofreWinForm.DownloadCenter.DanfeDacte
             {
                 MessageBox.Show("Erro: " + e.Message);
             }
+        }
+
+        internal static string GetFreeFilePath(string fullPath)
+        {
+            var count = 1;
+            var newFullPath = fullPath;
+            while (File.Exists(newFullPath))
+                newFullPath = Path.Combine(Path.GetDirectoryName(fullPath), string.Format("{0} ({1})", Path.GetFileNameWithoutExtension(fullPath), count++) + Path.GetExtension(fullPath));
+            return newFullPath;
         }
 
         private static string VerifyAndRenameFileIfNecessary(string fullPath)
