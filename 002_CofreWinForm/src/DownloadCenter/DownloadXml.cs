@@ -911,9 +911,9 @@ namespace CofreWinForm.DownloadCenter
 
             try
             {
-                // Files are resent to the database only when the folder does not exist, per this
+                // Files are resent to the database only when the folder exists, per this
                 // condition.
-                if (ConfigDownCenter.SaveXmlOnCloud && !System.IO.Directory.Exists(folderToSaveEvents))
+                if (ConfigDownCenter.SaveXmlOnCloud && System.IO.Directory.Exists(folderToSaveEvents))
                 {
                     var dir = new System.IO.DirectoryInfo(folderToSaveEvents);
 
