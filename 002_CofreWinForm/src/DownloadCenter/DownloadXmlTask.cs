@@ -937,8 +937,8 @@ namespace CofreWinForm.DownloadCenter
                 LogHelper.InsertLog("The xml downloaded from fazenda but had problems to save. Error:" + e.Message, LogEnumType.ErrorTempXmlSaver);
             }
 
-            // SaveFileInCloud loops until the upload succeeds, so this call can block indefinitely
-            // when both upload routes keep failing.
+            // SaveFileInCloud retries a few times with a pause between attempts, so this call
+            // returns even when both upload routes keep failing.
             SaveFileInCloud(xmlPathAndName, xmlSource);
             SendFileEmail(certCNPJ, xmlPathAndName);
 
@@ -1228,17 +1228,19 @@ namespace CofreWinForm.DownloadCenter
         }
 
         /// <summary>
-        /// Retries with no delay until either the upload API or the XmlWatcher fallback reports
-        /// success.
+        /// Retries, pausing between attempts, until either the upload API or the XmlWatcher
+        /// fallback reports success or the attempts run out.
         /// </summary>
         private static void SaveFileInCloud(string filePath, string xmlSource)
         {
             if (!ConfigDownCenter.SaveXmlOnCloud) return;
 
             bool sended;
+            int tryCount = 0;
 
             do
             {
+                tryCount++;
                 try
                 {
                     sended = UploadXML.UploadOnlyOneFile(xmlSource);
@@ -1253,7 +1255,10 @@ namespace CofreWinForm.DownloadCenter
                     XmlWatcher xmlWatcher = new XmlWatcher();
                     sended = xmlWatcher.SendingTheXMLToDataBase(filePath, true, true, xmlSource);
                 }
-            } while (!sended);
+
+                if (!sended && tryCount < 3)
+                    Thread.Sleep(3000);
+            } while (!sended && tryCount < 3);
         }
 
         /// <summary>
@@ -1345,10 +1350,10 @@ namespace CofreWinForm.DownloadCenter
             {
                 pdfFullName = folderPath + @"\" + xml.XmlKey + ".pdf";
 
-                DanfeDacte.DanfeDacteHelper.SavingDacte(xmlSource, pdfFullName);
+                var saved = DanfeDacte.DanfeDacteHelper.SavingDacte(xmlSource, pdfFullName);
 
                 // Printing requires both the print option and a configured printer name.
-                if (ConfigDownCenter.PrintDanfeAfterDownload && !string.IsNullOrEmpty(ConfigDownCenter.PrinterOfPDFName))
+                if (saved && ConfigDownCenter.PrintDanfeAfterDownload && !string.IsNullOrEmpty(ConfigDownCenter.PrinterOfPDFName))
                 {
                     DanfeDacte.DanfeDacteHelper.PrintFormPdfData(pdfFullName);
                 }
@@ -1357,16 +1362,16 @@ namespace CofreWinForm.DownloadCenter
             {
                 if (ConfigDownCenter.SaveXmlByNumNFe)
                 {
-                    pdfFullName = folderPath + @"\" + xml.NumNFe + ".pdf";
+                    pdfFullName = DanfeDacte.DanfeDacteHelper.GetFreeFilePath(folderPath + @"\" + xml.NumNFe + ".pdf");
                 }
                 else
                 {
                     pdfFullName = folderPath + @"\" + xml.XmlKey + ".pdf";
                 }
 
-                DanfeDacte.DanfeDacteHelper.SavingDanfeNfce(xmlSource, xml.XmlKey, pdfFullName);
+                var saved = DanfeDacte.DanfeDacteHelper.SavingDanfeNfce(xmlSource, xml.XmlKey, pdfFullName);
 
-                if (ConfigDownCenter.PrintDanfeAfterDownload && !string.IsNullOrEmpty(ConfigDownCenter.PrinterOfPDFName))
+                if (saved && ConfigDownCenter.PrintDanfeAfterDownload && !string.IsNullOrEmpty(ConfigDownCenter.PrinterOfPDFName))
                 {
                     DanfeDacte.DanfeDacteHelper.PrintFormPdfData(pdfFullName);
                 }
@@ -1375,16 +1380,16 @@ namespace CofreWinForm.DownloadCenter
             {
                 if (ConfigDownCenter.SaveXmlByNumNFe)
                 {
-                    pdfFullName = folderPath + @"\" + xml.NumNFe + ".pdf";
+                    pdfFullName = DanfeDacte.DanfeDacteHelper.GetFreeFilePath(folderPath + @"\" + xml.NumNFe + ".pdf");
                 }
                 else
                 {
                     pdfFullName = folderPath + @"\" + xml.XmlKey + ".pdf";
                 }
 
-                DanfeDacte.DanfeDacteHelper.SavingDanfe(xmlSource, xml.XmlKey, pdfFullName);
+                var saved = DanfeDacte.DanfeDacteHelper.SavingDanfe(xmlSource, xml.XmlKey, pdfFullName);
 
-                if (ConfigDownCenter.PrintDanfeAfterDownload && !string.IsNullOrEmpty(ConfigDownCenter.PrinterOfPDFName))
+                if (saved && ConfigDownCenter.PrintDanfeAfterDownload && !string.IsNullOrEmpty(ConfigDownCenter.PrinterOfPDFName))
                 {
                     DanfeDacte.DanfeDacteHelper.PrintFormPdfData(pdfFullName);
                 }
