@@ -15,8 +15,7 @@ namespace CofreWinForm.DownloadCenter.Forms
         public string Cnpj { get; set; }
 
         /// <summary>
-        /// The timer reloads the grid every 20 seconds. Nothing shown here stops it when the form
-        /// closes.
+        /// The timer reloads the grid every 20 seconds. It is stopped and disposed with the form.
         /// </summary>
         private System.Windows.Forms.Timer _timerBindRefresh;
 
@@ -113,6 +112,7 @@ namespace CofreWinForm.DownloadCenter.Forms
             _timerBindRefresh.Interval = 20000;
             _timerBindRefresh.Tick += new System.EventHandler(timerBindRefresh_Tick);
             _timerBindRefresh.Start();
+            this.Disposed += (s, args) => { _timerBindRefresh.Stop(); _timerBindRefresh.Dispose(); };
         }
 
         /// <summary>
