@@ -78,7 +78,7 @@ namespace CofreWinForm.DownloadCenter.Helper
             // side.
             service.Port = GetRandomTcpPort();
             service.HideCommandPromptWindow = true;
-            var options = CreateFirefoxOptionsWithCert(profileName, "", cert.CNPJ, service.Port);
+            var options = CreateFirefoxOptionsWithCert(profileName, "", downloadFolder, service.Port);
             // This is the id of this application, not of the browser or driver, and it is also
             // passed in the scriptpid argument.
             processId = Process.GetCurrentProcess().Id;
