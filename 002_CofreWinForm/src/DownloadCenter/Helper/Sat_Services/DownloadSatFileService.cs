@@ -52,7 +52,7 @@ namespace CofreWinForm.DownloadCenter.Helper.Sat_Services
                 ns.AddNamespace("CFe", string.Empty);
                 // Strips the "CFe" prefix from the Id attribute, leaving just the key to use as
                 // the log name.
-                var xmlnfe = (xmlDoc.SelectSingleNode("//CFe:infCFe", ns).Attributes["Id"].InnerText).Replace("CFe", string.Empty);
+                var xmlnfe = xmlDoc.SelectSingleNode("//CFe:infCFe", ns)?.Attributes?["Id"]?.InnerText?.Replace("CFe", string.Empty);
 
                 LogHelper.CreateLogLastResponseSat(xmlSat, cnpj, xmlnfe);
                 return false;
