@@ -28,6 +28,8 @@ namespace CofreWinForm.DownloadCenter.Helper.Sat_Services
         /// </summary>
         internal static bool RepeaterMethods => true;
 
+        private static readonly object SatBrowserLock = new object();
+
         internal static void ConsultingSatToDownload() //PORTAL SAT DOWNLOADER
         {
             do
@@ -35,11 +37,11 @@ namespace CofreWinForm.DownloadCenter.Helper.Sat_Services
                 {
                     // Clears browser and driver processes left by a failed pass before waiting, so
                     // each pass starts with no stray Firefox.
-                    OpenSslHelper.KillFirefoxAndGeckoDriver();
+                    lock (SatBrowserLock) OpenSslHelper.KillFirefoxAndGeckoDriver();
                     // One minute between passes; the recheck loop waits ten minutes (600 * 1000
                     // ms).
                     Thread.Sleep(60 * 1000);
-                    DownloadSatV2();
+                    lock (SatBrowserLock) DownloadSatV2();
                 }
                 catch (Exception)
                 {
@@ -52,9 +54,9 @@ namespace CofreWinForm.DownloadCenter.Helper.Sat_Services
             do
                 try
                 {
-                    OpenSslHelper.KillFirefoxAndGeckoDriver();
+                    lock (SatBrowserLock) OpenSslHelper.KillFirefoxAndGeckoDriver();
                     Thread.Sleep(600 * 1000);
-                    RecheckingDownloadSatV2();
+                    lock (SatBrowserLock) RecheckingDownloadSatV2();
                 }
                 catch (Exception)
                 {
