@@ -84,18 +84,6 @@ namespace CofreWinForm.DownloadCenter
             if (configs == null || configs.Count == 0)
                 return;
 
-            // Only the first config's certificate is checked. If it has expired, the whole run is
-            // abandoned for every config.
-            if (configs.First().IsLoginWithCertificate)
-            {
-                var cert = new System.Security.Cryptography.X509Certificates.X509Certificate2(configs.First().BinaryCert, configs.First().Password);
-                if (cert.NotAfter.Date < DateTime.Now)
-                {
-                    RequestLoginPortalSp.InsertLogLoginNfseSp("Certificado Expirado");
-                    return;
-                }
-            }
-
             IWebDriver driver = null;
 
             foreach (var ipSp in configs)
@@ -110,6 +98,17 @@ namespace CofreWinForm.DownloadCenter
                 {
                     XmlLib.FazendaNFeService.ProxyConfiguration = new ProxyConfiguration();
                     var loginSuccess = false;
+
+                    // A config whose certificate has expired is skipped; the others still run.
+                    if (ipSp.IsLoginWithCertificate)
+                    {
+                        var cert = new System.Security.Cryptography.X509Certificates.X509Certificate2(ipSp.BinaryCert, ipSp.Password);
+                        if (cert.NotAfter.Date < DateTime.Now)
+                        {
+                            RequestLoginPortalSp.InsertLogLoginNfseSp("Certificado Expirado");
+                            continue;
+                        }
+                    }
 
                     if (ipSp?.ListClients is null)
                         continue;
@@ -130,7 +129,7 @@ namespace CofreWinForm.DownloadCenter
                         // Because && binds before ||, this branch runs either on the processing
                         // day for a client not yet done this month, or whenever the control flag
                         // is not true, whatever the day.
-                        if ((client.DateLastProcessing is null || client.DateLastProcessing.Value.Month < DateTime.Now.Month) && ipSp.DayOfProcessing == DateTime.Now.Day || isRunning != true)
+                        if ((client.DateLastProcessing is null || client.DateLastProcessing.Value < new DateTime(DateTime.Now.Year, DateTime.Now.Month, 1)) && ipSp.DayOfProcessing == DateTime.Now.Day || isRunning != true)
                         {
 
                             // The flag is false while clients are being processed and set back to
@@ -276,9 +275,19 @@ namespace CofreWinForm.DownloadCenter
                             || documentTypes == EnumDocumentTypesToList.CTeAndNfSe
                             || documentTypes == EnumDocumentTypesToList.NfSeAndNFe)
                         {
-                            var certA1 = new System.Security.Cryptography.X509Certificates.X509Certificate2(certificate.BinaryText, certificate.Password);
+                            System.Security.Cryptography.X509Certificates.X509Certificate2 certA1;
+                            DateTime retroactiveDate;
+                            try
+                            {
+                                certA1 = new System.Security.Cryptography.X509Certificates.X509Certificate2(certificate.BinaryText, certificate.Password);
 
-                            var retroactiveDate = DateTime.Parse(ConfigDownCenter.GettingCertificateRetroactiveDate(certificate.CNPJ));
+                                retroactiveDate = DateTime.Parse(ConfigDownCenter.GettingCertificateRetroactiveDate(certificate.CNPJ));
+                            }
+                            catch (Exception ex)
+                            {
+                                DownloadXmlTask.ChangeDownloadXmlStatus($"Erro, Certificado {certificate.CNPJ} - {ex.Message}");
+                                continue;
+                            }
 
                             // On the first verification the start date is the retroactive date,
                             // limited so that it is never earlier than one month ago.
