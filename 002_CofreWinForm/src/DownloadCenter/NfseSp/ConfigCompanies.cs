@@ -119,14 +119,13 @@ namespace CofreWinForm.DownloadCenter.NfseSp
         #region Methods
 
         /// <summary>
-        /// The label check calls First() before the Count guard below, so an empty procurator list
-        /// throws here. The read-only settings on columns 1 and 2 also assume the grid already has
-        /// those columns.
+        /// The label check tolerates an empty procurator list or a missing client list. The
+        /// read-only settings on columns 1 and 2 assume the grid already has those columns.
         /// </summary>
         public void Binding()
         {
             lblSelectAll.Text = "Marcar Todos";
-            if ((ListClientsProcurator.First().ListClients.Where(x => x.Selected == true)).Any())
+            if (ListClientsProcurator?.FirstOrDefault()?.ListClients?.Any(x => x.Selected == true) == true)
             {
                 lblSelectAll.Text = "Desmarcar Todos";
             }
@@ -166,18 +165,24 @@ namespace CofreWinForm.DownloadCenter.NfseSp
             try
             {
                 var txtSearchUpper = txtSearchCompany.Text.ToUpper();
-                // Each procurator's filtered result overwrites the first procurator's list. With
-                // several procurators, the last one's matches are what end up displayed. Matching
-                // compares against the upper-cased text with a case-sensitive Contains.
+                // Matches from every procurator are gathered for display only; the held lists
+                // stay complete. Matching ignores case.
+                List<NfseSpPortalCustomer> NewList = new List<NfseSpPortalCustomer>();
                 foreach (var listProcurator in ListClientsProcurator)
                 {
-                    List<NfseSpPortalCustomer> NewList = listProcurator.ListClients.Where(i => i.InscMunicipal.Contains(txtSearchUpper) || i.Name.Contains(txtSearchUpper)).ToList();
-                    // This replaces the held list with the filtered subset. Later saves,
-                    // select-all and export therefore work only on the filtered companies until
-                    // the list is reloaded.
-                    ListClientsProcurator.First().ListClients = NewList;
+                    NewList.AddRange(listProcurator.ListClients.Where(i => i.InscMunicipal.ToUpper().Contains(txtSearchUpper) || i.Name.ToUpper().Contains(txtSearchUpper)));
                 }
-                BingTableStyle(ListClientsProcurator.First());
+                var firstProcurator = ListClientsProcurator.First();
+                var heldList = firstProcurator.ListClients;
+                firstProcurator.ListClients = NewList;
+                try
+                {
+                    BingTableStyle(firstProcurator);
+                }
+                finally
+                {
+                    firstProcurator.ListClients = heldList;
+                }
             }
             catch (Exception)
             {
@@ -264,14 +269,13 @@ namespace CofreWinForm.DownloadCenter.NfseSp
 
         /// <summary>
         /// When a procurator has no cached list, it is fetched from the portal and saved. The
-        /// fetched list is assigned to the first procurator while the save uses listProcurator, so
-        /// the two line up only for the first entry.
+        /// fetched list is assigned to that same procurator before it is saved.
         /// </summary>
         private void BingTableStyle(IConfigNfseSpPortal listProcurator)
         {
             if (listProcurator.ListClients == null)
             {
-                ListClientsProcurator.First().ListClients = SpDownloadService.GetDataClientsFromProcurator(null);
+                listProcurator.ListClients = listProcurator == ListClientsProcurator.First() ? SpDownloadService.GetDataClientsFromProcurator(null) : new DownloadNfseSpPortal(listProcurator, NfseSp, NfseCommon, MyInformation.sessionGuid).GetDataClientsFromProcurator(null);
                 DownloadData.InsertOrUpdateConfigNfseSp(listProcurator, listProcurator.ListClients.ToByteArray());
             }
 
@@ -354,12 +358,14 @@ namespace CofreWinForm.DownloadCenter.NfseSp
         /// <summary>
         /// Runs on the UI thread after the worker finishes, so touching controls here is allowed.
         /// WaitUntilWeProcess(false) must come before Binding(), because Binding hides the wait
-        /// label and sets up the grid.
+        /// label and sets up the grid. A missing configuration or client list (the portal fetches
+        /// failed) is not bound.
         /// </summary>
         private void bgWork_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             WaitUntilWeProcess(false);
-            Binding();
+            if (ListClientsProcurator.FirstOrDefault()?.ListClients != null)
+                Binding();
             FormLogin.ActiveButtonFormLogin();
         }
 
