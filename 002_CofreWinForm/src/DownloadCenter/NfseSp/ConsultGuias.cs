@@ -63,6 +63,7 @@ namespace CofreWinForm.DownloadCenter.NfseSp
         private string Month { get; set; }
         private string Year { get; set; }
         private List<IssGuide> ListGuides { get; set; }
+        private bool _workFailed;
 
         private static INfseCommonService nfseCommon { get; set; }
         public static INfseCommonService NfseCommon
@@ -166,8 +167,8 @@ namespace CofreWinForm.DownloadCenter.NfseSp
             int counter = 1;
             // The consult is tried at most three times. A success leaves the loop through the
             // break. After the third failure with a timeout or refused-connection message, a box
-            // is shown and the method returns without touching the grid. Any other failure falls
-            // through and binds whatever ListGuides holds.
+            // is shown and the method returns without touching the grid. Any other third failure
+            // is thrown on to the caller.
             do
             {
                 try
@@ -249,13 +250,16 @@ namespace CofreWinForm.DownloadCenter.NfseSp
                         if (ex.Message.Contains("Timed out after 60 seconds"))
                         {
                             MessageBox.Show("Serviço indisponível ou lento no momento, tente novamente em instantes, caso o problema persista, entre em contato com o nosso suporte.");
+                            _workFailed = true;
                             return;
                         }
                         else if (ex.Message.Contains("Nenhuma conexão pôde ser feita porque a máquina de destino as recusou ativamente"))
                         {
                             MessageBox.Show("Não foi possível concluir a operação, tente novamente em instantes, caso o problema persista, entre em contato com o nosso suporte.");
+                            _workFailed = true;
                             return;
                         }
+                        throw;
                     }
                     // Clearing the field makes the next attempt build a new portal through the
                     // NfseSp getter instead of reusing an assigned one.
@@ -353,7 +357,7 @@ namespace CofreWinForm.DownloadCenter.NfseSp
                 }
                 WaitUntilWeProcess(true);
                 var row = dataGridCompanys.Rows[e.RowIndex];
-                Emissao = row.Cells[e.ColumnIndex].Value.ToString();
+                Emissao = Convert.ToString(row.Cells[e.ColumnIndex].Value);
                 // A blank slip cell means there is nothing to issue or download, so the wait state
                 // is undone and no work starts.
                 if (Emissao == "")
@@ -430,6 +434,7 @@ namespace CofreWinForm.DownloadCenter.NfseSp
 
         private void bgWork_DoWork(object sender, DoWorkEventArgs e)
         {
+            _workFailed = false;
             try
             {
 
@@ -448,7 +453,8 @@ namespace CofreWinForm.DownloadCenter.NfseSp
             catch (Exception ex)
             {
                 // This box is raised from the worker thread. RunWorkerCompleted still runs
-                // afterwards and shows the success message.
+                // afterwards but skips the success message.
+                _workFailed = true;
                 MessageBox.Show(ex.Message);
             }
         }
@@ -456,11 +462,13 @@ namespace CofreWinForm.DownloadCenter.NfseSp
         private void bgWork_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             // RunWorkerCompleted runs on the UI thread, so controls are touched directly. The
-            // success box appears after every run, including one where Consult returned after
-            // showing an error.
+            // success box appears only after a run that showed no error.
             WaitUntilWeProcess(false);
             lblMessageStatus.Text = string.Empty;
-            MessageBox.Show("Operação concluída com Sucesso!");
+            if (!_workFailed)
+            {
+                MessageBox.Show("Operação concluída com Sucesso!");
+            }
         }
 
         /// <summary>
@@ -552,15 +560,23 @@ namespace CofreWinForm.DownloadCenter.NfseSp
 
             // Uses the same filter as the issued-slip count in Consult. Each slip is downloaded
             // with its own row's registration number, so this works for the all-companies list.
-            foreach (var guide in ListGuides.Where(x => x.NumGuia != "EMITIR GUIA" && x.NumGuia != null))
+            try
             {
-                inscMunicipal = guide.InscMunicipal;
-                numGuia = guide.NumGuia;
-                DownloadAllGuides(numGuia, inscMunicipal);
-            }
+                foreach (var guide in ListGuides.Where(x => x.NumGuia != "EMITIR GUIA" && x.NumGuia != null))
+                {
+                    inscMunicipal = string.IsNullOrEmpty(guide.InscMunicipal) ? cbListClients.Text.Split('-')[0].Trim() : guide.InscMunicipal;
+                    numGuia = guide.NumGuia;
+                    DownloadAllGuides(numGuia, inscMunicipal);
+                }
 
-            lblMessageStatus.Text = string.Empty;
-            MessageBox.Show("Operação concluída com Sucesso!");
+                lblMessageStatus.Text = string.Empty;
+                MessageBox.Show("Operação concluída com Sucesso!");
+            }
+            catch (Exception ex)
+            {
+                lblMessageStatus.Text = string.Empty;
+                MessageBox.Show(ex.Message);
+            }
             WaitUntilWeProcess(false);
         }
         /// <summary>
