@@ -145,6 +145,8 @@ namespace CofreWinForm.DownloadCenter.NfseSp
                 lblUpdateUser.Visible = true;
 
                 gbxAddCompany.Visible = true;
+                btnConfigComp.Visible = true;
+                btnConfigSp.Visible = true;
                 btnGuiasManual.Visible = false;
                 btnDownloadManual.Visible = false;
 
