@@ -125,11 +125,9 @@ namespace CofreWinForm.DownloadCenter.Reorganizador
                     //preparando a classe XmlOrdering para preencher com os valores da xml atual a ser ordenada 
 
                     _xmlValida = _xmlOrd.IsXmlValid(_xml, out _status, out _xmlOrd,out _type);
-                    var pesq = new DirectoryInfo(ordering.PathIn);
-                    // The file is found again by name only, so when two subfolders hold the same
-                    // file name the first match is the one copied or moved.
-                    var xlms = pesq.GetFiles(file.Name, SearchOption.AllDirectories);
-                    _fileXml = xlms[0];
+                    // The file being processed is the one copied or moved, even when two subfolders
+                    // hold the same file name.
+                    _fileXml = file;
 
                     //VERIFICAÇÃO SE NESTA XML SERÁ APLICADO FILTRO E SE SE ENQUADRA
                     if (ordering.AddFilter)
@@ -458,10 +456,8 @@ namespace CofreWinForm.DownloadCenter.Reorganizador
                 }
                 catch (Exception e)
                 {
-                    // The clash is detected by the localized Portuguese message text, so under
-                    // another UI language the retry below runs with the same name and throws
-                    // again.
-                    if (e.Message.Contains("já existe"))
+                    // The clash is detected by checking whether the target file already exists.
+                    if (File.Exists(newFilePath))
                     {
                         var arrayPesq = pesqDir.GetFiles("*.xml").ToArray();
                         // Suffix is one more than the existing copies, e.g. with 123.xml and
@@ -491,7 +487,7 @@ namespace CofreWinForm.DownloadCenter.Reorganizador
         {
 
             // Defaults bound the range when a date field is blank or shorter than 10 characters; a
-            // failed TryParse sets the bound to DateTime.MinValue.
+            // failed TryParse sets the start bound to DateTime.MinValue and keeps the default end.
             DateTime dateStart = new DateTime(2000, 01, 01);
             DateTime dateEnd = new DateTime(2040, 01, 01);
             bool retorno = false;
@@ -503,7 +499,11 @@ namespace CofreWinForm.DownloadCenter.Reorganizador
 
             if (ordering.FilterDateTo.Length >= 10)
             {
-                DateTime.TryParse(ordering.FilterDateTo, out dateEnd);
+                DateTime parsedEnd;
+                if (DateTime.TryParse(ordering.FilterDateTo, out parsedEnd))
+                {
+                    dateEnd = parsedEnd.Date.AddDays(1).AddTicks(-1);
+                }
             }
 
             if (xml.EmissionDate >= dateStart && xml.EmissionDate <= dateEnd)
@@ -515,8 +515,7 @@ namespace CofreWinForm.DownloadCenter.Reorganizador
                 else
                 {
 
-                    // When both tax IDs are given only the emitter check decides, since it
-                    // overwrites the destination result.
+                    // When both tax IDs are given both checks must match.
                     if (ordering.FilterCnpjDest != "")
                     {
                         retorno = ordering.FilterCnpjDest == xml.CnpjDest;
@@ -524,7 +523,7 @@ namespace CofreWinForm.DownloadCenter.Reorganizador
 
                     if (ordering.FilterCnpjEmit != "")
                     {
-                        retorno = ordering.FilterCnpjEmit == xml.CnpjEmit;
+                        retorno = (ordering.FilterCnpjDest == "" || retorno) && ordering.FilterCnpjEmit == xml.CnpjEmit;
                     }
                 }
 
