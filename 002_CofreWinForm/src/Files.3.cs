@@ -390,9 +390,11 @@ namespace CofreWinForm
                                 simpleDBOrS3 = 0
                             };
 
-                            // A path already waiting in the queue is skipped. This check runs
-                            // outside the lock, unlike the add below it.
-                            if (listOfPendingDownlods.Any(i => i.pathOfFile == nameToPendingList))
+                            // A path already waiting in the queue is skipped. This check takes
+                            // the same lock as the add below it.
+                            bool alreadyQueued;
+                            lock (listOfPendingDownlods) { alreadyQueued = listOfPendingDownlods.Any(i => i.pathOfFile == nameToPendingList); }
+                            if (alreadyQueued)
                                 continue;
 
                             Row r;
@@ -423,7 +425,9 @@ namespace CofreWinForm
                             simpleDBOrS3 = 0
                         };
 
-                        if (!listOfPendingDownlods.Any(i => i.pathOfFile == nameToPendingList))
+                        bool alreadyQueued;
+                        lock (listOfPendingDownlods) { alreadyQueued = listOfPendingDownlods.Any(i => i.pathOfFile == nameToPendingList); }
+                        if (!alreadyQueued)
                         {
                             Row r;
                             addingToTheQueue(true, item.Text, nameToPendingList, "", out r);
@@ -690,12 +694,11 @@ namespace CofreWinForm
                 {
                     DownloadObj item = null;
 
-                    // The item is read outside the lock and removed by index 0 inside it. Adds
-                    // only append to the end, so the head read here is the one removed.
-                    item = listOfPendingDownlods.First();
-
+                    // The item is read and removed by index 0 inside the lock, so the head read
+                    // here is the one removed.
                     lock (listOfPendingDownlods)
                     {
+                        item = listOfPendingDownlods.First();
                         this.listOfPendingDownlods.RemoveAt(0);
                     }
 
@@ -827,6 +830,9 @@ namespace CofreWinForm
                                 break;
 
                             default:
+                                this.downloadNowUpload--;
+                                if (DicCurrentThreadsDownload.ContainsKey(item.row))
+                                    this.DicCurrentThreadsDownload.Remove(item.row);
                                 try
                                 {
                                     ///Open the outlook.exe to send the Email, with the defaul client in perfs.config
@@ -868,10 +874,10 @@ Por favor, entre em contato com o suporte.");
 
             string fileFullPath = item.pathOfFile; 
 
-            // Replace removes every '/' in the path, not only the leading one.
+            // Only the leading '/' is removed from the path.
             if(fileFullPath[0] == '/')
             {
-                fileFullPath = fileFullPath.Replace("/",string.Empty);
+                fileFullPath = fileFullPath.Substring(1);
             }
 
             string s3FullPath = "";
@@ -1006,7 +1012,7 @@ Por favor, entre em contato com o suporte.");
                 ///On Fullpath after the cnpj repeates on S3 Structure. so we take them off from the string
                 s3FullPath = item.s3FilePath;
                
-                // As above, every '/' is removed from the remote path, not only the first.
+                // Every '/' is removed from the remote path, not only the first.
                 if (s3FullPath[0] == '/')
                 {
                     s3FullPath = s3FullPath.Replace("/",string.Empty);
@@ -1096,15 +1102,15 @@ Por favor, entre em contato com o suporte.");
 
                          default:
 
-                             // For an unknown status, DownloadCompleted runs only when
-                             // notifications are off. With notifications on, the row and slot are
-                             // left as they are.
+                             // For an unknown status, DownloadCompleted runs whether or not
+                             // notifications are on.
                              if (ConfigurationManager.AppSettings["ShowNotificationCenter"] == "True")
                              {
                                  Process process = new Process();
                                  process.StartInfo.FileName = "notificationpsc.exe";
                                  process.StartInfo.Arguments = "i|Download|" + "Pasta: " + item.row.Cells[0].Data.ToString() + " falhou no download " + Configuration.ExportDefaultPath;
                                  process.Start();
+                                 DownloadCompleted(item);
                              }
                              else {
                                  DownloadCompleted(item);
@@ -1208,9 +1214,12 @@ Por favor, entre em contato com o suporte.");
 
                     obj = listOfPendingDownlods.First(i => i.row == item);
 
+                    lock (listOfPendingDownlods) { listOfPendingDownlods.Remove(obj); }
+
                     this.tableDownloadFiles.TableModel.Rows.Remove(obj.row);
 
-                    obj.thread.Abort();          
+                    if (obj.thread != null)
+                        obj.thread.Abort();
                 }
                 else  
                 {
