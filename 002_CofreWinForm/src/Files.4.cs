@@ -47,7 +47,7 @@ namespace CofreWinForm
             {
                 // When altDef is set, the text after the last dot is replaced with "html", so
                 // "docs/a.xml" becomes "docs/a.html" before the download starts.
-                if (aws.sdb.altDef) { fileFullPath = fileFullPath.Replace(fileFullPath.Split('.')[fileFullPath.Split('.').Length - 1], "html"); }
+                if (aws.sdb.altDef && System.IO.Path.HasExtension(fileFullPath)) { fileFullPath = System.IO.Path.ChangeExtension(fileFullPath, "html"); }
                 Task task1 = Task.Factory.StartNew(() =>
                 {
                     // Both the thread and the dictionary entry are taken inside the task, so they
@@ -73,6 +73,7 @@ namespace CofreWinForm
                     else if (task.IsCanceled || task.IsFaulted)
                     {
                         DicCurrentThreadsDownload.Remove(item.row);
+                        if (task.IsFaulted) { DownloadErrorHandler(task.Exception, item); }
                         return;
                     }
                     else
@@ -103,6 +104,7 @@ namespace CofreWinForm
                     else if (task.IsCanceled || task.IsFaulted)
                     {
                         DicCurrentThreadsDownload.Remove(item.row);
+                        if (task.IsFaulted) { DownloadErrorHandler(task.Exception, item); }
                         return;
                     }
                     else
@@ -151,6 +153,7 @@ namespace CofreWinForm
                 else if (task.IsCanceled || task.IsFaulted)
                 {
                     DicCurrentThreadsDownload.Remove(item.row);
+                    if (task.IsFaulted) { DownloadErrorHandler(task.Exception, item); }
                     return;
                 }
                 else
@@ -196,6 +199,7 @@ namespace CofreWinForm
                 else if (task1.IsCanceled || task1.IsFaulted)
                 {
                     DicCurrentThreadsDownload.Remove(item.row);
+                    if (task1.IsFaulted) { DownloadErrorHandler(task1.Exception, item); }
                     return;
                 }
                 else
