@@ -250,7 +250,7 @@ namespace CofreWinForm
                 {
                     // Removes the segment text from the path and then drops the separator left
                     // behind. For example, "docs/2020" becomes "docs/" and then "docs".
-                    string str = currentPath.Replace(lastChar, string.Empty);
+                    string str = currentPath.Substring(0, currentPath.Length - lastChar.Length);
 
                     if (!string.IsNullOrEmpty(str) && str[str.Length - 1] == '/')
                     {
