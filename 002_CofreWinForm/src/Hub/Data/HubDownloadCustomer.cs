@@ -142,8 +142,14 @@ namespace CofreWinForm.Hub.Data
             // briefly empty.
             Task.Factory.StartNew(() =>
             {
-                GetMongoDbAwsS3KeysService();
-                finishGetAwsS3 = true;
+                try
+                {
+                    GetMongoDbAwsS3KeysService();
+                }
+                finally
+                {
+                    finishGetAwsS3 = true;
+                }
             });
 
             // Consumer: keeps up to MaxSimultaneous (5) single-file tasks running and loops until
@@ -425,8 +431,8 @@ namespace CofreWinForm.Hub.Data
         {
             // Data Emissão
             var dtEmissionFrom = HubDownload.HubDownloadObj.DtEmissionFrom;
-            // An exception here is thrown inside the producer task and is not observed, so
-            // finishGetAwsS3 is never set and the consumer loop never ends.
+            // An exception here is thrown inside the producer task and is not observed; the
+            // producer still sets finishGetAwsS3, so the consumer loop ends.
             if (dtEmissionFrom == null)
             {
                 throw new Exception("Erro na Data 'De'");
