@@ -33,6 +33,7 @@ namespace CofreWinForm.Hub.Data
         #endregion
 
         private List<HubDownloadCustomer> listHubDownloadCustomer;
+        private readonly object listHubDownloadCustomerLock = new object();
 
         public List<HubDownloadCustomer> ListHubDownloadCustomer
         {
@@ -40,7 +41,10 @@ namespace CofreWinForm.Hub.Data
             {
                 // Loaded from HubApi on first access and kept afterwards; an empty or null result
                 // is kept as an empty list and is not fetched again.
-                return listHubDownloadCustomer ?? (listHubDownloadCustomer = GetHubCustomerApi());
+                lock (listHubDownloadCustomerLock)
+                {
+                    return listHubDownloadCustomer ?? (listHubDownloadCustomer = GetHubCustomerApi());
+                }
             }
         }
 
