@@ -329,10 +329,10 @@ public class SaveOnFolderHelper
                     if (segment == "IEcontrole")
                     {
                         if (CnpjControle == XmlMongo.CnpjEmit)
-                            folderName = XmlDownload.IEemit;
+                            folderName = XmlDownload.IEemit ?? string.Empty;
 
                         if (CnpjControle == XmlMongo.CnpjDest)
-                            folderName = XmlDownload.IEdest;
+                            folderName = XmlDownload.IEdest ?? string.Empty;
                     }
 
                     // Strips the characters Windows forbids in names, so a property value cannot
@@ -397,6 +397,8 @@ public class SaveOnFolderHelper
     {
         try
         {
+            if (XmlType is EnumXmlType.CTe or EnumXmlType.Event) return fileName;
+
             if (HubDataConfig.RenameFileByXmlNumber && string.IsNullOrEmpty(XmlDownload.NumNFe)) return "\\" + XmlKey + ".xml";
 
             var returnName = HubDataConfig.RenameFileByXmlNumber
