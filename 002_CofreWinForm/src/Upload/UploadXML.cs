@@ -126,9 +126,6 @@ namespace CofreWinForm.Upload
             for (var i = 0; i < array.Count<string>(); i++)
             {
                 var result = array[i];
-                // A LoginError result blocks this thread for two hours at this point, before the
-                // next result is handled.
-                CheckReturn(result);
                 var keyValuePair2 = xmls.ElementAt(i);
                 // Only an empty or null result counts as success and marks that key as sent.
                 if (string.IsNullOrEmpty(result))
@@ -140,6 +137,8 @@ namespace CofreWinForm.Upload
                     _binn.UpdateXml(keyValuePair2.Key);
                 }
             }
+            // Any LoginError result blocks this thread for two hours once, after all results are handled.
+            CheckReturn(array.FirstOrDefault(r => r != null && r.Contains("LoginError")));
             // A result count that differs from the number sent is treated as a batch failure.
             if (list.Count != array.Count<string>())
             {
@@ -213,6 +212,8 @@ namespace CofreWinForm.Upload
                     {
                         Url = UrlUpload()
                     };
+                    sendXml.Proxy = new ProxyConfiguration().CofreWebProxy;
+                    sendXml.UseDefaultCredentials = ProxyConfiguration.UseDefaultCredentials;
 
                     var text2 = sendXml.SaveXMLNfeBase64(info.MyInformation.sessionGuid, text);
                     CheckReturn(text2);
