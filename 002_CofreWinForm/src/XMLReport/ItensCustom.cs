@@ -246,11 +246,17 @@ namespace XMLReport {
 
                     string icmsst = string.Empty;
                     string icms = string.Empty;
+                    Decimal vIcmsSt = 0;
+                    Decimal vIcms = 0;
+                    if (nodeICMSST != null)
+                        Decimal.TryParse(nodeICMSST.InnerText, NumberStyles.Any, new CultureInfo("en-US"), out vIcmsSt);
+                    if (nodeICMS != null)
+                        Decimal.TryParse(nodeICMS.InnerText, NumberStyles.Any, new CultureInfo("en-US"), out vIcms);
 
-                    if (nodeICMSST == null) {
+                    if (vIcmsSt == 0) {
                         icmsst = "0,00";
                     }
-                    if (nodeICMS == null) {
+                    if (vIcms == 0) {
                         icms = "0,00";
                     }
                     if (icms == "0,00" && icmsst == "0,00") {
@@ -352,10 +358,10 @@ namespace XMLReport {
                     else
                         Decimal.TryParse(nodeVProd.InnerText, NumberStyles.Any, new CultureInfo("en-US"), out vProd);
                     string ncm = nodeNcm.InnerText;
-                    // For NCM "00" this returns the rate text, not an amount, so vProd is not used
-                    // in that case.
+                    // For NCM "00" the default rate of 1,65 is applied to vProd.
                     if (ncm == "00") {
-                        fieldValue = "1,65";
+                        impostopis = (1.65 * Convert.ToDouble(vProd)) / 100;
+                        fieldValue = impostopis.ToString().Replace(".", ",");
                         return fieldValue;
                     }
                     if (ncm != null) {
@@ -406,7 +412,8 @@ namespace XMLReport {
                         Decimal.TryParse(nodeVProd.InnerText, NumberStyles.Any, new CultureInfo("en-US"), out vProd);
                     string ncm = nodeNcm.InnerText;
                     if (ncm == "00") {
-                        fieldValue = "7,60";
+                        impostocofins = (7.6 * Convert.ToDouble(vProd)) / 100;
+                        fieldValue = impostocofins.ToString().Replace(".", ",");
                         return fieldValue;
                     }
                     if (ncm != null) {
