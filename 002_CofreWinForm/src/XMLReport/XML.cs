@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Linq;
+using System.Globalization;
 using System.Xml;
 using System.Xml.Schema;
 using System.Security.Cryptography.X509Certificates;
@@ -85,7 +86,7 @@ namespace XMLReport
                     // earlier products are discarded and callers must check for null.
                     return null;
                 }
-                var vUnCOM = Convert.ToDouble(prod_vUnCom.InnerText.Replace('.', ','));
+                var vUnCOM = Convert.ToDouble(prod_vUnCom.InnerText, CultureInfo.InvariantCulture);
                 // Counts the digits of the value rounded to two places by stripping both
                 // separators. Example: 1234.5 gives "1234,50" or "1.234,50", either way "123450",
                 // six digits.
@@ -108,7 +109,7 @@ namespace XMLReport
                     // Like the unit price, a missing vProd drops every product with a null result.
                     return null;
                 }
-                var vProd = Convert.ToDouble(prod_vProd.InnerText.Replace('.', ','));
+                var vProd = Convert.ToDouble(prod_vProd.InnerText, CultureInfo.InvariantCulture);
                 // Total is formatted with grouping and two decimals, so it comes out
                 // culture-formatted, unlike the tax fields below, which keep the XML's raw text.
                 productAtual.ValorTotalProd = (vProd).ToString("0,0.00");
