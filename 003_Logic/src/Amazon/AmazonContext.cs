@@ -20,7 +20,7 @@ namespace Logic.Amazon
 
         public Credentials GetTemporaryCredentialsWEB(string folderName, bool cleanSession)
         {
-            if (CredendialsWeb != null && !cleanSession) return CredendialsWeb;
+            if (CredendialsWeb != null && !cleanSession && CredendialsWeb.Expiration.ToUniversalTime() > DateTime.UtcNow) return CredendialsWeb;
             return NewCredentialsWeb(folderName);
             
         }
