@@ -45,10 +45,9 @@ namespace Logic.Amazon
         public event ProgressHandler ProgressBarChange;
 
         /// <summary>
-        /// This field is static, so constructing another Downloading replaces the factory used by
-        /// every instance still running.
+        /// Each Downloading keeps its own factory, set by its constructor.
         /// </summary>
-        private static IAWSnMongoDBFactory AWSFactory;
+        private IAWSnMongoDBFactory AWSFactory;
         public volatile string linkDownloadXml = string.Empty;
         public volatile bool downloadXmlFineshed = false;
         public volatile bool zippingFineshed;
