@@ -334,6 +334,11 @@ namespace Logic.Amazon
 
                     if (!upsertSuccess)
                     {
+                        if (saveInSuccessPath && successS3Upload && File.Exists(pathFullCofreSuccess))
+                        {
+                            File.Delete(pathFullCofreSuccess);
+                        }
+
                         return false;
                     }
 
@@ -554,7 +559,7 @@ namespace Logic.Amazon
                     throw exUploadS3;
                 }
             }
-            else if (saveInSuccessPath)
+            else if (successS3Upload && saveInSuccessPath)
             {
                 try
                 {
@@ -595,6 +600,11 @@ namespace Logic.Amazon
 
                 if (!upsertSuccess)
                 {
+                    if (saveInSuccessPath && successS3Upload && File.Exists(pathFullCofreSuccess))
+                    {
+                        File.Delete(pathFullCofreSuccess);
+                    }
+
                     return false;
                 }
 
