@@ -155,7 +155,7 @@ namespace Logic.EldeRen
                     listEmployee.Add(employee);
 
                     //adiciona empresa, se verdadeiro
-                    if (listCompany.Count == 0 || (companytmp != company.CompanyCode && listCompany.Count > 0))
+                    if (listCompany.Count == 0 || (companytmp != company.CompanyCode && !listCompany.Any(c => c.CompanyCode == company.CompanyCode)))
                         listCompany.Add(company);
                 }
                 catch (Exception)
