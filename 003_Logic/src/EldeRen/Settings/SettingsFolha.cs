@@ -444,12 +444,12 @@ namespace Logic.EldeRen.Settings
 
             string minute = refcalc[1];
             // TransfMin gives total minutes with a comma before the last two digits: 8h50 → 530 →
-            // "5,30". A total under 10 minutes makes the Substring throw.
+            // "5,30". A total under 10 minutes is padded to two digits, so 5 gives ",05".
             if (valueOrQnt.TransfMin)
             {
                 double minutes = Convert.ToDouble(minute) * 60 / 100;
                 totalHour = totalHour * 60;
-                string total = Math.Round(minutes + Convert.ToInt32(totalHour)).ToString();
+                string total = Math.Round(minutes + Convert.ToInt32(totalHour)).ToString().PadLeft(2, '0');
                 string str2 = total.Substring(total.Length - 2);
                 string str1 = total.Substring(0, total.Length - 2);
                 if (valueOrQnt.DecimalPlaces != 0)
