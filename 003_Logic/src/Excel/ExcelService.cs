@@ -191,7 +191,7 @@ namespace Logic.Excel
                         // column.
                         var typeOfEventNameString = string.Empty;
 
-                        if (item.Events != null)
+                        if (item.Events != null && item.Events.Any())
                         {
                             var eventBackAndView = string.Empty;
 
@@ -202,8 +202,8 @@ namespace Logic.Excel
                             }
 
                             // Remove(Length - 2) assumes at least one event was appended. An empty
-                            // non-null Events list would throw here because the string is still
-                            // empty.
+                            // Events list takes the else branch, so the string is never empty
+                            // here.
                             ws.Cells[row, column].Value =
                                 eventBackAndView.Remove(eventBackAndView.Length - 2);
                             column++;
@@ -1300,26 +1300,29 @@ namespace Logic.Excel
                     }
 
                     // If the salesperson has no companies, the range is the header row alone, and
-                    // the column-number variables are still 0, so table.Columns[-1] throws.
+                    // the column-number variables are still 0, so the totals are skipped.
                     var table = ws.Tables.Add(ws.Cells[rowBegin, columnStart, row, columnEnd], null);
                     table.TableStyle = TableStyles.Medium2;
                     table.ShowTotal = true;
 
                     // Table columns are zero-based while column numbers start at 1; this only
                     // lines up because the table starts at column 1.
-                    table.Columns[mensalidade - 1].TotalsRowFunction = RowFunctions.Sum;
-                    ws.Column(mensalidade).Style.Numberformat.Format = "\"R$ \"#,##0.00";
+                    if (mensalidade > 0)
+                    {
+                        table.Columns[mensalidade - 1].TotalsRowFunction = RowFunctions.Sum;
+                        ws.Column(mensalidade).Style.Numberformat.Format = "\"R$ \"#,##0.00";
 
-                    table.Columns[implantacao - 1].TotalsRowFunction = RowFunctions.Sum;
-                    ws.Column(implantacao).Style.Numberformat.Format = "\"R$ \"#,##0.00";
-                    table.Columns[impFolha - 1].TotalsRowFunction = RowFunctions.Sum;
-                    ws.Column(impFolha).Style.Numberformat.Format = "\"R$ \"#,##0.00";
+                        table.Columns[implantacao - 1].TotalsRowFunction = RowFunctions.Sum;
+                        ws.Column(implantacao).Style.Numberformat.Format = "\"R$ \"#,##0.00";
+                        table.Columns[impFolha - 1].TotalsRowFunction = RowFunctions.Sum;
+                        ws.Column(impFolha).Style.Numberformat.Format = "\"R$ \"#,##0.00";
 
-                    table.Columns[comFolha - 1].TotalsRowFunction = RowFunctions.Sum;
-                    ws.Column(comFolha).Style.Numberformat.Format = "\"R$ \"#,##0.00";
+                        table.Columns[comFolha - 1].TotalsRowFunction = RowFunctions.Sum;
+                        ws.Column(comFolha).Style.Numberformat.Format = "\"R$ \"#,##0.00";
 
-                    table.Columns[comNfe - 1].TotalsRowFunction = RowFunctions.Sum;
-                    ws.Column(comNfe).Style.Numberformat.Format = "\"R$ \"#,##0.00";
+                        table.Columns[comNfe - 1].TotalsRowFunction = RowFunctions.Sum;
+                        ws.Column(comNfe).Style.Numberformat.Format = "\"R$ \"#,##0.00";
+                    }
 
                     //AUTOFIT
                     for (var i = 1; i <= table.Columns.Count; i++)
