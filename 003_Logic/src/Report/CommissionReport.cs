@@ -138,7 +138,7 @@ namespace Logic.Report
                 CofreEntities cofre = CompanyService.GetCofreEntities();
                 var company = this.CompanyService.GetCompanyByCNPJorCPF(companyCnpj);
                 // Online billing is only read when the company has a billing customer id. A null
-                // company skips this block but reaches the cheque query below.
+                // company skips this block and the cheque query below.
                 if (company?.VindiCompanyID != default)
                 {
                     foreach (var item in MongoDbGeneral.AllFromVindi<BillsResource>(company.BranchID.Value)
@@ -155,6 +155,11 @@ namespace Logic.Report
                         mappedItem.Value = Convert.ToDecimal(item.Amount);
                         result.Add(mappedItem);
                     }
+                }
+
+                if (company == null)
+                {
+                    return result;
                 }
 
                 // Up to four cheque or deposit records that are not deleted and not tied to a
