@@ -268,7 +268,7 @@ namespace Logic.Report
                     // March gives 0307; a range that spans a year boundary will not sort in date
                     // order.
                     string tempTime = data_mes + data_dia;
-                    valueGraphEmit = valueGraphEmit + "[" + tempTime + "," + compReport.ValueReport + "],";
+                    valueGraphEmit = valueGraphEmit + "[" + tempTime + "," + compReport.ValueReport.ToString(CultureInfo.InvariantCulture) + "],";
                     // A tick label is added only on rows seen while the toggle is set, which gives
                     // one label for each expected pair of rows.
                     if (saida)
@@ -282,9 +282,9 @@ namespace Logic.Report
                 {
                     dest = true;
                     string tempTime = data_mes + data_dia;
-                    // ValueReport is concatenated with the current culture here, unlike the
-                    // invariant formatting used in the pie and bar builders.
-                    valueGraphDest = valueGraphDest + "[" + tempTime + "," + compReport.ValueReport + "],";
+                    // ValueReport is formatted with the invariant culture here, like the
+                    // formatting used in the pie and bar builders.
+                    valueGraphDest = valueGraphDest + "[" + tempTime + "," + compReport.ValueReport.ToString(CultureInfo.InvariantCulture) + "],";
                 }
 
                 saida = !saida;
