@@ -111,11 +111,10 @@ namespace Logic.Report
                 var notPaid = bills.Where(b => b.Status != "paid");
 
                 var checkBankTemp = dbcofre.PaymentBankCheckSaveds.Join(dbcofre.Companies.Where(c => c.BranchID == (int)branch), check => check.CompanyID, c => c.CompanyID, (check, c) => check);
-                // Cheque windows use strict ">" on the start, so a cheque dated exactly at
-                // midnight on the first of the month is left out, unlike the bill queries, which
-                // use ">=".
-                var checkBankReceivedTemp = checkBankTemp.Where(b => b.PayDate > dtFromToCompare && b.PayDate < currentTo && !b.Deleted);
-                var checkBankPaidTemp = checkBankTemp.Where(b => b.PaidDate > dtFromToCompare && b.PaidDate < currentTo);
+                // Cheque windows use ">=" on the start, like the bill queries, so a cheque dated
+                // exactly at midnight on the first of the month is included in that month.
+                var checkBankReceivedTemp = checkBankTemp.Where(b => b.PayDate >= dtFromToCompare && b.PayDate < currentTo && !b.Deleted);
+                var checkBankPaidTemp = checkBankTemp.Where(b => b.PaidDate >= dtFromToCompare && b.PaidDate < currentTo);
                 var checkBankNotReceivedTemp = checkBankReceivedTemp.Where(b => b.PaidDate == null);
 
                 // Cheque values are cast to double before being added to the bill amounts; the
