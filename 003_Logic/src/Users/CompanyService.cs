@@ -156,12 +156,10 @@ namespace Logic.Users
                     switch (mode)
                     {
                         case "10":
-                            mode = "charge_overpay";
-                            query = string.Format("query=issue_type%3D{0}", mode);
+                            query = string.Format("query=issue_type%3D{0}", "charge_overpay");
                             break;
                         case "20":
-                            mode = "charge_underpay";
-                            query = string.Format("query=issue_type%3D{0}", mode);
+                            query = string.Format("query=issue_type%3D{0}", "charge_underpay");
                             break;
                     }
 
@@ -412,7 +410,8 @@ namespace Logic.Users
             // PreparingAddress validates and normalises the given address in place, including the
             // zip code, trimmed lengths and CreatedOn. The values copied below are already
             // normalised.
-            PreparingAddress(address, out status);
+            if (PreparingAddress(address, out status) == null)
+                return null;
 
             bool addState = (hasValue == null);
             if (hasValue == null)
@@ -447,9 +446,17 @@ namespace Logic.Users
 
             if (adr != null)
             {
-                // The incoming address is validated and normalised, but its values are not copied
+                // The incoming address is validated and normalised, and its values are copied
                 // onto adr before SaveChanges.
-                PreparingAddress(address, out status);
+                if (PreparingAddress(address, out status) == null)
+                    return null;
+                adr.Neighborhood = address.Neighborhood;
+                adr.Number = address.Number;
+                adr.State = address.State;
+                adr.ZipCode = address.ZipCode;
+                adr.Street1 = address.Street1;
+                adr.Street2 = address.Street2;
+                adr.City = address.City;
                 Context.SaveChanges();
                 return adr;
             }
@@ -901,7 +908,7 @@ namespace Logic.Users
                 return comp;
             }
 
-            if (String.IsNullOrEmpty(InscState))
+            if (!String.IsNullOrEmpty(InscState))
             {
                 InscState = InscState.EnsureNumericOnly().EnsureHaveTheExactCaracterNumber(9);
                 if (String.IsNullOrEmpty(InscState))
