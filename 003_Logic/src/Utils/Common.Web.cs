@@ -88,6 +88,10 @@ namespace Logic.Utils
 
 
                 }
+                catch (System.Threading.ThreadAbortException)
+                {
+                    throw;
+                }
                 catch (Exception ex)
                 {
                     throw new HttpException(404, "Not Found");
