@@ -16,7 +16,7 @@ namespace Logic.Utils
 
             // The type of the first element picks the overload. Elements of any other type are
             // dropped by OfType, and anything not string or double is treated as int.
-            object element = list[0];
+            object element = list.Count > 0 ? list[0] : null;
             if (element is string) return ValuesToJavascript(list.OfType<string>().ToList());
             if (element is double) return ValuesToJavascript(list.OfType<double>().ToList());
             return ValuesToJavascript(list.OfType<int>().ToList());
@@ -40,6 +40,7 @@ namespace Logic.Utils
 
         public static string ValuesToJavascript(List<double> list)
         {
+            if (list == null || list.Count == 0) return "[]";
             StringBuilder sb = new StringBuilder();
             sb.Append("[");
             if (list != null)
@@ -57,6 +58,7 @@ namespace Logic.Utils
 
         public static string ValuesToJavascript(List<int> list)
         {
+            if (list == null || list.Count == 0) return "[]";
             StringBuilder sb = new StringBuilder();
             sb.Append("[");
             if (list != null)
