@@ -73,9 +73,9 @@ namespace Logic.Vindi
         {
             int billDays = daySolution - BillDays(paymentRules);
 
-            // A negative result means the creation day falls in the previous month, so it is
-            // wrapped by the current month's length.
-            if (billDays < 0)
+            // A result of zero or below means the creation day falls in the previous month, so it
+            // is wrapped by the current month's length.
+            if (billDays <= 0)
             {
                 var date = DateTime.Now;
                 billDays = DateTime.DaysInMonth(date.Year, date.Month) + billDays;
