@@ -61,7 +61,7 @@ namespace Logic.Vindi
                 // Bills filter on due_at or updated_at and invoices on issued_at. The invoice pass
                 // below rewrites the filter to issued_at, so each branch switches it back here
                 // before paging bills again.
-                if (createdAtDate != null)
+                if (createdAtDate != null && updatedAtDate == null)
                     filterQuery = filterQuery.Replace("issued_at", "due_at");
 
                 if (updatedAtDate != null)
@@ -93,16 +93,21 @@ namespace Logic.Vindi
                         RemoveBillsFromOthersBranchs(bill, branchPassSp);
 
                         // A placeholder invoice with a null resource, keyed by the bill id, is
-                        // written for every bill. The invoice pass below then overwrites it for
-                        // bills that have an invoice, so this step must run before that pass.
+                        // written for every bill on an unfiltered run, and on a filtered run only
+                        // for bills with no stored invoice yet. The invoice pass below then
+                        // overwrites it for bills that have an invoice, so this step must run
+                        // before that pass.
                         var invoicemongoObj = new InvoiceMongoObj
                         {
                             Id = bill.Id,
                             InvoicesResource = null
                         };
-                        IoC.Resolve<IAWSnMongoDBFactory>().MongoDbGeneral
-                           .UpsertFromVindi(invoicemongoObj, branchPassSp,
-                                bill.Id);
+                        if (string.IsNullOrEmpty(filterQuery) ||
+                            !IoC.Resolve<IAWSnMongoDBFactory>().MongoDbGeneral
+                               .AllFromVindi<InvoiceMongoObj>(branchPassSp).Any(i => i.Id == bill.Id))
+                            IoC.Resolve<IAWSnMongoDBFactory>().MongoDbGeneral
+                               .UpsertFromVindi(invoicemongoObj, branchPassSp,
+                                    bill.Id);
                     }
 
                     // Waits half a second between page requests to the gateway.
