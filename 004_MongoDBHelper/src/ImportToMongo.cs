@@ -138,8 +138,9 @@ namespace MongoDBHelper
                 var attempts = false;
                 var attemptsCount = 0;
                 SelectResponse response = null;
+                Exception lastSelectError = null;
                 // Tries the select up to four times with one second between failures; after the
-                // last failure response stays null and the outer loop ends.
+                // last failure the error is thrown to the caller.
                 do
                 {
                     try
@@ -148,16 +149,20 @@ namespace MongoDBHelper
                         attempts = false;
                         attemptsCount++;
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
+                        lastSelectError = ex;
                         attempts = true;
                         attemptsCount++;
                         Thread.Sleep(1000);
                     }
                 } while (attempts && attemptsCount < 4);
 
-                // A missing response also leaves replicate false, so one failed page stops the
-                // whole paging loop and skips the remaining pages.
+                if (attempts)
+                {
+                    throw lastSelectError;
+                }
+
                 if (response != null && response.IsSetSelectResult())
                 {
                     SelectResult selectResult = response.SelectResult;
@@ -202,9 +207,10 @@ namespace MongoDBHelper
 
                                             item2.Events = eventos;
                                             // Checa se a variável while esta setada para salvar no mongo
-                                            if (!string.IsNullOrEmpty(xml.InfNFeID))
+                                            var keyAtt = item.Attribute.FirstOrDefault(a => a.Name == "InfNFeID" && a.IsSetValue());
+                                            if (keyAtt != null && !string.IsNullOrEmpty(keyAtt.Value))
                                             {
-                                                item2.InfNFeID = xml.InfNFeID;
+                                                item2.InfNFeID = keyAtt.Value;
                                             }
 
                                             // Salva na coleção de NFe
