@@ -57,9 +57,9 @@ namespace MongoDBHelper
             {
                 if (restrictsCnpjArray == null)
                 {
-                    // Split keeps empty entries, so a trailing ';' yields an empty string. An
-                    // empty entry matches every CNPJ in the Contains checks of XmlIsAllow.
-                    restrictsCnpjArray = RestrictsCnpjs.Split(';');
+                    // Empty entries are dropped, because an empty entry would match every CNPJ in
+                    // the Contains checks of XmlIsAllow.
+                    restrictsCnpjArray = RestrictsCnpjs.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
                 }
                 return restrictsCnpjArray;
             }
@@ -491,7 +491,8 @@ namespace MongoDBHelper
                 query = query + "CnpjTom : {$eq : '" + EscapeQueryValue(CurrentCnpjTom) + "'},";
             }
             //Remove the extra ',' at the end of the string
-            query = query.Remove(query.Length - 1);
+            if (query.EndsWith(","))
+                query = query.Remove(query.Length - 1);
             query = query + "}";
             return query;
         }
@@ -592,9 +593,12 @@ namespace MongoDBHelper
 
             #region MongoDBQuery
 
-            // Restricted CNPJs are not applied in this query, unlike QueringDBForDownload.
-            var queryMongo = new QueryDocument(BsonSerializer.Deserialize<BsonDocument>(
+            // Restricted CNPJs are applied in this query, as in QueringDBForDownload.
+            IMongoQuery queryMongo = new QueryDocument(BsonSerializer.Deserialize<BsonDocument>(
                 this.MongoDbXmlsQuery(currentYear, currentMonth, currentCNPJemit, currentCNPJdest, string.Empty, string.Empty)));
+            var queryRestricts = this.QueryRestrictsCNPJs(typeXml);
+            if (queryRestricts != null)
+                queryMongo = Query.And(queryMongo, queryRestricts);
 
             #endregion
 
@@ -2693,10 +2697,9 @@ namespace MongoDBHelper
             if (queryRestricts == null)
             {
                 var mongoCollection = mongoDatabase.GetCollection<XmlLib.TableIndex>(cnpjIndex);
+                this.LimitSkip = 0;
                 if (!string.IsNullOrEmpty(marker))
                 {
-                    // When marker is empty, LimitSkip keeps whatever value an earlier call left on
-                    // this instance.
                     this.LimitSkip = Limit * Convert.ToInt32(marker);
                 }
 
@@ -2738,6 +2741,7 @@ namespace MongoDBHelper
             {
                 var typeObj = typeXml.ToString();
                 var mongoCollection = mongoDatabase.GetCollection(typeObj);
+                LimitSkip = 0;
                 if (!string.IsNullOrEmpty(marker))
                 {
                     LimitSkip = Limit * Convert.ToInt32(marker);
@@ -2931,8 +2935,8 @@ namespace MongoDBHelper
 
         /// <summary>
         /// First 100 download records, newest first, with lastIndex set to the newest date. The
-        /// customer filter is applied only when restrictions exist. An empty result throws on
-        /// xmlDownloadCounts[0].
+        /// customer filter is applied only when restrictions exist. An empty result sets lastIndex
+        /// to the default date.
         /// </summary>
         public IEnumerable<XmlDownloadCount> ListXmlDownloadCount(string cnpjClient, int customerId, out DateTime lastIndex)
         {
@@ -2962,7 +2966,7 @@ namespace MongoDBHelper
                 xmlDownloadCounts = mongoCollection.Find(query).SetSortOrder(sort).SetSkip(this.LimitSkip).SetLimit(this.Limit).ToList();
             }
 
-            lastIndex = xmlDownloadCounts[0].Date;
+            lastIndex = xmlDownloadCounts.Count > 0 ? xmlDownloadCounts[0].Date : default(DateTime);
             return xmlDownloadCounts;
         }
 
