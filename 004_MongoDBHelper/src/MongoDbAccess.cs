@@ -92,7 +92,7 @@ namespace MongoDBHelper
             {
                 // When skipUpdateNullProps is true, fields that are null in obj keep their stored
                 // values instead of being overwritten with null.
-                if (value.Value == null && skipUpdateNullProps)
+                if ((value.Value == null || value.Value.IsBsonNull) && skipUpdateNullProps)
                     continue;
 
                 // Includes _id when obj serializes one, so the _id here must equal the one the
