@@ -1215,22 +1215,22 @@ _icms51Col_1_3,
                 // The label in row 3, cell 3 decides whether the value is taken from that cell.
                 string val = QueryProductImposto(HTMLProd, "#Prod > fieldset fieldset:nth-child(2) > table tr:nth-child(3) td:nth-child(3) label", prodIndx);
 
-                if (_aliqInternUfDest == null)
+                if (_valAliqInterestUfRemet == null)
                 {
-                    _aliqInternUfDest = QueryProductImposto(HTMLProd, "#Prod > fieldset fieldset:nth-child(2) > table tr:nth-child(3) td:nth-child(2) span", prodIndx);
+                    _valAliqInterestUfRemet = QueryProductImposto(HTMLProd, "#Prod > fieldset fieldset:nth-child(2) > table tr:nth-child(3) td:nth-child(3) span", prodIndx);
                 }
                 else
                 {
                     if (val.Contains("Valor ICMS Interestadual UF Remetente"))
                     {
-                        _aliqInternUfDest = QueryProductImposto(HTMLProd, "#Prod > fieldset fieldset:nth-child(2) > table tr:nth-child(3) td:nth-child(3) span", prodIndx);
+                        _valAliqInterestUfRemet = QueryProductImposto(HTMLProd, "#Prod > fieldset fieldset:nth-child(2) > table tr:nth-child(3) td:nth-child(3) span", prodIndx);
                     }
-                    else if (string.IsNullOrEmpty(_aliqInternUfDest))
+                    else if (string.IsNullOrEmpty(_valAliqInterestUfRemet))
                     {
-                        _aliqInternUfDest = "0.00";
+                        _valAliqInterestUfRemet = "0.00";
                     }
                 }
-                return _aliqInternUfDest;
+                return _valAliqInterestUfRemet;
             }
             set
             {
@@ -1244,22 +1244,22 @@ _icms51Col_1_3,
                 // The label in row 3, cell 2 decides whether the value is taken from that cell.
                 string val = QueryProductImposto(HTMLProd, "#Prod > fieldset fieldset:nth-child(2) > table tr:nth-child(3) td:nth-child(2) label", prodIndx);
 
-                if (_aliqInternUfDest == null)
+                if (_valAliqInterestUfDest == null)
                 {
-                    _aliqInternUfDest = QueryProductImposto(HTMLProd, "#Prod > fieldset fieldset:nth-child(2) > table tr:nth-child(3) td:nth-child(1) span", prodIndx);
+                    _valAliqInterestUfDest = QueryProductImposto(HTMLProd, "#Prod > fieldset fieldset:nth-child(2) > table tr:nth-child(3) td:nth-child(2) span", prodIndx);
                 }
                 else
                 {
                     if (val.Contains("Valor ICMS Interestadual UF Destino"))
                     {
-                        _aliqInternUfDest = QueryProductImposto(HTMLProd, "#Prod > fieldset fieldset:nth-child(2) > table tr:nth-child(3) td:nth-child(2) span", prodIndx);
+                        _valAliqInterestUfDest = QueryProductImposto(HTMLProd, "#Prod > fieldset fieldset:nth-child(2) > table tr:nth-child(3) td:nth-child(2) span", prodIndx);
                     }
-                    else if (string.IsNullOrEmpty(_aliqInternUfDest))
+                    else if (string.IsNullOrEmpty(_valAliqInterestUfDest))
                     {
-                        _aliqInternUfDest = "0.00";
+                        _valAliqInterestUfDest = "0.00";
                     }
                 }
-                return _aliqInternUfDest;
+                return _valAliqInterestUfDest;
             }
             set
             {
