@@ -35,11 +35,11 @@ namespace Payment.API.NFe.IO.Service
         private async System.Threading.Tasks.Task<CompanyCollectionResource> GetAllCompaniesAsync(System.Threading.CancellationToken cancellationToken)
         {
             var url_ = string.Format("{0}/{1}", BaseUrlNfeIo, "v1/companies?" + AuthorizationKeyNfeIo);
-            var client_ = new System.Net.Http.HttpClient();
-            var request_ = new System.Net.Http.HttpRequestMessage();
+            using var client_ = new System.Net.Http.HttpClient();
+            using var request_ = new System.Net.Http.HttpRequestMessage();
             request_.Method = new System.Net.Http.HttpMethod("GET");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
-            var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             var status_ = ((int)response_.StatusCode).ToString();
             if (status_ == "200")
@@ -96,14 +96,14 @@ namespace Payment.API.NFe.IO.Service
         /// <exception cref="NFe.IO.Service.SwaggerException">Represents the base class for all exceptions in the client</exception>
         private async System.Threading.Tasks.Task<CompanySingleResource> PostCompaniesAsync(CompanyResource item, System.Threading.CancellationToken cancellationToken)
         {
-            var url_ = string.Format("{0}/{1}", BaseUrlNfeIo, "v1/companies");
-            var client_ = new System.Net.Http.HttpClient();
-            var request_ = new System.Net.Http.HttpRequestMessage();
+            var url_ = string.Format("{0}/{1}", BaseUrlNfeIo, "v1/companies?" + AuthorizationKeyNfeIo);
+            using var client_ = new System.Net.Http.HttpClient();
+            using var request_ = new System.Net.Http.HttpRequestMessage();
             request_.Content = new System.Net.Http.StringContent(Newtonsoft.Json.JsonConvert.SerializeObject(item));
             request_.Content.Headers.ContentType.MediaType = "application/json";
             request_.Method = new System.Net.Http.HttpMethod("POST");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
-            var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             var status_ = ((int)response_.StatusCode).ToString();
             if (status_ == "201")
@@ -170,11 +170,11 @@ namespace Payment.API.NFe.IO.Service
                 throw new System.ArgumentNullException("company_id_or_tax_number");
             else
                 url_ = url_.Replace("{company_id_or_tax_number}", System.Uri.EscapeDataString(company_id_or_tax_number.ToString()));
-            var client_ = new System.Net.Http.HttpClient();
-            var request_ = new System.Net.Http.HttpRequestMessage();
+            using var client_ = new System.Net.Http.HttpClient();
+            using var request_ = new System.Net.Http.HttpRequestMessage();
             request_.Method = new System.Net.Http.HttpMethod("GET");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
-            var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             var status_ = ((int)response_.StatusCode).ToString();
             if (status_ == "200")
@@ -233,18 +233,18 @@ namespace Payment.API.NFe.IO.Service
         /// <exception cref="NFe.IO.Service.SwaggerException">Represents the base class for all exceptions in the client</exception>
         private async System.Threading.Tasks.Task<CompanySingleResource> GetCompaniesAsync(string company_id, CompanyResource item, System.Threading.CancellationToken cancellationToken)
         {
-            var url_ = string.Format("{0}/{1}", BaseUrlNfeIo, "v1/companies/{company_id}");
+            var url_ = string.Format("{0}/{1}", BaseUrlNfeIo, "v1/companies/{company_id}?" + AuthorizationKeyNfeIo);
             if (company_id == null)
                 throw new System.ArgumentNullException("company_id");
             else
                 url_ = url_.Replace("{company_id}", System.Uri.EscapeDataString(company_id.ToString()));
-            var client_ = new System.Net.Http.HttpClient();
-            var request_ = new System.Net.Http.HttpRequestMessage();
+            using var client_ = new System.Net.Http.HttpClient();
+            using var request_ = new System.Net.Http.HttpRequestMessage();
             request_.Content = new System.Net.Http.StringContent(Newtonsoft.Json.JsonConvert.SerializeObject(item));
             request_.Content.Headers.ContentType.MediaType = "application/json";
             request_.Method = new System.Net.Http.HttpMethod("PUT");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
-            var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             var status_ = ((int)response_.StatusCode).ToString();
             if (status_ == "200")
@@ -301,16 +301,16 @@ namespace Payment.API.NFe.IO.Service
         /// <exception cref="NFe.IO.Service.SwaggerException">Represents the base class for all exceptions in the client</exception>
         private async System.Threading.Tasks.Task<object> DeleteCompaniesAsync(string company_id, System.Threading.CancellationToken cancellationToken)
         {
-            var url_ = string.Format("{0}/{1}", BaseUrlNfeIo, "v1/companies/{company_id}");
+            var url_ = string.Format("{0}/{1}", BaseUrlNfeIo, "v1/companies/{company_id}?" + AuthorizationKeyNfeIo);
             if (company_id == null)
                 throw new System.ArgumentNullException("company_id");
             else
                 url_ = url_.Replace("{company_id}", System.Uri.EscapeDataString(company_id.ToString()));
-            var client_ = new System.Net.Http.HttpClient();
-            var request_ = new System.Net.Http.HttpRequestMessage();
+            using var client_ = new System.Net.Http.HttpClient();
+            using var request_ = new System.Net.Http.HttpRequestMessage();
             request_.Method = new System.Net.Http.HttpMethod("DELETE");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
-            var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             var status_ = ((int)response_.StatusCode).ToString();
             if (status_ == "200")
@@ -376,13 +376,13 @@ namespace Payment.API.NFe.IO.Service
         /// <exception cref="NFe.IO.Service.SwaggerException">Represents the base class for all exceptions in the client</exception>
         private async System.Threading.Tasks.Task<string> CertificateUploadAsync(string company_id, FileParameter file, string password, System.Threading.CancellationToken cancellationToken)
         {
-            var url_ = string.Format("{0}/{1}", BaseUrlNfeIo, "v1/companies/{company_id}/certificate");
+            var url_ = string.Format("{0}/{1}", BaseUrlNfeIo, "v1/companies/{company_id}/certificate?" + AuthorizationKeyNfeIo);
             if (company_id == null)
                 throw new System.ArgumentNullException("company_id");
             else
                 url_ = url_.Replace("{company_id}", System.Uri.EscapeDataString(company_id.ToString()));
-            var client_ = new System.Net.Http.HttpClient();
-            var request_ = new System.Net.Http.HttpRequestMessage();
+            using var client_ = new System.Net.Http.HttpClient();
+            using var request_ = new System.Net.Http.HttpRequestMessage();
             var content_ = new System.Net.Http.MultipartFormDataContent();
             if (file == null)
                 throw new System.ArgumentNullException("file");
@@ -395,7 +395,7 @@ namespace Payment.API.NFe.IO.Service
             request_.Content = content_;
             request_.Method = new System.Net.Http.HttpMethod("POST");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
-            var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             var status_ = ((int)response_.StatusCode).ToString();
             if (status_ == "200")
@@ -462,16 +462,16 @@ namespace Payment.API.NFe.IO.Service
         /// <exception cref="NFe.IO.Service.SwaggerException">Represents the base class for all exceptions in the client</exception>
         private async System.Threading.Tasks.Task<LegalPersonResource> GetAllLegalPeopleAsync(string company_id, System.Threading.CancellationToken cancellationToken)
         {
-            var url_ = string.Format("{0}/{1}", BaseUrlNfeIo, "v1/companies/{company_id}/legalpeople");
+            var url_ = string.Format("{0}/{1}", BaseUrlNfeIo, "v1/companies/{company_id}/legalpeople?" + AuthorizationKeyNfeIo);
             if (company_id == null)
                 throw new System.ArgumentNullException("company_id");
             else
                 url_ = url_.Replace("{company_id}", System.Uri.EscapeDataString(company_id.ToString()));
-            var client_ = new System.Net.Http.HttpClient();
-            var request_ = new System.Net.Http.HttpRequestMessage();
+            using var client_ = new System.Net.Http.HttpClient();
+            using var request_ = new System.Net.Http.HttpRequestMessage();
             request_.Method = new System.Net.Http.HttpMethod("GET");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
-            var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             var status_ = ((int)response_.StatusCode).ToString();
             if (status_ == "200")
@@ -530,7 +530,7 @@ namespace Payment.API.NFe.IO.Service
         /// <exception cref="NFe.IO.Service.SwaggerException">Represents the base class for all exceptions in the client</exception>
         private async System.Threading.Tasks.Task<LegalPersonSingleResource> GetLegalPeopleAsync(string company_id, string id, System.Threading.CancellationToken cancellationToken)
         {
-            var url_ = string.Format("{0}/{1}", BaseUrlNfeIo, "v1/companies/{company_id}/legalpeople/{id}");
+            var url_ = string.Format("{0}/{1}", BaseUrlNfeIo, "v1/companies/{company_id}/legalpeople/{id}?" + AuthorizationKeyNfeIo);
             if (company_id == null)
                 throw new System.ArgumentNullException("company_id");
             else
@@ -539,11 +539,11 @@ namespace Payment.API.NFe.IO.Service
                 throw new System.ArgumentNullException("id");
             else
                 url_ = url_.Replace("{id}", System.Uri.EscapeDataString(id.ToString()));
-            var client_ = new System.Net.Http.HttpClient();
-            var request_ = new System.Net.Http.HttpRequestMessage();
+            using var client_ = new System.Net.Http.HttpClient();
+            using var request_ = new System.Net.Http.HttpRequestMessage();
             request_.Method = new System.Net.Http.HttpMethod("GET");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
-            var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             var status_ = ((int)response_.StatusCode).ToString();
             if (status_ == "200")
@@ -600,16 +600,16 @@ namespace Payment.API.NFe.IO.Service
         /// <exception cref="NFe.IO.Service.SwaggerException">Represents the base class for all exceptions in the client</exception>
         private async System.Threading.Tasks.Task<NaturalPersonCollectionResource> GetAllNaturalPeopleAsync(string company_id, System.Threading.CancellationToken cancellationToken)
         {
-            var url_ = string.Format("{0}/{1}", BaseUrlNfeIo, "v1/companies/{company_id}/naturalpeople");
+            var url_ = string.Format("{0}/{1}", BaseUrlNfeIo, "v1/companies/{company_id}/naturalpeople?" + AuthorizationKeyNfeIo);
             if (company_id == null)
                 throw new System.ArgumentNullException("company_id");
             else
                 url_ = url_.Replace("{company_id}", System.Uri.EscapeDataString(company_id.ToString()));
-            var client_ = new System.Net.Http.HttpClient();
-            var request_ = new System.Net.Http.HttpRequestMessage();
+            using var client_ = new System.Net.Http.HttpClient();
+            using var request_ = new System.Net.Http.HttpRequestMessage();
             request_.Method = new System.Net.Http.HttpMethod("GET");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
-            var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             var status_ = ((int)response_.StatusCode).ToString();
             if (status_ == "200")
@@ -668,7 +668,7 @@ namespace Payment.API.NFe.IO.Service
         /// <exception cref="NFe.IO.Service.SwaggerException">Represents the base class for all exceptions in the client</exception>
         private async System.Threading.Tasks.Task<NaturalPersonResource> GetNaturalPeopleAsync(string company_id, string id, System.Threading.CancellationToken cancellationToken)
         {
-            var url_ = string.Format("{0}/{1}", BaseUrlNfeIo, "v1/companies/{company_id}/naturalpeople/{id}");
+            var url_ = string.Format("{0}/{1}", BaseUrlNfeIo, "v1/companies/{company_id}/naturalpeople/{id}?" + AuthorizationKeyNfeIo);
             if (company_id == null)
                 throw new System.ArgumentNullException("company_id");
             else
@@ -677,11 +677,11 @@ namespace Payment.API.NFe.IO.Service
                 throw new System.ArgumentNullException("id");
             else
                 url_ = url_.Replace("{id}", System.Uri.EscapeDataString(id.ToString()));
-            var client_ = new System.Net.Http.HttpClient();
-            var request_ = new System.Net.Http.HttpRequestMessage();
+            using var client_ = new System.Net.Http.HttpClient();
+            using var request_ = new System.Net.Http.HttpRequestMessage();
             request_.Method = new System.Net.Http.HttpMethod("GET");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
-            var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             var status_ = ((int)response_.StatusCode).ToString();
             if (status_ == "200")
@@ -757,11 +757,11 @@ namespace Payment.API.NFe.IO.Service
                 url_ += string.Format("pageIndex={0}&", System.Uri.EscapeDataString(pageIndex.Value.ToString()));
             }
 
-            var client_ = new System.Net.Http.HttpClient();
-            var request_ = new System.Net.Http.HttpRequestMessage();
+            using var client_ = new System.Net.Http.HttpClient();
+            using var request_ = new System.Net.Http.HttpRequestMessage();
             request_.Method = new System.Net.Http.HttpMethod("GET");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
-            var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             var status_ = ((int)response_.StatusCode).ToString();
             if (status_ == "200")
@@ -825,13 +825,13 @@ namespace Payment.API.NFe.IO.Service
                 throw new System.ArgumentNullException("company_id");
             else
                 url_ = url_.Replace("{company_id}", System.Uri.EscapeDataString(company_id.ToString()));
-            var client_ = new System.Net.Http.HttpClient();
-            var request_ = new System.Net.Http.HttpRequestMessage();
+            using var client_ = new System.Net.Http.HttpClient();
+            using var request_ = new System.Net.Http.HttpRequestMessage();
             request_.Content = new System.Net.Http.StringContent(Newtonsoft.Json.JsonConvert.SerializeObject(item));
             request_.Content.Headers.ContentType.MediaType = "application/json";
             request_.Method = new System.Net.Http.HttpMethod("POST");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
-            var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             var status_ = ((int)response_.StatusCode).ToString();
             if (status_ == "202")
@@ -904,11 +904,11 @@ namespace Payment.API.NFe.IO.Service
                 throw new System.ArgumentNullException("id");
             else
                 url_ = url_.Replace("{id}", System.Uri.EscapeDataString(id.ToString()));
-            var client_ = new System.Net.Http.HttpClient();
-            var request_ = new System.Net.Http.HttpRequestMessage();
+            using var client_ = new System.Net.Http.HttpClient();
+            using var request_ = new System.Net.Http.HttpRequestMessage();
             request_.Method = new System.Net.Http.HttpMethod("GET");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
-            var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             var status_ = ((int)response_.StatusCode).ToString();
             if (status_ == "200")
@@ -976,11 +976,11 @@ namespace Payment.API.NFe.IO.Service
                 throw new System.ArgumentNullException("id");
             else
                 url_ = url_.Replace("{id}", System.Uri.EscapeDataString(id.ToString()));
-            var client_ = new System.Net.Http.HttpClient();
-            var request_ = new System.Net.Http.HttpRequestMessage();
+            using var client_ = new System.Net.Http.HttpClient();
+            using var request_ = new System.Net.Http.HttpRequestMessage();
             request_.Method = new System.Net.Http.HttpMethod("DELETE");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
-            var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             var status_ = ((int)response_.StatusCode).ToString();
             if (status_ == "200" || status_ == "202")
@@ -1053,12 +1053,12 @@ namespace Payment.API.NFe.IO.Service
                 throw new System.ArgumentNullException("id");
             else
                 url_ = url_.Replace("{id}", System.Uri.EscapeDataString(id.ToString()));
-            var client_ = new System.Net.Http.HttpClient();
-            var request_ = new System.Net.Http.HttpRequestMessage();
+            using var client_ = new System.Net.Http.HttpClient();
+            using var request_ = new System.Net.Http.HttpRequestMessage();
             request_.Content = new System.Net.Http.StringContent(string.Empty);
             request_.Method = new System.Net.Http.HttpMethod("PUT");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
-            var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             var status_ = ((int)response_.StatusCode).ToString();
             if (status_ == "200")
@@ -1131,11 +1131,11 @@ namespace Payment.API.NFe.IO.Service
                 throw new System.ArgumentNullException("id");
             else
                 url_ = url_.Replace("{id}", System.Uri.EscapeDataString(id.ToString()));
-            var client_ = new System.Net.Http.HttpClient();
-            var request_ = new System.Net.Http.HttpRequestMessage();
+            using var client_ = new System.Net.Http.HttpClient();
+            using var request_ = new System.Net.Http.HttpRequestMessage();
             request_.Method = new System.Net.Http.HttpMethod("GET");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
-            var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             var status_ = ((int)response_.StatusCode).ToString();
             if (status_ == "200")
@@ -1213,11 +1213,11 @@ namespace Payment.API.NFe.IO.Service
                 throw new System.ArgumentNullException("id");
             else
                 url_ = url_.Replace("{id}", System.Uri.EscapeDataString(id.ToString()));
-            var client_ = new System.Net.Http.HttpClient();
-            var request_ = new System.Net.Http.HttpRequestMessage();
+            using var client_ = new System.Net.Http.HttpClient();
+            using var request_ = new System.Net.Http.HttpRequestMessage();
             request_.Method = new System.Net.Http.HttpMethod("GET");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
-            var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             var status_ = ((int)response_.StatusCode).ToString();
             if (status_ == "200")
@@ -1286,18 +1286,18 @@ namespace Payment.API.NFe.IO.Service
         /// <exception cref="NFe.IO.Service.SwaggerException">Represents the base class for all exceptions in the client</exception>
         private async System.Threading.Tasks.Task<string> PullProcessInvoicesAsync(string company_id, DateRange dateRange, System.Threading.CancellationToken cancellationToken)
         {
-            var url_ = string.Format("{0}/{1}", BaseUrlNfeIo, "v1/companies/{company_id}/serviceinvoices/pull");
+            var url_ = string.Format("{0}/{1}", BaseUrlNfeIo, "v1/companies/{company_id}/serviceinvoices/pull?" + AuthorizationKeyNfeIo);
             if (company_id == null)
                 throw new System.ArgumentNullException("company_id");
             else
                 url_ = url_.Replace("{company_id}", System.Uri.EscapeDataString(company_id.ToString()));
-            var client_ = new System.Net.Http.HttpClient();
-            var request_ = new System.Net.Http.HttpRequestMessage();
+            using var client_ = new System.Net.Http.HttpClient();
+            using var request_ = new System.Net.Http.HttpRequestMessage();
             request_.Content = new System.Net.Http.StringContent(Newtonsoft.Json.JsonConvert.SerializeObject(dateRange));
             request_.Content.Headers.ContentType.MediaType = "application/json";
             request_.Method = new System.Net.Http.HttpMethod("PUT");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
-            var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             var status_ = ((int)response_.StatusCode).ToString();
             if (status_ == "200")
@@ -1358,12 +1358,12 @@ namespace Payment.API.NFe.IO.Service
         /// <exception cref="NFe.IO.Service.SwaggerException">Represents the base class for all exceptions in the client</exception>
         private async System.Threading.Tasks.Task<WebhookCollectionResource> GetAllWebhooksAsync(System.Threading.CancellationToken cancellationToken)
         {
-            var url_ = string.Format("{0}/{1}", BaseUrlNfeIo, "v1/hooks");
-            var client_ = new System.Net.Http.HttpClient();
-            var request_ = new System.Net.Http.HttpRequestMessage();
+            var url_ = string.Format("{0}/{1}", BaseUrlNfeIo, "v1/hooks?" + AuthorizationKeyNfeIo);
+            using var client_ = new System.Net.Http.HttpClient();
+            using var request_ = new System.Net.Http.HttpRequestMessage();
             request_.Method = new System.Net.Http.HttpMethod("GET");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
-            var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             var status_ = ((int)response_.StatusCode).ToString();
             if (status_ == "200")
@@ -1420,14 +1420,14 @@ namespace Payment.API.NFe.IO.Service
         /// <exception cref="NFe.IO.Service.SwaggerException">Represents the base class for all exceptions in the client</exception>
         private async System.Threading.Tasks.Task<WebhookSingleResource> PostWebhooksAsync(WebhookResource item, System.Threading.CancellationToken cancellationToken)
         {
-            var url_ = string.Format("{0}/{1}", BaseUrlNfeIo, "v1/hooks");
-            var client_ = new System.Net.Http.HttpClient();
-            var request_ = new System.Net.Http.HttpRequestMessage();
+            var url_ = string.Format("{0}/{1}", BaseUrlNfeIo, "v1/hooks?" + AuthorizationKeyNfeIo);
+            using var client_ = new System.Net.Http.HttpClient();
+            using var request_ = new System.Net.Http.HttpRequestMessage();
             request_.Content = new System.Net.Http.StringContent(Newtonsoft.Json.JsonConvert.SerializeObject(item));
             request_.Content.Headers.ContentType.MediaType = "application/json";
             request_.Method = new System.Net.Http.HttpMethod("POST");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
-            var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             var status_ = ((int)response_.StatusCode).ToString();
             if (status_ == "200")
@@ -1489,13 +1489,13 @@ namespace Payment.API.NFe.IO.Service
         /// <exception cref="NFe.IO.Service.SwaggerException">Represents the base class for all exceptions in the client</exception>
         private async System.Threading.Tasks.Task<WebhookSingleResource> GetWebhooksAsync(int hook_id, System.Threading.CancellationToken cancellationToken)
         {
-            var url_ = string.Format("{0}/{1}", BaseUrlNfeIo, "v1/hooks/{hook_id}");
+            var url_ = string.Format("{0}/{1}", BaseUrlNfeIo, "v1/hooks/{hook_id}?" + AuthorizationKeyNfeIo);
             url_ = url_.Replace("{hook_id}", System.Uri.EscapeDataString(hook_id.ToString()));
-            var client_ = new System.Net.Http.HttpClient();
-            var request_ = new System.Net.Http.HttpRequestMessage();
+            using var client_ = new System.Net.Http.HttpClient();
+            using var request_ = new System.Net.Http.HttpRequestMessage();
             request_.Method = new System.Net.Http.HttpMethod("GET");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
-            var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             var status_ = ((int)response_.StatusCode).ToString();
             if (status_ == "200")
@@ -1559,15 +1559,15 @@ namespace Payment.API.NFe.IO.Service
         /// <exception cref="NFe.IO.Service.SwaggerException">Represents the base class for all exceptions in the client</exception>
         private async System.Threading.Tasks.Task<WebhookSingleResource> PutWebhooksAsync(int hook_id, WebhookResource item, System.Threading.CancellationToken cancellationToken)
         {
-            var url_ = string.Format("{0}/{1}", BaseUrlNfeIo, "v1/hooks/{hook_id}");
+            var url_ = string.Format("{0}/{1}", BaseUrlNfeIo, "v1/hooks/{hook_id}?" + AuthorizationKeyNfeIo);
             url_ = url_.Replace("{hook_id}", System.Uri.EscapeDataString(hook_id.ToString()));
-            var client_ = new System.Net.Http.HttpClient();
-            var request_ = new System.Net.Http.HttpRequestMessage();
+            using var client_ = new System.Net.Http.HttpClient();
+            using var request_ = new System.Net.Http.HttpRequestMessage();
             request_.Content = new System.Net.Http.StringContent(Newtonsoft.Json.JsonConvert.SerializeObject(item));
             request_.Content.Headers.ContentType.MediaType = "application/json";
             request_.Method = new System.Net.Http.HttpMethod("PUT");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
-            var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             var status_ = ((int)response_.StatusCode).ToString();
             if (status_ == "200")
@@ -1629,13 +1629,13 @@ namespace Payment.API.NFe.IO.Service
         /// <exception cref="NFe.IO.Service.SwaggerException">Represents the base class for all exceptions in the client</exception>
         private async System.Threading.Tasks.Task<object> DeleteWebhooksAsync(int hook_id, System.Threading.CancellationToken cancellationToken)
         {
-            var url_ = string.Format("{0}/{1}", BaseUrlNfeIo, "v1/hooks/{hook_id}");
+            var url_ = string.Format("{0}/{1}", BaseUrlNfeIo, "v1/hooks/{hook_id}?" + AuthorizationKeyNfeIo);
             url_ = url_.Replace("{hook_id}", System.Uri.EscapeDataString(hook_id.ToString()));
-            var client_ = new System.Net.Http.HttpClient();
-            var request_ = new System.Net.Http.HttpRequestMessage();
+            using var client_ = new System.Net.Http.HttpClient();
+            using var request_ = new System.Net.Http.HttpRequestMessage();
             request_.Method = new System.Net.Http.HttpMethod("DELETE");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
-            var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             var status_ = ((int)response_.StatusCode).ToString();
             if (status_ == "200")
