@@ -48,8 +48,8 @@ namespace Payment.API.Vindi.Services
 
             // Each call builds its own client and request, so anything PrepareRequest sets on the
             // client stays within this call.
-            var client_ = new System.Net.Http.HttpClient();
-            var request_ = new System.Net.Http.HttpRequestMessage();
+            using var client_ = new System.Net.Http.HttpClient();
+            using var request_ = new System.Net.Http.HttpRequestMessage();
 
             var url_ = urlBuilder_.ToString();
             // PrepareRequest receives the URL by ref and may rewrite it, so RequestUri must be
@@ -63,7 +63,7 @@ namespace Payment.API.Vindi.Services
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
             // ResponseContentRead buffers the whole body before SendAsync completes, so the byte
             // read below comes from memory. The token only cancels the send and this buffering.
-            var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             // The status is compared as text: 404 becomes "404". Every branch below matches exact
             // strings, so a new status case must be written the same way.
@@ -155,8 +155,8 @@ namespace Payment.API.Vindi.Services
                 throw new System.ArgumentNullException("id");
             urlBuilder_.Replace("{id}", System.Uri.EscapeDataString(id.ToString()));
 
-            var client_ = new System.Net.Http.HttpClient();
-            var request_ = new System.Net.Http.HttpRequestMessage();
+            using var client_ = new System.Net.Http.HttpClient();
+            using var request_ = new System.Net.Http.HttpRequestMessage();
 
             var url_ = urlBuilder_.ToString();
             PrepareRequest(client_, ref url_);
@@ -167,7 +167,7 @@ namespace Payment.API.Vindi.Services
             request_.Method = new System.Net.Http.HttpMethod("POST");
 
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
-            var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             var status_ = ((int)response_.StatusCode).ToString();
             ResponseStr = Encoding.UTF8.GetString(responseData_);
@@ -242,8 +242,8 @@ namespace Payment.API.Vindi.Services
             urlBuilder_.Replace("{id}", System.Uri.EscapeDataString(id.ToString()));
 
 
-            var client_ = new System.Net.Http.HttpClient();
-            var request_ = new System.Net.Http.HttpRequestMessage();
+            using var client_ = new System.Net.Http.HttpClient();
+            using var request_ = new System.Net.Http.HttpRequestMessage();
 
             var url_ = urlBuilder_.ToString();
             PrepareRequest(client_, ref url_);
@@ -257,7 +257,7 @@ namespace Payment.API.Vindi.Services
             request_.Method = new System.Net.Http.HttpMethod("POST");
 
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
-            var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             var status_ = ((int)response_.StatusCode).ToString();
             ResponseStr = Encoding.UTF8.GetString(responseData_);
@@ -338,8 +338,8 @@ namespace Payment.API.Vindi.Services
                 throw new System.ArgumentNullException("id");
             urlBuilder_.Replace("{id}", System.Uri.EscapeDataString(id.ToString()));
 
-            var client_ = new System.Net.Http.HttpClient();
-            var request_ = new System.Net.Http.HttpRequestMessage();
+            using var client_ = new System.Net.Http.HttpClient();
+            using var request_ = new System.Net.Http.HttpRequestMessage();
 
             var url_ = urlBuilder_.ToString();
             PrepareRequest(client_, ref url_);
@@ -349,7 +349,7 @@ namespace Payment.API.Vindi.Services
             request_.Method = new System.Net.Http.HttpMethod("POST");
 
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
-            var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             var status_ = ((int)response_.StatusCode).ToString();
             ResponseStr = Encoding.UTF8.GetString(responseData_);
@@ -429,8 +429,8 @@ namespace Payment.API.Vindi.Services
             urlBuilder_.Replace("{id}", System.Uri.EscapeDataString(id.ToString()));
 
 
-            var client_ = new System.Net.Http.HttpClient();
-            var request_ = new System.Net.Http.HttpRequestMessage();
+            using var client_ = new System.Net.Http.HttpClient();
+            using var request_ = new System.Net.Http.HttpRequestMessage();
 
             var url_ = urlBuilder_.ToString();
             PrepareRequest(client_, ref url_);
@@ -440,7 +440,7 @@ namespace Payment.API.Vindi.Services
             request_.Method = new System.Net.Http.HttpMethod("POST");
 
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
-            var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             var status_ = ((int)response_.StatusCode).ToString();
             ResponseStr = Encoding.UTF8.GetString(responseData_);
@@ -527,8 +527,8 @@ namespace Payment.API.Vindi.Services
             // "/api/v1/discounts/-5".
             urlBuilder_.Replace("{discount_id}", System.Uri.EscapeDataString(discount_id.ToString()));
 
-            var client_ = new System.Net.Http.HttpClient();
-            var request_ = new System.Net.Http.HttpRequestMessage();
+            using var client_ = new System.Net.Http.HttpClient();
+            using var request_ = new System.Net.Http.HttpRequestMessage();
 
             var url_ = urlBuilder_.ToString();
             PrepareRequest(client_, ref url_);
@@ -537,7 +537,7 @@ namespace Payment.API.Vindi.Services
 
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
             // This send is made without the cancellationToken argument, unlike the other calls.
-            var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             var status_ = ((int)response_.StatusCode).ToString();
             ResponseStr = Encoding.UTF8.GetString(responseData_);
@@ -617,8 +617,8 @@ namespace Payment.API.Vindi.Services
 
             urlBuilder_.Replace("{discount_id}", System.Uri.EscapeDataString(discount_id.ToString()));
 
-            var client_ = new System.Net.Http.HttpClient();
-            var request_ = new System.Net.Http.HttpRequestMessage();
+            using var client_ = new System.Net.Http.HttpClient();
+            using var request_ = new System.Net.Http.HttpRequestMessage();
 
             var url_ = urlBuilder_.ToString();
             PrepareRequest(client_, ref url_);
@@ -626,7 +626,7 @@ namespace Payment.API.Vindi.Services
             request_.Method = new System.Net.Http.HttpMethod("DELETE");
 
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
-            var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             var status_ = ((int)response_.StatusCode).ToString();
             ResponseStr = Encoding.UTF8.GetString(responseData_);
@@ -708,8 +708,8 @@ namespace Payment.API.Vindi.Services
             urlBuilder_.Append(BaseUrl).Append("/api/v1/discounts");
 
 
-            var client_ = new System.Net.Http.HttpClient();
-            var request_ = new System.Net.Http.HttpRequestMessage();
+            using var client_ = new System.Net.Http.HttpClient();
+            using var request_ = new System.Net.Http.HttpRequestMessage();
 
             var url_ = urlBuilder_.ToString();
             PrepareRequest(client_, ref url_);
@@ -722,7 +722,7 @@ namespace Payment.API.Vindi.Services
             request_.Method = new System.Net.Http.HttpMethod("POST");
 
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
-            var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             var status_ = ((int)response_.StatusCode).ToString();
             ResponseStr = Encoding.UTF8.GetString(responseData_);
@@ -792,9 +792,10 @@ namespace Payment.API.Vindi.Services
             var urlBuilder_ = new StringBuilder();
             // The path has no placeholder, so nothing is escaped or replaced.
             urlBuilder_.Append(BaseUrl).Append("/api/v1/import_batches");
+            urlBuilder_.Append("?query=").Append(query);
 
-            var client_ = new System.Net.Http.HttpClient();
-            var request_ = new System.Net.Http.HttpRequestMessage();
+            using var client_ = new System.Net.Http.HttpClient();
+            using var request_ = new System.Net.Http.HttpRequestMessage();
 
             var url_ = urlBuilder_.ToString();
             PrepareRequest(client_, ref url_);
@@ -802,7 +803,7 @@ namespace Payment.API.Vindi.Services
             request_.Method = new System.Net.Http.HttpMethod("GET");
 
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
-            var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             var status_ = ((int)response_.StatusCode).ToString();
             ResponseStr = Encoding.UTF8.GetString(responseData_);
@@ -875,8 +876,8 @@ namespace Payment.API.Vindi.Services
                 throw new System.ArgumentNullException("id");
             urlBuilder_.Replace("{id}", System.Uri.EscapeDataString(id.ToString()));
 
-            var client_ = new System.Net.Http.HttpClient();
-            var request_ = new System.Net.Http.HttpRequestMessage();
+            using var client_ = new System.Net.Http.HttpClient();
+            using var request_ = new System.Net.Http.HttpRequestMessage();
 
             var url_ = urlBuilder_.ToString();
             PrepareRequest(client_, ref url_);
@@ -902,7 +903,7 @@ namespace Payment.API.Vindi.Services
             request_.Method = new System.Net.Http.HttpMethod("POST");
 
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
-            var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             var status_ = ((int)response_.StatusCode).ToString();
             ResponseStr = Encoding.UTF8.GetString(responseData_);
@@ -975,8 +976,8 @@ namespace Payment.API.Vindi.Services
             urlBuilder_.Replace("{id}", System.Uri.EscapeDataString(id.ToString()));
 
 
-            var client_ = new System.Net.Http.HttpClient();
-            var request_ = new System.Net.Http.HttpRequestMessage();
+            using var client_ = new System.Net.Http.HttpClient();
+            using var request_ = new System.Net.Http.HttpRequestMessage();
 
             var url_ = urlBuilder_.ToString();
             PrepareRequest(client_, ref url_);
@@ -984,7 +985,7 @@ namespace Payment.API.Vindi.Services
             request_.Method = new System.Net.Http.HttpMethod("GET");
 
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
-            var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             var status_ = ((int)response_.StatusCode).ToString();
             ResponseStr = Encoding.UTF8.GetString(responseData_);
