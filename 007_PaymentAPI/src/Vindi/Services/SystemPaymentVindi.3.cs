@@ -23,8 +23,8 @@ namespace Payment.API.Vindi.Services
             // Every call builds its own HttpClient and request. The only state shared across calls
             // is BaseUrl, whatever PrepareRequest sets, and ResponseStr.
             var url_ = BaseUrl + "/api/v1/invoices";
-            var client_ = new System.Net.Http.HttpClient();
-            var request_ = new System.Net.Http.HttpRequestMessage();
+            using var client_ = new System.Net.Http.HttpClient();
+            using var request_ = new System.Net.Http.HttpRequestMessage();
             // PrepareRequest gets the URL by reference and may rewrite it. The query string is
             // added only after it returns, so it goes onto whatever URL PrepareRequest produced.
             PrepareRequest(client_, ref url_);
@@ -38,7 +38,7 @@ namespace Payment.API.Vindi.Services
 
             // ResponseContentRead waits until the whole body has arrived, so reading the bytes
             // below does not go back to the network.
-            var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             // The status code is turned into its decimal text, such as 201 into "201", and all
             // later branching compares those strings.
@@ -100,8 +100,8 @@ namespace Payment.API.Vindi.Services
         private async Task<Data.Invoices.InvoicesSingleResource> PostInvoicesAsync(Data.Invoices.InvoicesResourcePost item, System.Threading.CancellationToken cancellationToken)
         {
             var url_ = BaseUrl + "/api/v1/invoices";
-            var client_ = new System.Net.Http.HttpClient();
-            var request_ = new System.Net.Http.HttpRequestMessage();
+            using var client_ = new System.Net.Http.HttpClient();
+            using var request_ = new System.Net.Http.HttpRequestMessage();
             PrepareRequest(client_, ref url_);
             // The item is serialized with default Json.NET settings, so property names and null
             // values follow the attributes on the data class.
@@ -113,7 +113,7 @@ namespace Payment.API.Vindi.Services
             request_.Method = new System.Net.Http.HttpMethod("POST");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
 
-            var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             var status_ = ((int)response_.StatusCode).ToString();
             ResponseStr = Encoding.UTF8.GetString(responseData_);
@@ -175,13 +175,13 @@ namespace Payment.API.Vindi.Services
             else
                 url_ = url_.Replace("{id}", System.Uri.EscapeDataString(id.ToString()));
 
-            var client_ = new System.Net.Http.HttpClient();
-            var request_ = new System.Net.Http.HttpRequestMessage();
+            using var client_ = new System.Net.Http.HttpClient();
+            using var request_ = new System.Net.Http.HttpRequestMessage();
             PrepareRequest(client_, ref url_);
             request_.Method = new System.Net.Http.HttpMethod("GET");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
 
-            var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             var status_ = ((int)response_.StatusCode).ToString();
             ResponseStr = Encoding.UTF8.GetString(responseData_);
@@ -244,8 +244,8 @@ namespace Payment.API.Vindi.Services
             else
                 url_ = url_.Replace("{id}", System.Uri.EscapeDataString(id.ToString()));
 
-            var client_ = new System.Net.Http.HttpClient();
-            var request_ = new System.Net.Http.HttpRequestMessage();
+            using var client_ = new System.Net.Http.HttpClient();
+            using var request_ = new System.Net.Http.HttpRequestMessage();
             PrepareRequest(client_, ref url_);
             // The retry POST carries an empty multipart form body. The id in the path is the only
             // data sent.
@@ -254,7 +254,7 @@ namespace Payment.API.Vindi.Services
             request_.Method = new System.Net.Http.HttpMethod("POST");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
 
-            var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             var status_ = ((int)response_.StatusCode).ToString();
             ResponseStr = Encoding.UTF8.GetString(responseData_);
@@ -322,8 +322,8 @@ namespace Payment.API.Vindi.Services
         private async Task<Data.Issue.IssueCollectionResource> GetAllIssueAsync(string query, System.Threading.CancellationToken cancellationToken)
         {
             var url_ = BaseUrl + "/api/v1/issues";
-            var client_ = new System.Net.Http.HttpClient();
-            var request_ = new System.Net.Http.HttpRequestMessage();
+            using var client_ = new System.Net.Http.HttpClient();
+            using var request_ = new System.Net.Http.HttpRequestMessage();
             PrepareRequest(client_, ref url_);
 
             // Only the first page is fetched, newest id first. The caller's filter is added as
@@ -333,7 +333,7 @@ namespace Payment.API.Vindi.Services
             request_.Method = new System.Net.Http.HttpMethod("GET");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
 
-            var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             var status_ = ((int)response_.StatusCode).ToString();
             ResponseStr = Encoding.UTF8.GetString(responseData_);
@@ -380,13 +380,13 @@ namespace Payment.API.Vindi.Services
             else
                 url_ = url_.Replace("{id}", System.Uri.EscapeDataString(id.ToString()));
 
-            var client_ = new System.Net.Http.HttpClient();
-            var request_ = new System.Net.Http.HttpRequestMessage();
+            using var client_ = new System.Net.Http.HttpClient();
+            using var request_ = new System.Net.Http.HttpRequestMessage();
             PrepareRequest(client_, ref url_);
             request_.Method = new System.Net.Http.HttpMethod("GET");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
 
-            var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             var status_ = ((int)response_.StatusCode).ToString();
             ResponseStr = Encoding.UTF8.GetString(responseData_);
@@ -437,8 +437,8 @@ namespace Payment.API.Vindi.Services
                 throw new System.ArgumentNullException("id");
             else
                 url_ = url_.Replace("{id}", System.Uri.EscapeDataString(id));
-            var client_ = new System.Net.Http.HttpClient();
-            var request_ = new System.Net.Http.HttpRequestMessage();
+            using var client_ = new System.Net.Http.HttpClient();
+            using var request_ = new System.Net.Http.HttpRequestMessage();
             PrepareRequest(client_, ref url_);
             // The whole issue object is sent as the PUT body. Its serialized fields are what is
             // written back for this issue.
@@ -450,7 +450,7 @@ namespace Payment.API.Vindi.Services
             request_.Method = new System.Net.Http.HttpMethod("PUT");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
 
-            var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             var status_ = ((int)response_.StatusCode).ToString();
             ResponseStr = Encoding.UTF8.GetString(responseData_);
@@ -507,13 +507,13 @@ namespace Payment.API.Vindi.Services
         {
             // The merchant data comes from a fixed path. No argument shapes this request.
             var url_ = BaseUrl + "/api/v1/merchant";
-            var client_ = new System.Net.Http.HttpClient();
-            var request_ = new System.Net.Http.HttpRequestMessage();
+            using var client_ = new System.Net.Http.HttpClient();
+            using var request_ = new System.Net.Http.HttpRequestMessage();
             PrepareRequest(client_, ref url_);
             request_.Method = new System.Net.Http.HttpMethod("GET");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
 
-            var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             var status_ = ((int)response_.StatusCode).ToString();
             ResponseStr = Encoding.UTF8.GetString(responseData_);
@@ -565,8 +565,8 @@ namespace Payment.API.Vindi.Services
         private async Task<Data.Messages.MessagesCollectionResource> GetAllMessagesAsync(string id, System.Threading.CancellationToken cancellationToken)
         {
             var url_ = BaseUrl + "/api/v1/messages";
-            var client_ = new System.Net.Http.HttpClient();
-            var request_ = new System.Net.Http.HttpRequestMessage();
+            using var client_ = new System.Net.Http.HttpClient();
+            using var request_ = new System.Net.Http.HttpRequestMessage();
             PrepareRequest(client_, ref url_);
 
             // "%3D" is the encoded "=" inside the query value, and up to 100 messages are asked
@@ -576,7 +576,7 @@ namespace Payment.API.Vindi.Services
             request_.Method = new System.Net.Http.HttpMethod("GET");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
 
-            var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             var status_ = ((int)response_.StatusCode).ToString();
             ResponseStr = Encoding.UTF8.GetString(responseData_);
@@ -623,8 +623,8 @@ namespace Payment.API.Vindi.Services
         private async Task<Data.Messages.MessagesSingleResource> PostMessagesAsync(Data.Messages.MessagesResource item, System.Threading.CancellationToken cancellationToken)
         {
             var url_ = BaseUrl + "/api/v1/messages";
-            var client_ = new System.Net.Http.HttpClient();
-            var request_ = new System.Net.Http.HttpRequestMessage();
+            using var client_ = new System.Net.Http.HttpClient();
+            using var request_ = new System.Net.Http.HttpRequestMessage();
             PrepareRequest(client_, ref url_);
             // The message is serialized with default Json.NET settings and sent as the JSON body.
             var content_ = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject(item));
@@ -633,7 +633,7 @@ namespace Payment.API.Vindi.Services
             request_.Method = new System.Net.Http.HttpMethod("POST");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
 
-            var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             var status_ = ((int)response_.StatusCode).ToString();
             ResponseStr = Encoding.UTF8.GetString(responseData_);
@@ -690,13 +690,13 @@ namespace Payment.API.Vindi.Services
                 throw new System.ArgumentNullException("id");
             else
                 url_ = url_.Replace("{id}", System.Uri.EscapeDataString(id));
-            var client_ = new System.Net.Http.HttpClient();
-            var request_ = new System.Net.Http.HttpRequestMessage();
+            using var client_ = new System.Net.Http.HttpClient();
+            using var request_ = new System.Net.Http.HttpRequestMessage();
             PrepareRequest(client_, ref url_);
             request_.Method = new System.Net.Http.HttpMethod("GET");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
 
-            var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             var status_ = ((int)response_.StatusCode).ToString();
             ResponseStr = Encoding.UTF8.GetString(responseData_);
