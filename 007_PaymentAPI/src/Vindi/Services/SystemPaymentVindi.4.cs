@@ -28,8 +28,8 @@ namespace Payment.API.Vindi.Services
             var baseUrl = BaseUrl;
             baseUrl += "/api/v1/movements";
 
-            var client_ = new System.Net.Http.HttpClient();
-            var request_ = new System.Net.Http.HttpRequestMessage();
+            using var client_ = new System.Net.Http.HttpClient();
+            using var request_ = new System.Net.Http.HttpRequestMessage();
             // PrepareRequest receives the URL by ref and may rewrite it, so RequestUri has to be
             // built from baseUrl only after this call returns.
             this.PrepareRequest(client_, ref baseUrl);
@@ -46,7 +46,7 @@ namespace Payment.API.Vindi.Services
 
             // ResponseContentRead buffers the whole body before the await completes, so the byte
             // read below does not wait on the network. The token only cancels the send.
-            var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             string status_ = ((int)response_.StatusCode).ToString();
 
@@ -121,8 +121,8 @@ namespace Payment.API.Vindi.Services
             var baseUrl = BaseUrl;
             baseUrl += "/api/v1/payment_profiles";
 
-            var client_ = new System.Net.Http.HttpClient();
-            var request_ = new System.Net.Http.HttpRequestMessage();
+            using var client_ = new System.Net.Http.HttpClient();
+            using var request_ = new System.Net.Http.HttpRequestMessage();
             this.PrepareRequest(client_, ref baseUrl);
 
             // The query string is appended after PrepareRequest runs, so PrepareRequest only ever
@@ -133,7 +133,7 @@ namespace Payment.API.Vindi.Services
             request_.Method = new System.Net.Http.HttpMethod("GET");
             request_.RequestUri = new System.Uri(baseUrl, System.UriKind.RelativeOrAbsolute);
 
-            var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             string status_ = ((int)response_.StatusCode).ToString();
 
@@ -192,8 +192,8 @@ namespace Payment.API.Vindi.Services
             var baseUrl = BaseUrl;
             baseUrl += "/api/v1/payment_profiles";
 
-            var client_ = new System.Net.Http.HttpClient();
-            var request_ = new System.Net.Http.HttpRequestMessage();
+            using var client_ = new System.Net.Http.HttpClient();
+            using var request_ = new System.Net.Http.HttpRequestMessage();
             this.PrepareRequest(client_, ref baseUrl);
 
             var content_ = new System.Net.Http.StringContent(Newtonsoft.Json.JsonConvert.SerializeObject(item));
@@ -202,7 +202,7 @@ namespace Payment.API.Vindi.Services
             request_.Method = new System.Net.Http.HttpMethod("POST");
             request_.RequestUri = new System.Uri(baseUrl, System.UriKind.RelativeOrAbsolute);
 
-            var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             string status_ = ((int)response_.StatusCode).ToString();
 
@@ -265,13 +265,13 @@ namespace Payment.API.Vindi.Services
             else
                 baseUrl = baseUrl.Replace("{id}", System.Uri.EscapeDataString(id.ToString()));
 
-            var client_ = new System.Net.Http.HttpClient();
-            var request_ = new System.Net.Http.HttpRequestMessage();
+            using var client_ = new System.Net.Http.HttpClient();
+            using var request_ = new System.Net.Http.HttpRequestMessage();
             this.PrepareRequest(client_, ref baseUrl);
             request_.Method = new System.Net.Http.HttpMethod("GET");
             request_.RequestUri = new System.Uri(baseUrl, System.UriKind.RelativeOrAbsolute);
 
-            var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             string status_ = ((int)response_.StatusCode).ToString();
 
@@ -344,14 +344,14 @@ namespace Payment.API.Vindi.Services
             else
                 baseUrl = baseUrl.Replace("{id}", System.Uri.EscapeDataString(id.ToString()));
 
-            var client_ = new System.Net.Http.HttpClient();
-            var request_ = new System.Net.Http.HttpRequestMessage();
+            using var client_ = new System.Net.Http.HttpClient();
+            using var request_ = new System.Net.Http.HttpRequestMessage();
             this.PrepareRequest(client_, ref baseUrl);
             // DELETE is sent without a body.
             request_.Method = new System.Net.Http.HttpMethod("DELETE");
             request_.RequestUri = new System.Uri(baseUrl, System.UriKind.RelativeOrAbsolute);
 
-            var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             string status_ = ((int)response_.StatusCode).ToString();
 
@@ -423,15 +423,15 @@ namespace Payment.API.Vindi.Services
             else
                 baseUrl = baseUrl.Replace("{id}", System.Uri.EscapeDataString(id.ToString()));
 
-            var client_ = new System.Net.Http.HttpClient();
-            var request_ = new System.Net.Http.HttpRequestMessage();
+            using var client_ = new System.Net.Http.HttpClient();
+            using var request_ = new System.Net.Http.HttpRequestMessage();
             this.PrepareRequest(client_, ref baseUrl);
             // Verification is a POST with no body. Success is 201, and it returns the transaction
             // the server created.
             request_.Method = new System.Net.Http.HttpMethod("POST");
             request_.RequestUri = new System.Uri(baseUrl, System.UriKind.RelativeOrAbsolute);
 
-            var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             string status_ = ((int)response_.StatusCode).ToString();
             ResponseStr = System.Text.Encoding.UTF8.GetString(responseData_);
@@ -498,8 +498,8 @@ namespace Payment.API.Vindi.Services
             var baseUrl = BaseUrl;
             baseUrl += "/api/v1/payment_methods";
 
-            var client_ = new System.Net.Http.HttpClient();
-            var request_ = new System.Net.Http.HttpRequestMessage();
+            using var client_ = new System.Net.Http.HttpClient();
+            using var request_ = new System.Net.Http.HttpRequestMessage();
             this.PrepareRequest(client_, ref baseUrl);
 
             var content_ = new System.Net.Http.MultipartFormDataContent();
@@ -510,11 +510,12 @@ namespace Payment.API.Vindi.Services
             else
                 content_.Add(new System.Net.Http.StringContent(query), "query");
 
-            // The request is a GET built against the bare payment_methods path.
+            // The request is a GET built against the payment_methods path, with the query appended.
+            baseUrl += "?query=" + query;
             request_.Method = new System.Net.Http.HttpMethod("GET");
             request_.RequestUri = new System.Uri(baseUrl, System.UriKind.RelativeOrAbsolute);
 
-            var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
          
             ResponseStr = System.Text.Encoding.UTF8.GetString(responseData_);
@@ -578,13 +579,13 @@ namespace Payment.API.Vindi.Services
             else
                 baseUrl = baseUrl.Replace("{payment_id}", System.Uri.EscapeDataString(payment_id));
 
-            var client_ = new System.Net.Http.HttpClient();
-            var request_ = new System.Net.Http.HttpRequestMessage();
+            using var client_ = new System.Net.Http.HttpClient();
+            using var request_ = new System.Net.Http.HttpRequestMessage();
             this.PrepareRequest(client_, ref baseUrl);
             request_.Method = new System.Net.Http.HttpMethod("GET");
             request_.RequestUri = new System.Uri(baseUrl, System.UriKind.RelativeOrAbsolute);
 
-            var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             string status_ = ((int)response_.StatusCode).ToString();
 
@@ -648,16 +649,17 @@ namespace Payment.API.Vindi.Services
             var baseUrl = BaseUrl;
             baseUrl += "/api/v1/periods";
 
-            var client_ = new System.Net.Http.HttpClient();
-            var request_ = new System.Net.Http.HttpRequestMessage();
+            using var client_ = new System.Net.Http.HttpClient();
+            using var request_ = new System.Net.Http.HttpRequestMessage();
             this.PrepareRequest(client_, ref baseUrl);
 
-            // The request goes to the bare periods path. The value in queryId is not added to the
-            // URL.
+            // The request goes to the periods path. The value in queryId is added to the URL as
+            // the query filter.
+            baseUrl += "?query=" + queryId;
             request_.Method = new System.Net.Http.HttpMethod("GET");
             request_.RequestUri = new System.Uri(baseUrl, System.UriKind.RelativeOrAbsolute);
 
-            var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             string status_ = ((int)response_.StatusCode).ToString();
 
@@ -722,13 +724,13 @@ namespace Payment.API.Vindi.Services
             else
                 baseUrl = baseUrl.Replace("{id}", System.Uri.EscapeDataString(id.ToString()));
 
-            var client_ = new System.Net.Http.HttpClient();
-            var request_ = new System.Net.Http.HttpRequestMessage();
+            using var client_ = new System.Net.Http.HttpClient();
+            using var request_ = new System.Net.Http.HttpRequestMessage();
             this.PrepareRequest(client_, ref baseUrl);
             request_.Method = new System.Net.Http.HttpMethod("GET");
             request_.RequestUri = new System.Uri(baseUrl, System.UriKind.RelativeOrAbsolute);
 
-            var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             string status_ = ((int)response_.StatusCode).ToString();
 
@@ -797,8 +799,8 @@ namespace Payment.API.Vindi.Services
             else
                 baseUrl = baseUrl.Replace("{id}", System.Uri.EscapeDataString(id.ToString()));
 
-            var client_ = new System.Net.Http.HttpClient();
-            var request_ = new System.Net.Http.HttpRequestMessage();
+            using var client_ = new System.Net.Http.HttpClient();
+            using var request_ = new System.Net.Http.HttpRequestMessage();
             this.PrepareRequest(client_, ref baseUrl);
 
             // The POST carries an empty multipart/form-data body. The content is attached so the
@@ -808,7 +810,7 @@ namespace Payment.API.Vindi.Services
             request_.Method = new System.Net.Http.HttpMethod("POST");
             request_.RequestUri = new System.Uri(baseUrl, System.UriKind.RelativeOrAbsolute);
 
-            var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, System.Net.Http.HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             string status_ = ((int)response_.StatusCode).ToString();
 
