@@ -36,8 +36,8 @@ namespace Payment.API.Vindi.Services
 
             // A new HttpClient and request are created for every call and handed to
             // PrepareRequest, which may add headers or settings to this client.
-            var client_ = new HttpClient();
-            var request_ = new HttpRequestMessage();
+            using var client_ = new HttpClient();
+            using var request_ = new HttpRequestMessage();
             // PrepareRequest takes the URL by ref and may rewrite it, so RequestUri must be built
             // from url_ only after this call. Building it earlier would send the unmodified
             // address.
@@ -50,7 +50,7 @@ namespace Payment.API.Vindi.Services
 
             // ResponseContentRead makes SendAsync complete only after the whole body is buffered,
             // so the ReadAsByteArrayAsync below reads from memory.
-            var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
 
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             // The status is compared as text, such as "200" or "404". Any new branch must
@@ -121,8 +121,8 @@ namespace Payment.API.Vindi.Services
         {
             var url_ = BaseUrl + "/api/v1/bills";
 
-            var client_ = new HttpClient();
-            var request_ = new HttpRequestMessage();
+            using var client_ = new HttpClient();
+            using var request_ = new HttpRequestMessage();
             PrepareRequest(client_, ref url_);
 
             // PrepareRequest has already run on the bare path, so this query string is added after
@@ -137,7 +137,7 @@ namespace Payment.API.Vindi.Services
             request_.Method = new HttpMethod("GET");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
 
-            var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
 
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             // The raw body is kept here before the status branches, so callers can read the
@@ -190,8 +190,8 @@ namespace Payment.API.Vindi.Services
         {
             var url_ = BaseUrl + "/api/v1/bills";
 
-            var client_ = new HttpClient();
-            var request_ = new HttpRequestMessage();
+            using var client_ = new HttpClient();
+            using var request_ = new HttpRequestMessage();
             PrepareRequest(client_, ref url_);
 
             // A null item serializes to "null" and is posted as is. No check is made on the body
@@ -204,7 +204,7 @@ namespace Payment.API.Vindi.Services
             request_.Method = new HttpMethod("POST");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
 
-            var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
 
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             var status_ = ((int)response_.StatusCode).ToString();
@@ -262,14 +262,14 @@ namespace Payment.API.Vindi.Services
             else
                 url_ = url_.Replace("{id}", System.Uri.EscapeDataString(id.ToString()));
 
-            var client_ = new HttpClient();
-            var request_ = new HttpRequestMessage();
+            using var client_ = new HttpClient();
+            using var request_ = new HttpRequestMessage();
             PrepareRequest(client_, ref url_);
 
             request_.Method = new HttpMethod("GET");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
 
-            var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
 
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             this.ResponseStr = System.Text.Encoding.UTF8.GetString(responseData_);
@@ -331,8 +331,8 @@ namespace Payment.API.Vindi.Services
             else
                 url_ = url_.Replace("{id}", System.Uri.EscapeDataString(id.ToString()));
 
-            var client_ = new HttpClient();
-            var request_ = new HttpRequestMessage();
+            using var client_ = new HttpClient();
+            using var request_ = new HttpRequestMessage();
             PrepareRequest(client_, ref url_);
 
             // The full item is serialized for the edit, so any property Json.NET writes, including
@@ -344,7 +344,7 @@ namespace Payment.API.Vindi.Services
             request_.Method = new HttpMethod("PUT");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
 
-            var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
 
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             var status_ = ((int)response_.StatusCode).ToString();
@@ -414,14 +414,14 @@ namespace Payment.API.Vindi.Services
             else
                 url_ = url_.Replace("{comments}", System.Uri.EscapeDataString(comments));
 
-            var client_ = new HttpClient();
-            var request_ = new HttpRequestMessage();
+            using var client_ = new HttpClient();
+            using var request_ = new HttpRequestMessage();
             PrepareRequest(client_, ref url_);
 
             request_.Method = new HttpMethod("DELETE");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
 
-            var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
 
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             var status_ = ((int)response_.StatusCode).ToString();
@@ -489,8 +489,8 @@ namespace Payment.API.Vindi.Services
             else
                 url_ = url_.Replace("{id}", System.Uri.EscapeDataString(id.ToString()));
 
-            var client_ = new HttpClient();
-            var request_ = new HttpRequestMessage();
+            using var client_ = new HttpClient();
+            using var request_ = new HttpRequestMessage();
             PrepareRequest(client_, ref url_);
 
             // The approve call is sent as a POST with an empty multipart form body. No fields are
@@ -500,7 +500,7 @@ namespace Payment.API.Vindi.Services
             request_.Method = new HttpMethod("POST");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
 
-            var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
 
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             var status_ = ((int)response_.StatusCode).ToString();
@@ -567,8 +567,8 @@ namespace Payment.API.Vindi.Services
             else
                 url_ = url_.Replace("{id}", System.Uri.EscapeDataString(id.ToString()));
 
-            var client_ = new HttpClient();
-            var request_ = new HttpRequestMessage();
+            using var client_ = new HttpClient();
+            using var request_ = new HttpRequestMessage();
             PrepareRequest(client_, ref url_);
 
             // Unlike the bill and charge PUT/POST calls, the media type is not overridden here. It
@@ -579,20 +579,22 @@ namespace Payment.API.Vindi.Services
             request_.Method = new HttpMethod("POST");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
 
-            var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
 
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             var status_ = ((int)response_.StatusCode).ToString();
             this.ResponseStr = System.Text.Encoding.UTF8.GetString(responseData_);
-            // Early charging treats 200 as success, while approval above expects 201. The body is
-            // read as a JSON string value, and anything that cannot convert to a string is
-            // reported as the deserialize error.
+            // Early charging treats 200 as success, while approval above expects 201. A JSON object
+            // or array body is returned as its JSON text, any other value is read as a JSON string
+            // value, and a body that cannot be parsed is reported as the deserialize error.
             if (status_ == "200")
             {
                 string result_ = null;
                 try
                 {
-                    result_ = responseData_.Length == 0 ? null : JsonConvert.DeserializeObject<string>(System.Text.Encoding.UTF8.GetString(responseData_, 0, responseData_.Length));
+                    var text_ = System.Text.Encoding.UTF8.GetString(responseData_, 0, responseData_.Length);
+                    var token_ = responseData_.Length == 0 ? null : Newtonsoft.Json.Linq.JToken.Parse(text_);
+                    result_ = token_ == null ? null : (token_.Type == Newtonsoft.Json.Linq.JTokenType.Object || token_.Type == Newtonsoft.Json.Linq.JTokenType.Array) ? token_.ToString(Newtonsoft.Json.Formatting.None) : JsonConvert.DeserializeObject<string>(text_);
                     return result_;
                 }
                 catch (System.Exception exception_)
@@ -636,8 +638,8 @@ namespace Payment.API.Vindi.Services
         {
             var url_ = BaseUrl + "/api/v1/charges";
 
-            var client_ = new HttpClient();
-            var request_ = new HttpRequestMessage();
+            using var client_ = new HttpClient();
+            using var request_ = new HttpRequestMessage();
             PrepareRequest(client_, ref url_);
             // This is appended after PrepareRequest, for the same reason as the bill listing:
             // PrepareRequest only ever sees the path without a query. Page size is fixed at 100
@@ -649,7 +651,7 @@ namespace Payment.API.Vindi.Services
             request_.Method = new HttpMethod("GET");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
 
-            var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
 
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             var status_ = ((int)response_.StatusCode).ToString();
@@ -707,14 +709,14 @@ namespace Payment.API.Vindi.Services
             else
                 url_ = url_.Replace("{id}", System.Uri.EscapeDataString(id.ToString()));
 
-            var client_ = new HttpClient();
-            var request_ = new HttpRequestMessage();
+            using var client_ = new HttpClient();
+            using var request_ = new HttpRequestMessage();
             PrepareRequest(client_, ref url_);
 
             request_.Method = new HttpMethod("GET");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
 
-            var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
 
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             var status_ = ((int)response_.StatusCode).ToString();
@@ -776,8 +778,8 @@ namespace Payment.API.Vindi.Services
             else
                 url_ = url_.Replace("{id}", System.Uri.EscapeDataString(id.ToString()));
 
-            var client_ = new HttpClient();
-            var request_ = new HttpRequestMessage();
+            using var client_ = new HttpClient();
+            using var request_ = new HttpRequestMessage();
             PrepareRequest(client_, ref url_);
 
             // The serialized item becomes the PUT body, and the same null handling as in the bill
@@ -789,7 +791,7 @@ namespace Payment.API.Vindi.Services
             request_.Method = new HttpMethod("PUT");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
 
-            var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
 
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             var status_ = ((int)response_.StatusCode).ToString();
