@@ -61,7 +61,7 @@ namespace XmlLib.CTe
             // Wrapping the input in a synthetic root lets LoadXml accept text holding more than
             // one top-level element (for example a CT-e plus its protocol) and gives the "//"
             // searches below a single tree to scan.
-            xmlDoc.LoadXml(string.Concat("<rooting>" + xml + "</rooting>"));
+            xmlDoc.LoadXml(string.Concat("<rooting>" + Helper.XmlHelper.RemoveDeclaration(xml) + "</rooting>"));
 
             var ns = new XmlNamespaceManager(xmlDoc.NameTable);
             ns.AddNamespace("cte", "http://www.portalfiscal.inf.br/cte");
