@@ -394,7 +394,7 @@ namespace XmlLib.Manifestation {
             xmlDocFazenda.LoadXml(xmlResult.OuterXml);
             XmlNodeList nodeListRetIníveisEvento = xmlDocFazenda.GetElementsByTagName("retEvento");
 
-            for (int i = 0; i < nodeListEvento.Count; i++) {
+            for (int i = 0; i < nodeListEvento.Count && i < nodeListRetIníveisEvento.Count; i++) {
                 XmlNode xmlNodeEvento = nodeListEvento[i];
                 XmlNode xmlNodeRetEvento = nodeListRetIníveisEvento[i];
 
