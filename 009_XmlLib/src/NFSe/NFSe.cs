@@ -1,6 +1,7 @@
 using MongoDB.Bson.Serialization.Attributes;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using System.Xml;
 using System.Xml.Serialization;
@@ -1482,12 +1483,12 @@ namespace XmlLib.NFSe
             {
                 var xmlLoad = new NFSe();
 
-                // Number and verification code are looked up across the whole document, not inside
-                // elem.
-                var node = doc.SelectSingleNode("//NFe:ChaveNFe//NFe:NumeroNFe", ns);
+                // Number and verification code are looked up inside elem, so each note keeps its
+                // own.
+                var node = elem.SelectSingleNode(".//NFe:ChaveNFe//NFe:NumeroNFe", ns);
 
                 xmlLoad.NumNFe = Convert.ToInt32(node.InnerText);
-                var codverify = doc.SelectSingleNode("//NFe:ChaveNFe//NFe:CodigoVerificacao", ns);
+                var codverify = elem.SelectSingleNode(".//NFe:ChaveNFe//NFe:CodigoVerificacao", ns);
                 xmlLoad.CodVerify = codverify.InnerText;
                 xmlLoad.EmissionDate = DateTimeNfse(BuscaXmlTagValue(elem, "DataEmissaoNFe"));
 
@@ -1801,7 +1802,7 @@ namespace XmlLib.NFSe
                     }
 
                     // RazaoSocial is searched from the whole CompNfse, so the first tc:RazaoSocial
-                    // in document order is used for both provider and customer names.
+                    // in document order is used for the provider name.
                     xmlLoad.FantasyNameEmit = BuscaXmlTagValue(elem, "tc:RazaoSocial");
                     xmlLoad.CompanyNameEmit = xmlLoad.FantasyNameEmit;
                 }
@@ -1821,7 +1822,7 @@ namespace XmlLib.NFSe
                         cnpjTom = cpfcnpj?.InnerText ?? "00000000000000";
                         }
 
-                    xmlLoad.FantasyNameDest = BuscaXmlTagValue(elem, "tc:RazaoSocial");
+                    xmlLoad.FantasyNameDest = BuscaXmlTagValue(Tomador.ParentNode, "tc:RazaoSocial");
                     xmlLoad.CompanyNameDest = xmlLoad.FantasyNameDest;
 
                 }
@@ -1891,8 +1892,8 @@ namespace XmlLib.NFSe
                         cnpjPrestador = cpfcnpj?.InnerText ?? "00000000000000";
                     }
 
-                    // RazaoSocial is searched from the whole note, so provider and customer get
-                    // the same first match.
+                    // RazaoSocial is searched from the whole note, so the provider gets the first
+                    // match.
                     xmlLoad.FantasyNameEmit = BuscaXmlTagValue(elem, "RazaoSocial");
                     xmlLoad.CompanyNameEmit = xmlLoad.FantasyNameEmit;
                 }
@@ -1914,7 +1915,7 @@ namespace XmlLib.NFSe
                     }
                         
 
-                    xmlLoad.FantasyNameDest = BuscaXmlTagValue(elem, "RazaoSocial");
+                    xmlLoad.FantasyNameDest = BuscaXmlTagValue(tomador.ParentNode, "RazaoSocial");
                     xmlLoad.CompanyNameDest = xmlLoad.FantasyNameDest;
 
                 }
@@ -2683,14 +2684,13 @@ namespace XmlLib.NFSe
         }
 
         /// <summary>
-        /// Turns every '.' into ',' and parses with the current culture. For "150.75" this gives
-        /// "150,75", which is 150.75 under a culture whose decimal separator is a comma. Under a
-        /// culture using '.' as the decimal separator, ',' is read as a group separator instead, so
-        /// the result depends on the thread culture. An empty string throws FormatException.
+        /// Reads both '.' and ',' as the decimal separator and parses with the invariant culture.
+        /// For "150.75" or "150,75" this gives 150.75 whatever the thread culture. An empty string
+        /// throws FormatException.
         /// </summary>
         private static double ConvertValueNfse(string value)
         {
-            return Convert.ToDouble(value.Replace(".", ","));
+            return Convert.ToDouble(value.Replace(",", "."), CultureInfo.InvariantCulture);
         }
 
         /// <summary>
@@ -2779,9 +2779,9 @@ namespace XmlLib.NFSe
         /// </summary>
         public static NFSe GetNFSe(string xml, ref string status)
         {
-            // Every '&' becomes 'e' before any detection or parsing. A bare ampersand therefore
-            // cannot stop LoadXml, but entity references such as "&amp;" are altered as well.
-            xml = xml.Replace("&", "e");
+            // Every bare '&' becomes 'e' before any detection or parsing, so it cannot stop
+            // LoadXml. Entity references such as "&amp;" are kept.
+            xml = Regex.Replace(xml, "&(?!(?:amp|lt|gt|quot|apos|#[0-9]+|#x[0-9a-fA-F]+);)", "e");
 
             var nfse = new NFSe();
             status = string.Empty;
@@ -3629,9 +3629,8 @@ namespace XmlLib.NFSe
         }
 
         /// <summary>
-        /// Only the "Tomado" response is queried. When the text has only the "Prestado" response,
-        /// the prefix ConsultarNfseServicoTomadoResposta is never bound, and SelectSingleNode
-        /// throws XPathException for an undefined prefix.
+        /// The "Tomado" response is queried when the text contains it, otherwise the "Prestado"
+        /// response is queried.
         /// </summary>
         private static NFSe GetSingleXmlGovDigitalNFSe(string xml, out string status)
         {
@@ -3652,7 +3651,7 @@ namespace XmlLib.NFSe
                 ns.AddNamespace("ConsultarNfseServicoTomadoResposta", "http://www.abrasf.org.br/nfse.xsd");
             }
 
-            var elemList = doc.SelectSingleNode("//ConsultarNfseServicoTomadoResposta:Nfse ", ns);
+            var elemList = doc.SelectSingleNode(xml.Contains("ConsultarNfseServicoTomadoResposta") ? "//ConsultarNfseServicoTomadoResposta:Nfse " : "//ConsultarNfseServicoPrestadoResposta:Nfse ", ns);
 
             var xmlLoad = new NFSe();
 
@@ -4458,7 +4457,7 @@ namespace XmlLib.NFSe
                     cnpjTom = cpfcnpj?.InnerText ?? "00000000000000";
                 }
 
-                xmlLoad.FantasyNameDest = BuscaXmlTagValue(elemList, "tc:RazaoSocial");
+                xmlLoad.FantasyNameDest = BuscaXmlTagValue(tomServ.ParentNode, "tc:RazaoSocial");
                 xmlLoad.CompanyNameDest = xmlLoad.FantasyNameDest;
 
             }
@@ -4547,7 +4546,7 @@ namespace XmlLib.NFSe
                     cnpjTom = cpfcnpj?.InnerText ?? "00000000000000";
                 }
 
-                xmlLoad.FantasyNameDest = BuscaXmlTagValue(elemList, "tc:RazaoSocial");
+                xmlLoad.FantasyNameDest = BuscaXmlTagValue(tomServ.ParentNode, "tc:RazaoSocial");
                 xmlLoad.CompanyNameDest = xmlLoad.FantasyNameDest;
 
             }
