@@ -96,7 +96,7 @@ namespace XmlLib.NFe
             // The fragment is wrapped in a synthetic root so that input holding several top-level
             // elements, or a bare element without a document wrapper, still loads as one
             // well-formed document.
-            dom.LoadXml("<rooting>" + xml + "</rooting>");
+            dom.LoadXml("<rooting>" + Helper.XmlHelper.RemoveDeclaration(xml) + "</rooting>");
 
             XmlNamespaceManager xnm = new XmlNamespaceManager(dom.NameTable);
             // The prefix is only a local alias for the XPath queries below; every element is
