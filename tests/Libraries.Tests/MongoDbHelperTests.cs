@@ -192,6 +192,14 @@ namespace Libraries.Tests
             Assert.Equal(new[] { Emit1, Emit2 }, List("2020", "3", "", "", "CNPJemit", EnumXMLOrderTypes.NfeEmitNfeRem));
             Assert.Equal(new[] { Dest2 }, List("2020", "3", "", "2223", "CNPJdest", EnumXMLOrderTypes.NfeEmitNfeDest));
             Assert.False(mongo.UpsertXml(mongo.QueringDbAll<NFe>(client, EnumXmlType.NFe, 0, 0, null).Single(n => n.NumNFe == 3), client, EnumXmlType.NFe));
+
+            System.Collections.Generic.Dictionary<string, string> paths;
+            mongo.MountingTheMongoDBPath(client, out paths, "", "", "", "2020", "Março", out truncated, EnumXMLOrderTypes.NfeEmitNfeDest, EnumXMLOrderTypes.NfeEmitNfeDest, EnumXmlType.NFe, false);
+            Assert.Equal(2, paths.Count);
+
+            // A list ending in ';' restricts as the same list without it.
+            var endingInSeparator = new MongoDBV2 { UrlMongoDb = UrlMongoDb, RestrictsCnpjs = Emit1 + ";" };
+            Assert.False(endingInSeparator.UpsertXml(endingInSeparator.QueringDbAll<NFe>(client, EnumXmlType.NFe, 0, 0, null).Single(n => n.NumNFe == 3), client, EnumXmlType.NFe));
         }
 
         [Fact]
