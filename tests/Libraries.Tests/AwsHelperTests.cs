@@ -226,6 +226,11 @@ namespace Libraries.Tests
 
             using (var stream = s3Files.DownloadStream("Cofre/" + cnpj + "/XML/nota.xml", false))
                 Assert.Equal("<nfe/>", new StreamReader(stream).ReadToEnd());
+
+            // The client's own NF-e has its CNPJ in the file name, which the local name keeps.
+            Upload(s3Files, "XML/NFe" + cnpj + "55001.xml", "<nfe/>");
+            Assert.True(s3Files.downloadSingleFile(cnpj + "/XML/NFe" + cnpj + "55001.xml", folder, true, out existed, null));
+            Assert.Equal("<nfe/>", File.ReadAllText(folder + "NFe" + cnpj + "55001.xml"));
         }
 
         [Fact]
