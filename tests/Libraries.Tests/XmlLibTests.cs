@@ -65,6 +65,19 @@ namespace Libraries.Tests
         }
 
         [Fact]
+        public void NFSeKeepsTheAmpersandOfANameAndOfItsXml()
+        {
+            string status = null;
+            IXmlMongoDB xml = null;
+            EnumXmlType detected = EnumXmlType.Indefined;
+            var text = Read("nfse-abrasf.xml").Replace("Tomador Abrasf SA", "Tomador Abrasf &amp; Filhos SA");
+
+            Assert.True(InBrazil(() => XmlHelper.IsXmlValid(text, out status, out xml, out detected)), status);
+            Assert.Equal("Tomador Abrasf & Filhos SA", xml.CompanyNameDest);
+            Assert.Contains("Tomador Abrasf &amp; Filhos SA", ((XmlLib.NFSe.NFSe)xml).Xml);
+        }
+
+        [Fact]
         public void CTeCarriesItsPartiesStatusAndLinkedNFe()
         {
             string status = string.Empty;
