@@ -172,7 +172,7 @@ namespace CofreWinForm.Tests
         [Fact]
         public void TrayOpensTheScreenThatBrowsesTheClientFolderIntoASubfolderAndBack()
         {
-            Putting("contratos/contrato.txt", "leia-me.txt");
+            Putting("contratos/contrato.txt", "leia-me.txt", "repetida/repetida/fim.txt");
             var icon = OnUiThread(() => new ProcessIcon());
             OnUiThread(() => { icon.ni.ContextMenuStrip.Items.Cast<ToolStripItem>().First(i => i.Text == "Arquivos do Cofre").PerformClick(); });
             var form = Listed(WaitForForm<Files>());
@@ -186,6 +186,14 @@ namespace CofreWinForm.Tests
 
                 DoubleClicking(list, "...");
                 Until(() => Texts(list).Contains("contratos") && Texts(list).Contains("leia-me.txt"));
+
+                // Back from a folder named as its parent goes to that parent.
+                DoubleClicking(list, "repetida");
+                Until(() => Texts(list).SequenceEqual(new[] { "...", "repetida" }));
+                DoubleClicking(list, "repetida");
+                Until(() => Texts(list).SequenceEqual(new[] { "...", "fim.txt" }));
+                DoubleClicking(list, "...");
+                Until(() => Texts(list).SequenceEqual(new[] { "...", "repetida" }));
             }
             finally
             {

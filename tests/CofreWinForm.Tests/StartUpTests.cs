@@ -74,6 +74,20 @@ namespace CofreWinForm.Tests
         }
 
         [Fact]
+        public void LoginClosedWithoutSigningInGivesNoSessionAndStaysClosed()
+        {
+            info.resetCredentials();
+            var read = false;
+            OnUiThread(() => { Assert.Null(info.MyInformation); read = true; });
+            var login = WaitForForm<Login>();
+            login.Invoke(new MethodInvoker(login.Close));
+
+            WaitFor(() => read);
+            Assert.DoesNotContain(OpenForms(), f => f is Login);
+            SigningIn();
+        }
+
+        [Fact]
         public void LogoutFromTrayClearsTheSession()
         {
             SigningIn();
