@@ -87,6 +87,12 @@ namespace Logic.Tests
             Assert.Equal(100, after.Received - before.Received, 6);
             Assert.Equal(50, after.NotReceived - before.NotReceived, 6);
             Assert.Equal(150, after.BillsSetup - before.BillsSetup, 6);
+
+            // A cheque due on the first of the month.
+            var db = new CofreEntities();
+            db.PaymentBankCheckSaveds.Add(new PaymentBankCheckSaved { CompanyID = company.CompanyID, Value = 30, PayDate = month, Description = "Cheque" });
+            db.SaveChanges();
+            Assert.Equal(30, resume().NotReceived - after.NotReceived, 6);
         }
     }
 }

@@ -57,6 +57,15 @@ namespace Logic.Tests
             string status;
             Assert.Null(service.SaveCompany("X", "X", "61000001000121", "1", "8133334444", null, null, false, new Data.Address(), out status));
             Assert.Equal("CNPJ ou CPF inválido.", status);
+
+            // A company without a state registration is registered.
+            Assert.NotNull(service.SaveCompany("Delta Ltda", "Delta", "61000021000100", "", "8133334444", null, null, false,
+                new Data.Address { ZipCode = "50030-230", Street1 = "Avenida Marquês de Olinda", Number = "100", Neighborhood = "Recife", City = "Recife", State = "PE" }, out status));
+
+            // The address is changed.
+            var addressId = service.GetAddressesByCompanyID(company.CompanyID).Single().AddressID;
+            Assert.NotNull(service.UpdateAddress(new Data.Address { AddressID = addressId, ZipCode = "50050-000", Street1 = "Rua da Aurora", Number = "200", Neighborhood = "Boa Vista", City = "Recife", State = "PE" }, out status));
+            Assert.Equal("Rua da Aurora", LogicEnvironment.InNewRequest(() => IoC.Resolve<ICompanyService>().GetAddressesByCompanyID(company.CompanyID).Single().Street1));
         }
 
         [SkippableFact]

@@ -5,6 +5,7 @@ using System.IO;
 using System.Web;
 using Logic.Excel;
 using Logic.Infrastructure;
+using Logic.Report;
 using Logic.XmlTags.Data;
 using MongoDBHelper;
 using OfficeOpenXml;
@@ -77,6 +78,13 @@ namespace Logic.Tests
             Assert.Equal("98765432000110", sheet.Cells[4, 7].Text.Replace(".", "").Replace("/", "").Replace("-", ""));
             Assert.Equal("Compras, ", sheet.Cells[4, 12].Text);
             Assert.Equal("43200312345678000195550010000012341123456789", sheet.Cells[4, 11].Text);
+
+            // A document whose list of events is empty.
+            nfe.Events = new string[0];
+            list = new List<IXmlMongoDB> { nfe };
+            response = new ResponseRecorder();
+            ExcelService.CreateExcelFileXmlsMongoDB(ref list, response.Context, null, EnumXmlType.NFe, tags);
+            Assert.Equal("43200312345678000195550010000012341123456789", response.Sheet().Cells[4, 11].Text);
         }
 
         [SkippableFact]
@@ -98,6 +106,11 @@ namespace Logic.Tests
             ExcelService.DumpExcel(table, response.Context, "Valores", "relatorio");
             Assert.Equal("Alfa", response.Sheet().Cells[2, 2].Text);
             Assert.Equal("attachment;  filename=relatorio.xlsx", response.Headers["content-disposition"]);
+
+            // The commission sheet of a salesperson without companies.
+            response = new ResponseRecorder();
+            ExcelService.DumpExcelCommission(new List<CommissionReportObj> { new CommissionReportObj { SalesManName = "Sérgio", ListCommissionCompanyDetails = new List<CommissionCompanyDetail>() } }, response.Context, "comissao");
+            Assert.Equal("Mensalidade", response.Sheet().Cells[5, 8].Text);
         }
     }
 }

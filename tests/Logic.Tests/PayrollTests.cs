@@ -101,6 +101,48 @@ namespace Logic.Tests
         }
 
         [SkippableFact]
+        public void EachCompanyOfTheSheetIsReadOnce()
+        {
+            LogicEnvironment.Start();
+            byte[] sheet;
+            using (var package = new ExcelPackage(new MemoryStream(Sheet())))
+            {
+                for (var row = 8; row <= 9; row++)
+                {
+                    package.Workbook.Worksheets[1].Cells[row, 2].Value = "2";
+                    package.Workbook.Worksheets[1].Cells[row, 3].Value = "12" + row;
+                    package.Workbook.Worksheets[1].Cells[row, 4].Value = "Bia";
+                }
+                sheet = package.GetAsByteArray();
+            }
+            FolhaObject folha = null;
+            string status;
+            LogicEnvironment.InBackOfficeCulture(() =>
+                folha = IoC.Resolve<IFolhaObjectServiceV2>().ConvertDocByteToObjectFolha(sheet, new FolhaObject(), EnumTypeSystem.Dominio, out status));
+            Assert.Equal(new[] { 1, 2 }, folha.ListCompany.Select(c => c.ListEmployee.Count));
+        }
+
+        [SkippableFact]
+        public void ZeroHoursAreConvertedToMinutes()
+        {
+            LogicEnvironment.Start();
+            byte[] sheet;
+            using (var package = new ExcelPackage(new MemoryStream(Sheet())))
+            {
+                package.Workbook.Worksheets[1].Cells[7, 7].Value = 0;
+                sheet = package.GetAsByteArray();
+            }
+            var service = IoC.Resolve<IFolhaObjectServiceV2>();
+            string status, alterData = null;
+            LogicEnvironment.InBackOfficeCulture(() =>
+                alterData = service.ConvertObjectToTxtFolha(FolhaObjectUtilityService.SelectSetting("AlterData"),
+                    service.ConvertDocByteToObjectFolha(sheet, new FolhaObject(), EnumTypeSystem.AlterData, out status)));
+            Assert.Equal(
+                "000001000010103243103240001200000000015000000000000000000123F\r\n" +
+                "000002000010103243103240001200000000000800000015000000000123F\r\n", alterData);
+        }
+
+        [SkippableFact]
         public void PayrollImportsAreStoredRenamedAndListed()
         {
             LogicEnvironment.Start();
