@@ -21,8 +21,8 @@ namespace Payment.API.Vindi.Services
         /// </summary>
         async Task<PlansCollectionResource> GetAllPlanAsync(string queryId, CancellationToken cancellationToken)
         {
-            var client_ = new HttpClient();
-            var request_ = new HttpRequestMessage();
+            using var client_ = new HttpClient();
+            using var request_ = new HttpRequestMessage();
             var url_ = BaseUrl + "/api/v1/plans";
             PrepareRequest(client_, ref url_);
 
@@ -34,7 +34,7 @@ namespace Payment.API.Vindi.Services
             request_.Method = new HttpMethod("GET");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
 
-            var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             // The raw body is stored before the status is checked, so ResponseStr holds the last
             // server reply even when the method goes on to throw.
@@ -89,8 +89,8 @@ namespace Payment.API.Vindi.Services
         /// </summary>
         async Task<PlansSingleResource> PostPlanAsync(PlansResourcePost item, CancellationToken cancellationToken)
         {
-            var client_ = new HttpClient();
-            var request_ = new HttpRequestMessage();
+            using var client_ = new HttpClient();
+            using var request_ = new HttpRequestMessage();
             // The item is serialized with Json.NET defaults, so member names follow the resource
             // class's attributes.
             var content_ = new StringContent(JsonConvert.SerializeObject(item));
@@ -104,7 +104,7 @@ namespace Payment.API.Vindi.Services
             request_.Method = new HttpMethod("POST");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
 
-            var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             var status_ = ((int)response_.StatusCode).ToString();
             ResponseStr = Encoding.UTF8.GetString(responseData_);
@@ -150,8 +150,8 @@ namespace Payment.API.Vindi.Services
         /// </summary>
         async Task<PlansSingleResource> GetPlanAsync(string plan_id, CancellationToken cancellationToken)
         {
-            var client_ = new HttpClient();
-            var request_ = new HttpRequestMessage();
+            using var client_ = new HttpClient();
+            using var request_ = new HttpRequestMessage();
             var url_ = BaseUrl + "/api/v1/plans/{client_id}";
             if (plan_id == null)
                 throw new System.ArgumentNullException("client_id");
@@ -163,7 +163,7 @@ namespace Payment.API.Vindi.Services
             request_.Method = new HttpMethod("GET");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
 
-            var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             var status_ = ((int)response_.StatusCode).ToString();
             ResponseStr = Encoding.UTF8.GetString(responseData_);
@@ -213,8 +213,8 @@ namespace Payment.API.Vindi.Services
         /// </summary>
         public async Task<PlansSingleResource> PutPlanAsync(string plan_id, PlansResource item, CancellationToken cancellationToken)
         {
-            var client_ = new HttpClient();
-            var request_ = new HttpRequestMessage();
+            using var client_ = new HttpClient();
+            using var request_ = new HttpRequestMessage();
             var content_ = new StringContent(JsonConvert.SerializeObject(item));
             var url_ = BaseUrl + "/api/v1/plans/{plan_id}";
             if (plan_id == null)
@@ -228,7 +228,7 @@ namespace Payment.API.Vindi.Services
             request_.Method = new HttpMethod("PUT");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
 
-            var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             var status_ = ((int)response_.StatusCode).ToString();
             ResponseStr = Encoding.UTF8.GetString(responseData_);
@@ -282,8 +282,8 @@ namespace Payment.API.Vindi.Services
         /// </summary>
         async Task<ClientCollectionResource> GetAllCustomerAsync(int page, string query, CancellationToken cancellationToken)
         {
-            var client_ = new HttpClient();
-            var request_ = new HttpRequestMessage();
+            using var client_ = new HttpClient();
+            using var request_ = new HttpRequestMessage();
             var url_ = BaseUrl + "/api/v1/customers";
             PrepareRequest(client_, ref url_);
 
@@ -294,7 +294,7 @@ namespace Payment.API.Vindi.Services
             request_.Method = new HttpMethod("GET");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
 
-            var response = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             ResponseStr = Encoding.UTF8.GetString(responseData);
             var status = ((int)response.StatusCode).ToString();
@@ -341,8 +341,8 @@ namespace Payment.API.Vindi.Services
         /// </summary>
         async Task<ClientSingleResource> PostCustomerAsync(ClientResourcePost item, CancellationToken cancellationToken)
         {
-            var client_ = new HttpClient();
-            var request_ = new HttpRequestMessage();
+            using var client_ = new HttpClient();
+            using var request_ = new HttpRequestMessage();
             // The item is serialized twice: once for the request body and once for the console
             // output below.
             var content_ = new StringContent(JsonConvert.SerializeObject(item));
@@ -356,7 +356,7 @@ namespace Payment.API.Vindi.Services
             request_.Method = new HttpMethod("POST");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
 
-            var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             ResponseStr = Encoding.UTF8.GetString(responseData_);
             var status_ = ((int)response_.StatusCode).ToString();
@@ -401,20 +401,18 @@ namespace Payment.API.Vindi.Services
         /// </summary>
         async Task<ClientSingleResource> GetCustomerAsync(string client_id, CancellationToken cancellationToken)
         {
-            var client_ = new HttpClient();
-            var request_ = new HttpRequestMessage();
+            using var client_ = new HttpClient();
+            using var request_ = new HttpRequestMessage();
             var url_ = BaseUrl + "/api/v1/customers/{client_id}";
             if (client_id == null)
                 throw new System.ArgumentNullException("client_id");
             url_ = url_.Replace("{client_id}", System.Uri.EscapeDataString(client_id));
-            // The client returned by PrepareRequest replaces the local one, so every later call
-            // uses whatever instance it hands back.
-            client_ = PrepareRequest(client_, ref url_);
+            PrepareRequest(client_, ref url_);
 
             request_.Method = new HttpMethod("GET");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
 
-            var response = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             ResponseStr = Encoding.UTF8.GetString(responseData);
             var status = ((int)response.StatusCode).ToString();
@@ -464,8 +462,8 @@ namespace Payment.API.Vindi.Services
         /// </summary>
         async Task<ClientSingleResource> PutCustomerAsync(string customer_id, ClientResourcePut item, CancellationToken cancellationToken)
         {
-            var client_ = new HttpClient();
-            var request_ = new HttpRequestMessage();
+            using var client_ = new HttpClient();
+            using var request_ = new HttpRequestMessage();
             var content_ = new StringContent(JsonConvert.SerializeObject(item));
             var url_ = BaseUrl + "/api/v1/customers/{customer_id}";
             if (customer_id == null)
@@ -478,7 +476,7 @@ namespace Payment.API.Vindi.Services
             request_.Method = new HttpMethod("PUT");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
 
-            var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             ResponseStr = Encoding.UTF8.GetString(responseData_);
             var status_ = ((int)response_.StatusCode).ToString();
@@ -528,8 +526,8 @@ namespace Payment.API.Vindi.Services
         /// </summary>
         async Task<object> DeleteCustomerAsync(string customer_id, CancellationToken cancellationToken)
         {
-            var client_ = new HttpClient();
-            var request_ = new HttpRequestMessage();
+            using var client_ = new HttpClient();
+            using var request_ = new HttpRequestMessage();
             var url_ = BaseUrl + "/api/v1/customers/{customer_id}";
             if (customer_id == null)
                 throw new System.ArgumentNullException("customer_id");
@@ -539,7 +537,7 @@ namespace Payment.API.Vindi.Services
             request_.Method = new HttpMethod("DELETE");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
 
-            var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             ResponseStr = Encoding.UTF8.GetString(responseData_);
             var status_ = ((int)response_.StatusCode).ToString();
@@ -592,8 +590,8 @@ namespace Payment.API.Vindi.Services
         /// </summary>
         async Task<ProdItemsSingleResource> GetProdItemsAsync(string id, CancellationToken cancellationToken)
         {
-            var client_ = new HttpClient();
-            var request_ = new HttpRequestMessage();
+            using var client_ = new HttpClient();
+            using var request_ = new HttpRequestMessage();
             var url_ = BaseUrl + "/api/v1/product_items/{id}";
             if (id == null)
                 throw new System.ArgumentNullException("id");
@@ -603,7 +601,7 @@ namespace Payment.API.Vindi.Services
             request_.Method = new HttpMethod("GET");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
 
-            var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             var status_ = ((int)response_.StatusCode).ToString();
             ResponseStr = Encoding.UTF8.GetString(responseData_);
