@@ -24,8 +24,8 @@ namespace Payment.API.Vindi.Services
         /// </summary>
         async Task<ProductCollectionResource> GetAllProductAsync(string queryId, CancellationToken cancellationToken)
         {
-            var client_ = new HttpClient();
-            var request_ = new HttpRequestMessage();
+            using var client_ = new HttpClient();
+            using var request_ = new HttpRequestMessage();
             var url_ = BaseUrl + "/api/v1/products";
             PrepareRequest(client_, ref url_);
             url_ += "?per_page=100&query=" + queryId;
@@ -33,7 +33,7 @@ namespace Payment.API.Vindi.Services
             request_.Method = new HttpMethod("GET");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
 
-            var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             ResponseStr = Encoding.UTF8.GetString(responseData_);
             var status_ = ((int)response_.StatusCode).ToString();
@@ -77,8 +77,8 @@ namespace Payment.API.Vindi.Services
         /// </summary>
         async Task<ProductSingleResource> PostProductAsync(ProductResourcePost item, CancellationToken cancellationToken)
         {
-            var client_ = new HttpClient();
-            var request_ = new HttpRequestMessage();
+            using var client_ = new HttpClient();
+            using var request_ = new HttpRequestMessage();
             var url_ = BaseUrl + "/api/v1/products";
             PrepareRequest(client_, ref url_);
 
@@ -88,7 +88,7 @@ namespace Payment.API.Vindi.Services
             request_.Method = new HttpMethod("POST");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
 
-            var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             ResponseStr = Encoding.UTF8.GetString(responseData_);
             var status_ = ((int)response_.StatusCode).ToString();
@@ -132,8 +132,8 @@ namespace Payment.API.Vindi.Services
         /// </summary>
         async Task<ProductSingleResource> GetProductAsync(string product_id, CancellationToken cancellationToken)
         {
-            var client_ = new HttpClient();
-            var request_ = new HttpRequestMessage();
+            using var client_ = new HttpClient();
+            using var request_ = new HttpRequestMessage();
             var url_ = BaseUrl + "/api/v1/products/{product_id}";
             if (product_id == null)
                 throw new System.ArgumentNullException("product_id");
@@ -143,7 +143,7 @@ namespace Payment.API.Vindi.Services
             request_.Method = new HttpMethod("GET");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
 
-            var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             ResponseStr = Encoding.UTF8.GetString(responseData_);
             var status_ = ((int)response_.StatusCode).ToString();
@@ -192,8 +192,8 @@ namespace Payment.API.Vindi.Services
         /// </summary>
         async Task<ProductSingleResource> PutProductAsync(string product_id, ProductResource item, CancellationToken cancellationToken)
         {
-            var client_ = new HttpClient();
-            var request_ = new HttpRequestMessage();
+            using var client_ = new HttpClient();
+            using var request_ = new HttpRequestMessage();
             var url_ = BaseUrl + "/api/v1/products/{product_id}";
             if (product_id == null)
                 throw new System.ArgumentNullException("product_id");
@@ -206,7 +206,7 @@ namespace Payment.API.Vindi.Services
             request_.Method = new HttpMethod("PUT");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
 
-            var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             ResponseStr = Encoding.UTF8.GetString(responseData_);
             var status_ = ((int)response_.StatusCode).ToString();
@@ -255,8 +255,8 @@ namespace Payment.API.Vindi.Services
         /// </summary>
         async Task<ProdItemsSingleResource> PostProdItemsAsync(ProdItemsResourcePost item, CancellationToken cancellationToken)
         {
-            var client_ = new HttpClient();
-            var request_ = new HttpRequestMessage();
+            using var client_ = new HttpClient();
+            using var request_ = new HttpRequestMessage();
             var url_ = BaseUrl + "/api/v1/product_items";
             PrepareRequest(client_, ref url_);
 
@@ -266,7 +266,7 @@ namespace Payment.API.Vindi.Services
             request_.Method = new HttpMethod("POST");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
 
-            var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             ResponseStr = Encoding.UTF8.GetString(responseData_);
             var status_ = ((int)response_.StatusCode).ToString();
@@ -305,8 +305,8 @@ namespace Payment.API.Vindi.Services
         /// </summary>
         async Task<ProdItemsSingleResource> PutProdItemsAsync(string id, ProdItemsResourcePut item, CancellationToken cancellationToken)
         {
-            var client_ = new HttpClient();
-            var request_ = new HttpRequestMessage();
+            using var client_ = new HttpClient();
+            using var request_ = new HttpRequestMessage();
             var url_ = BaseUrl + "/api/v1/product_items/{id}";
             if (id == null)
                 throw new System.ArgumentNullException("id");
@@ -319,7 +319,7 @@ namespace Payment.API.Vindi.Services
             request_.Method = new HttpMethod("PUT");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
 
-            var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             ResponseStr = Encoding.UTF8.GetString(responseData_);
             var status_ = ((int)response_.StatusCode).ToString();
@@ -368,8 +368,8 @@ namespace Payment.API.Vindi.Services
         /// </summary>
         async Task<object> DeleteProdItemsAsync(string id, CancellationToken cancellationToken)
         {
-            var client_ = new HttpClient();
-            var request_ = new HttpRequestMessage();
+            using var client_ = new HttpClient();
+            using var request_ = new HttpRequestMessage();
             var url_ = BaseUrl + "/api/v1/product_items/{id}";
             if (id == null)
                 throw new System.ArgumentNullException("id");
@@ -379,7 +379,7 @@ namespace Payment.API.Vindi.Services
             request_.Method = new HttpMethod("DELETE");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
 
-            var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             ResponseStr = Encoding.UTF8.GetString(responseData_);
             var status_ = ((int)response_.StatusCode).ToString();
@@ -428,8 +428,8 @@ namespace Payment.API.Vindi.Services
         /// </summary>
         async Task<TransactionsCollectionResource> GetAllTransactionAsync(string queryId, CancellationToken cancellationToken)
         {
-            var client_ = new HttpClient();
-            var request_ = new HttpRequestMessage();
+            using var client_ = new HttpClient();
+            using var request_ = new HttpRequestMessage();
             var url_ = BaseUrl + "/api/v1/transactions";
             PrepareRequest(client_, ref url_);
             url_ += "?per_page=100&query=" + queryId;
@@ -437,7 +437,7 @@ namespace Payment.API.Vindi.Services
             request_.Method = new HttpMethod("GET");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
 
-            var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             ResponseStr = Encoding.UTF8.GetString(responseData_);
             var status_ = ((int)response_.StatusCode).ToString();
@@ -481,8 +481,8 @@ namespace Payment.API.Vindi.Services
         /// </summary>
         async Task<TransactionsSingleResource> PostTransactionAsync(TransactionsResource item, CancellationToken cancellationToken)
         {
-            var client_ = new HttpClient();
-            var request_ = new HttpRequestMessage();
+            using var client_ = new HttpClient();
+            using var request_ = new HttpRequestMessage();
             var url_ = BaseUrl + "/api/v1/transactions";
             PrepareRequest(client_, ref url_);
 
@@ -492,7 +492,7 @@ namespace Payment.API.Vindi.Services
             request_.Method = new HttpMethod("POST");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
 
-            var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             ResponseStr = Encoding.UTF8.GetString(responseData_);
             var status_ = ((int)response_.StatusCode).ToString();
@@ -536,8 +536,8 @@ namespace Payment.API.Vindi.Services
         /// </summary>
         async Task<TransactionsSingleResource> PostTransactionAsync(TransactionsResourcePost item, CancellationToken cancellationToken)
         {
-            var client_ = new HttpClient();
-            var request_ = new HttpRequestMessage();
+            using var client_ = new HttpClient();
+            using var request_ = new HttpRequestMessage();
             var url_ = BaseUrl + "/api/v1/transactions";
             PrepareRequest(client_, ref url_);
 
@@ -547,7 +547,7 @@ namespace Payment.API.Vindi.Services
             request_.Method = new HttpMethod("POST");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
 
-            var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             ResponseStr = Encoding.UTF8.GetString(responseData_);
             var status_ = ((int)response_.StatusCode).ToString();
@@ -591,8 +591,8 @@ namespace Payment.API.Vindi.Services
         /// </summary>
         async Task<TransactionsSingleResource> GetTransactionAsync(string id, CancellationToken cancellationToken)
         {
-            var client_ = new HttpClient();
-            var request_ = new HttpRequestMessage();
+            using var client_ = new HttpClient();
+            using var request_ = new HttpRequestMessage();
             var url_ = BaseUrl + "/api/v1/transactions/{id}";
             if (id == null)
                 throw new System.ArgumentNullException("id");
@@ -602,7 +602,7 @@ namespace Payment.API.Vindi.Services
             request_.Method = new HttpMethod("GET");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
 
-            var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             ResponseStr = Encoding.UTF8.GetString(responseData_);
             var status_ = ((int)response_.StatusCode).ToString();
@@ -651,8 +651,8 @@ namespace Payment.API.Vindi.Services
         /// </summary>
         async Task<TransactionsSingleResource> PutTransactionAsync(string id, TransactionsResource item, CancellationToken cancellationToken)
         {
-            var client_ = new HttpClient();
-            var request_ = new HttpRequestMessage();
+            using var client_ = new HttpClient();
+            using var request_ = new HttpRequestMessage();
             var url_ = BaseUrl + "/api/v1/transactions/{id}";
             if (id == null)
                 throw new System.ArgumentNullException("id");
@@ -665,7 +665,7 @@ namespace Payment.API.Vindi.Services
             request_.Method = new HttpMethod("PUT");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
 
-            var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             ResponseStr = Encoding.UTF8.GetString(responseData_);
             var status_ = ((int)response_.StatusCode).ToString();
@@ -714,8 +714,8 @@ namespace Payment.API.Vindi.Services
         /// </summary>
         async Task<UsagesSingleResource> PostUsagesAsync(UsagesSingleResource item, CancellationToken cancellationToken)
         {
-            var client_ = new HttpClient();
-            var request_ = new HttpRequestMessage();
+            using var client_ = new HttpClient();
+            using var request_ = new HttpRequestMessage();
             var url_ = BaseUrl + "/api/v1/usages";
             PrepareRequest(client_, ref url_);
 
@@ -725,7 +725,7 @@ namespace Payment.API.Vindi.Services
             request_.Method = new HttpMethod("POST");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
 
-            var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             ResponseStr = Encoding.UTF8.GetString(responseData_);
             var status_ = ((int)response_.StatusCode).ToString();
@@ -769,8 +769,8 @@ namespace Payment.API.Vindi.Services
         /// </summary>
         async Task<object> DeleteUsagesAsync(string id, CancellationToken cancellationToken)
         {
-            var client_ = new HttpClient();
-            var request_ = new HttpRequestMessage();
+            using var client_ = new HttpClient();
+            using var request_ = new HttpRequestMessage();
             var url_ = BaseUrl + "/api/v1/usages/{id}";
             if (id == null)
                 throw new System.ArgumentNullException("id");
@@ -780,7 +780,7 @@ namespace Payment.API.Vindi.Services
             request_.Method = new HttpMethod("DELETE");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
 
-            var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             ResponseStr = Encoding.UTF8.GetString(responseData_);
             var status_ = ((int)response_.StatusCode).ToString();
@@ -830,8 +830,8 @@ namespace Payment.API.Vindi.Services
         /// </summary>
         async Task<SubscriptionsCollectionResource> GetAllSubscriptionAsync(int page, string query, CancellationToken cancellationToken)
         {
-            var client_ = new HttpClient();
-            var request_ = new HttpRequestMessage();
+            using var client_ = new HttpClient();
+            using var request_ = new HttpRequestMessage();
             var url_ = BaseUrl + "/api/v1/subscriptions";
             PrepareRequest(client_, ref url_);
             url_ += string.Format("?page={0}&per_page=50&query=customer_id%3D{1}", page, query);
@@ -839,7 +839,7 @@ namespace Payment.API.Vindi.Services
             request_.Method = new HttpMethod("GET");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
 
-            var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             ResponseStr = Encoding.UTF8.GetString(responseData_);
             var status_ = ((int)response_.StatusCode).ToString();
@@ -883,8 +883,8 @@ namespace Payment.API.Vindi.Services
         /// </summary>
         async Task<SubscriptionsSingleResource> PostSubscriptionAsync(SubscriptionsResourcePost item, CancellationToken cancellationToken)
         {
-            var client_ = new HttpClient();
-            var request_ = new HttpRequestMessage();
+            using var client_ = new HttpClient();
+            using var request_ = new HttpRequestMessage();
             var url_ = BaseUrl + "/api/v1/subscriptions";
             PrepareRequest(client_, ref url_);
 
@@ -894,7 +894,7 @@ namespace Payment.API.Vindi.Services
             request_.Method = new HttpMethod("POST");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
 
-            var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             ResponseStr = Encoding.UTF8.GetString(responseData_);
             var status_ = ((int)response_.StatusCode).ToString();
@@ -938,8 +938,8 @@ namespace Payment.API.Vindi.Services
         /// </summary>
         async Task<SubscriptionsSingleResource> GetSubscriptionAsync(string subscriptions_id, CancellationToken cancellationToken)
         {
-            var client_ = new HttpClient();
-            var request_ = new HttpRequestMessage();
+            using var client_ = new HttpClient();
+            using var request_ = new HttpRequestMessage();
             var url_ = BaseUrl + "/api/v1/subscriptions/{subscriptions_id}";
             if (subscriptions_id == null)
                 throw new System.ArgumentNullException("subscriptions_id");
@@ -949,7 +949,7 @@ namespace Payment.API.Vindi.Services
             request_.Method = new HttpMethod("GET");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
 
-            var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             ResponseStr = Encoding.UTF8.GetString(responseData_);
             var status_ = ((int)response_.StatusCode).ToString();
@@ -998,8 +998,8 @@ namespace Payment.API.Vindi.Services
         /// </summary>
         async Task<SubscriptionsSingleResource> PutSubscriptionAsync(string subscriptions_id, SubscriptionsResourcePut item, CancellationToken cancellationToken)
         {
-            var client_ = new HttpClient();
-            var request_ = new HttpRequestMessage();
+            using var client_ = new HttpClient();
+            using var request_ = new HttpRequestMessage();
             var url_ = BaseUrl + "/api/v1/subscriptions/{subscriptions_id}";
             if (subscriptions_id == null)
                 throw new System.ArgumentNullException("subscriptions_id");
@@ -1012,7 +1012,7 @@ namespace Payment.API.Vindi.Services
             request_.Method = new HttpMethod("PUT");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
 
-            var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             ResponseStr = Encoding.UTF8.GetString(responseData_);
             var status_ = ((int)response_.StatusCode).ToString();
@@ -1061,8 +1061,8 @@ namespace Payment.API.Vindi.Services
         /// </summary>
         async Task<object> DeleteSubscriptionAsync(string subscriptions_id, bool cancel_bills, string comments, CancellationToken cancellationToken)
         {
-            var client_ = new HttpClient();
-            var request_ = new HttpRequestMessage();
+            using var client_ = new HttpClient();
+            using var request_ = new HttpRequestMessage();
             var url_ = BaseUrl + "/api/v1/subscriptions/{subscriptions_id}";
             if (subscriptions_id == null)
                 throw new System.ArgumentNullException("subscriptions_id");
@@ -1073,7 +1073,7 @@ namespace Payment.API.Vindi.Services
             request_.Method = new HttpMethod("DELETE");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
 
-            var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             ResponseStr = Encoding.UTF8.GetString(responseData_);
             var status_ = ((int)response_.StatusCode).ToString();
@@ -1122,8 +1122,8 @@ namespace Payment.API.Vindi.Services
         /// </summary>
         public async Task<string> ReactivateAsync(string subscriptions_id, CancellationToken cancellationToken)
         {
-            var client_ = new HttpClient();
-            var request_ = new HttpRequestMessage();
+            using var client_ = new HttpClient();
+            using var request_ = new HttpRequestMessage();
             var url_ = BaseUrl + "/api/v1/subscriptions/{subscriptions_id}/reactivate";
             if (subscriptions_id == null)
                 throw new System.ArgumentNullException("subscriptions_id");
@@ -1133,7 +1133,7 @@ namespace Payment.API.Vindi.Services
             request_.Method = new HttpMethod("POST");
             request_.RequestUri = new System.Uri(url_, System.UriKind.RelativeOrAbsolute);
 
-            var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+            using var response_ = await client_.SendAsync(request_, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             ResponseStr = Encoding.UTF8.GetString(responseData_);
             var status_ = ((int)response_.StatusCode).ToString();
