@@ -140,6 +140,9 @@ namespace Libraries.Tests
             Assert.Equal(new[] { customerId }, customers.Customers.Select(c => c.Id));
             SubscriptionsCollectionResource subscriptions = await vindi.GetAllSubscriptionAsync(1, customerId.ToString());
             Assert.Equal(new[] { created.Subscriptions.Id }, subscriptions.Subscript.Select(s => s.Id));
+            standIns.PostStandIn("payment_methods", "{\"code\":\"bank_slip\"}");
+            standIns.PostStandIn("payment_methods", "{\"code\":\"credit_card\"}");
+            Assert.Equal(new[] { "credit_card" }, (await vindi.GetAllPayment("code%3Dcredit_card")).Payment.Select(p => p.Code));
 
             ClientResource customer = (await vindi.GetCustomerAsync(customerId.ToString())).Clients;
             Assert.Equal("financeiro@example.com", customer.Email);
