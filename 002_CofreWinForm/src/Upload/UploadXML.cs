@@ -27,7 +27,7 @@ namespace CofreWinForm.Upload
         private static Thread uploadThred = null;
 
         private static bool keepRunning = true;
-        private static SqLiteHelper _binn;
+        private static SqLiteHelper _sqLiteHelper;
         private static Random Random
         {
             get
@@ -60,11 +60,11 @@ namespace CofreWinForm.Upload
                 {
                     try
                     {
-                        if (_binn == null)
+                        if (_sqLiteHelper == null)
                         {
-                            _binn = new SqLiteHelper();
+                            _sqLiteHelper = new SqLiteHelper();
                         }
-                        var theKeyInDataDic = _binn.GetTheKeyInDataDic(maxXmlToSendAtSameTime);
+                        var theKeyInDataDic = _sqLiteHelper.GetTheKeyInDataDic(maxXmlToSendAtSameTime);
                         // More than one pending file uses the array call; exactly one uses the
                         // single-file call; none sends nothing this round.
                         if (theKeyInDataDic.Count > 1)
@@ -87,9 +87,9 @@ namespace CofreWinForm.Upload
                     catch (Exception ex2)
                     {
                         ProcessIcon.Changing(true);
-                        if (_binn == null)
+                        if (_sqLiteHelper == null)
                         {
-                            _binn = new SqLiteHelper();
+                            _sqLiteHelper = new SqLiteHelper();
                         }
                         LogHelper.InsertExpectionLog("File: UploadXML - Method:Upload:: " + ex2.Message, ex2, LogEnumType.ErrorInUpload);
                         // After an unexpected error the loop waits ten minutes, then the usual 20
@@ -130,11 +130,11 @@ namespace CofreWinForm.Upload
                 // Only an empty or null result counts as success and marks that key as sent.
                 if (string.IsNullOrEmpty(result))
                 {
-                    if (_binn == null)
+                    if (_sqLiteHelper == null)
                     {
-                        _binn = new SqLiteHelper();
+                        _sqLiteHelper = new SqLiteHelper();
                     }
-                    _binn.UpdateXml(keyValuePair2.Key);
+                    _sqLiteHelper.UpdateXml(keyValuePair2.Key);
                 }
             }
             // Any LoginError result blocks this thread for two hours once, after all results are handled.
@@ -180,11 +180,11 @@ namespace CofreWinForm.Upload
             }
             else
             {
-                if (_binn == null)
+                if (_sqLiteHelper == null)
                 {
-                    _binn = new SqLiteHelper();
+                    _sqLiteHelper = new SqLiteHelper();
                 }
-                _binn.UpdateXml(xml.Key);
+                _sqLiteHelper.UpdateXml(xml.Key);
                 return;
             }
             
