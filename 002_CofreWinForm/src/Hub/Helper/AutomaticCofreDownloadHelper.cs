@@ -173,9 +173,9 @@ namespace CofreWinForm.Hub.Helper
 
                     foreach (string cnpj in listaCnpjs)
                     {
-                        SaveOnFolderHelper shDank = new SaveOnFolderHelper(xmlFile, cnpj);
+                        SaveOnFolderHelper saveOnFolderHelper = new SaveOnFolderHelper(xmlFile, cnpj);
 
-                        string pathFile = shDank.SaveXmlOnFolder(out string uniqueFolderId);
+                        string pathFile = saveOnFolderHelper.SaveXmlOnFolder(out string uniqueFolderId);
 
                         SaveOnFolderHelper.WriteTextLogDownloadAutomatic($"SUCCESS - {DateTime.Now:s} - Save File - S3Key: {awsS3Key}, Path: {uniqueFolderId}");
 
@@ -293,9 +293,9 @@ namespace CofreWinForm.Hub.Helper
 
                     foreach (string cnpj in listaCnpjs)
                     {
-                        SaveOnFolderHelper shDank = new SaveOnFolderHelper(xmlFile, cnpj);
+                        SaveOnFolderHelper saveOnFolderHelper = new SaveOnFolderHelper(xmlFile, cnpj);
 
-                        string pathFile = shDank.SaveXmlOnFolder(out string uniqueFolderId);
+                        string pathFile = saveOnFolderHelper.SaveXmlOnFolder(out string uniqueFolderId);
 
                         SaveOnFolderHelper.WriteTextLogDownloadAutomatic($"SUCCESS - {DateTime.Now:s} - Save File - S3Key: {awsS3Key}, Path: {uniqueFolderId}");
                         // Only the first two saved paths are stored on the row. Any further copies
@@ -307,9 +307,9 @@ namespace CofreWinForm.Hub.Helper
                             // Printable copies are generated only for NFe, NFCe and CTe. Events
                             // and other types are saved without one.
                             var canGenerateDanfe =
-                                shDank.XmlType == EnumXmlType.NFe ||
-                                shDank.XmlType == EnumXmlType.NFCe ||
-                                shDank.XmlType == EnumXmlType.CTe;
+                                saveOnFolderHelper.XmlType == EnumXmlType.NFe ||
+                                saveOnFolderHelper.XmlType == EnumXmlType.NFCe ||
+                                saveOnFolderHelper.XmlType == EnumXmlType.CTe;
 
                             if (HubDataConfig.AutomaticDanfe && ! string.IsNullOrEmpty(pathFile) && canGenerateDanfe)
                             {
@@ -395,18 +395,18 @@ namespace CofreWinForm.Hub.Helper
 
                     foreach (string cnpj in listaCnpjs)
                     {
-                        SaveOnFolderHelper shDank = new SaveOnFolderHelper(fullXml, cnpj);
+                        SaveOnFolderHelper saveOnFolderHelper = new SaveOnFolderHelper(fullXml, cnpj);
 
-                        string pathFile = shDank.SaveXmlOnFolder(out string uniqueFolderId);
+                        string pathFile = saveOnFolderHelper.SaveXmlOnFolder(out string uniqueFolderId);
 
                         listPathSaved.Add(pathFile);
 
                         try
                         {
                             var canGenerateDanfe =
-                                shDank.XmlType == EnumXmlType.NFe ||
-                                shDank.XmlType == EnumXmlType.NFCe ||
-                                shDank.XmlType == EnumXmlType.CTe;
+                                saveOnFolderHelper.XmlType == EnumXmlType.NFe ||
+                                saveOnFolderHelper.XmlType == EnumXmlType.NFCe ||
+                                saveOnFolderHelper.XmlType == EnumXmlType.CTe;
 
                             if (HubDataConfig.AutomaticDanfe && !string.IsNullOrEmpty(pathFile) && canGenerateDanfe)
                             {
