@@ -491,19 +491,19 @@ namespace CofreWinForm
 
                 if (xmlTypeDowload == EnumXmlType.CFe)//xml cfe
                 {
-                    var otg = ((IQueryable<XmlLib.CFe.CFe>)xml).FirstOrDefault();
+                    var cfe = ((IQueryable<XmlLib.CFe.CFe>)xml).FirstOrDefault();
                     this.listViewXMLCFe.Items.Add(new ListViewItem(new[]
                     {
-                            otg.NumNFe.ToString(),
-                            $"{otg.EmissionDate:dd/MM/yyyy}",
-                            otg.CompanyNameEmit,
-                            otg.FantasyNameEmit,
-                            maskCNPJ(otg.CnpjEmit),
-                            otg.CompanyNameDest,
-                            otg.FantasyNameDest,
-                            maskCNPJ(otg.CnpjDest),
-                            $"{otg.UploadDate:dd/MM/yyyy}",
-                            otg.InfNFeID
+                            cfe.NumNFe.ToString(),
+                            $"{cfe.EmissionDate:dd/MM/yyyy}",
+                            cfe.CompanyNameEmit,
+                            cfe.FantasyNameEmit,
+                            maskCNPJ(cfe.CnpjEmit),
+                            cfe.CompanyNameDest,
+                            cfe.FantasyNameDest,
+                            maskCNPJ(cfe.CnpjDest),
+                            $"{cfe.UploadDate:dd/MM/yyyy}",
+                            cfe.InfNFeID
                         }, 0));
                 }
             }
