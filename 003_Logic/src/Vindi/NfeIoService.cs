@@ -174,25 +174,25 @@ namespace Logic.Vindi
                 singleServiceInvoiceId = insert.NfseIdNfeIo;
 
                 //gravar log
-                var loggersy = string.Format("{0} - {1}, {2}: ", DateTime.Now, comp.CompanyID, currentCustomer.Name)
+                var logMessage = string.Format("{0} - {1}, {2}: ", DateTime.Now, comp.CompanyID, currentCustomer.Name)
                     + string.Format("NFS-e Criada (NFS-e: {0}) - ", _tStatus.Result.Id);
 
                 if (_tStatus.Exception != null)
                 {
-                    loggersy += string.Format("Exception: {0}", _tStatus.Exception.Message);
+                    logMessage += string.Format("Exception: {0}", _tStatus.Exception.Message);
                 }
 
-                Logic.Infrastructure.IoC.Resolve<Logic.Logging.ICompanyContractLogService>().AddCompanyContractLog(Convert.ToInt32(comp.CompanyID), loggersy);
+                Logic.Infrastructure.IoC.Resolve<Logic.Logging.ICompanyContractLogService>().AddCompanyContractLog(Convert.ToInt32(comp.CompanyID), logMessage);
 
                 return true;
             }
             catch (Exception e)
             {
-                var errosy = string.Format("{0} - {1}, {2}: ", DateTime.Now, comp.CompanyID, currentCustomer.Name)
+                var errorMessage = string.Format("{0} - {1}, {2}: ", DateTime.Now, comp.CompanyID, currentCustomer.Name)
                     + string.Format("Erro NFS-e (NFS-e: {0}) - ", _tStatus != null ? _tStatus.Result.Id : string.Empty)
                     + e.Message;
 
-                Logic.Infrastructure.IoC.Resolve<Logic.Logging.ICompanyContractLogService>().AddCompanyContractLog(Convert.ToInt32(comp.CompanyID), errosy);
+                Logic.Infrastructure.IoC.Resolve<Logic.Logging.ICompanyContractLogService>().AddCompanyContractLog(Convert.ToInt32(comp.CompanyID), errorMessage);
 
                 return false;
             }
