@@ -350,8 +350,8 @@ namespace Logic.Users
 
         public Company GetCompanyByIDVindi(int vindiID)
         {
-            var vindiId = Context.Companies.FirstOrDefault(i => i.VindiCompanyID == vindiID);
-            return vindiId;
+            var company = Context.Companies.FirstOrDefault(i => i.VindiCompanyID == vindiID);
+            return company;
         }
 
         public void UpdateVindiCompanyId(int compId, int idVindi)
