@@ -162,12 +162,12 @@ namespace Logic.Report
 
                 // Values use the invariant culture so the decimal separator is always a dot
                 // whatever the server locale, and counts are plain integers.
-                var temoVlueGraph = value ? compReport.ValueReport.ToString(CultureInfo.InvariantCulture) : compReport.NumOfNF.ToString();
+                var tempValueGraph = value ? compReport.ValueReport.ToString(CultureInfo.InvariantCulture) : compReport.NumOfNF.ToString();
                 listGraphValues.Add(new GraphValue()
                 {
                     hexaColor = HexaColors[i],
                     nameGraph = tempNameGraph,
-                    valueGraph = temoVlueGraph
+                    valueGraph = tempValueGraph
                 });
             }
 
@@ -201,12 +201,12 @@ namespace Logic.Report
                     tempNameGraph = compReport.NomeFantasiaEmit + " - " + compReport.CNPJemit;
                 }
 
-                var temoVlueGraph = value ? compReport.ValueReport.ToString(CultureInfo.InvariantCulture) : compReport.NumOfNF.ToString();
+                var tempValueGraph = value ? compReport.ValueReport.ToString(CultureInfo.InvariantCulture) : compReport.NumOfNF.ToString();
                 listGraphValues.Add(new GraphValue()
                 {
                     hexaColor = HexaColors[i],
                     nameGraph = tempNameGraph,
-                    valueGraph = temoVlueGraph
+                    valueGraph = tempValueGraph
                 });
             }
 
