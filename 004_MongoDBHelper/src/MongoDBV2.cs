@@ -1461,7 +1461,7 @@ namespace MongoDBHelper
                 return notFoundFromRange;
             }
 
-            // If every result falls outside the in-memory date check, "all" is empty and nfesOM[0]
+            // If every result falls outside the in-memory date check, "all" is empty and sortedNumbers[0]
             // throws.
             var nfRange = nfes.Where(i => i.EmissionDate >= iniDt && i.EmissionDate <= finalDt).Select(i => i.NumNFe);
             //get all NFe from month
@@ -1470,15 +1470,15 @@ namespace MongoDBHelper
             totalNfes = all.Count();
 
             //getting all the nfes
-            var nfesOM = all.OrderBy(x => x).ToList();
+            var sortedNumbers = all.OrderBy(x => x).ToList();
 
-            var from = nfesOM[0];
+            var from = sortedNumbers[0];
             // Range(from, count) ends at to - 1, so the highest found number is never reported.
             // For example, found {10,12,15} gives Range(10,5) = 10..14, and the output is 11, 13,
             // 14.
-            var to = nfesOM[all.Count() - 1] - from;
+            var to = sortedNumbers[all.Count() - 1] - from;
 
-            notFoundFromRange = Enumerable.Range(from, to).Except(nfesOM);
+            notFoundFromRange = Enumerable.Range(from, to).Except(sortedNumbers);
 
             return notFoundFromRange;
         }
@@ -1583,12 +1583,12 @@ namespace MongoDBHelper
             totalNfes = all.Count();
 
             //getting all the nfes
-            var nfesOM = all.OrderBy(i => i).ToList();
+            var sortedNumbers = all.OrderBy(i => i).ToList();
 
-            var from = nfesOM[0];
-            var to = nfesOM[all.Count() - 1] - from;
+            var from = sortedNumbers[0];
+            var to = sortedNumbers[all.Count() - 1] - from;
 
-            notFoundFromRange = Enumerable.Range(from, to).Except(nfesOM);
+            notFoundFromRange = Enumerable.Range(from, to).Except(sortedNumbers);
 
             return notFoundFromRange;
         }
