@@ -505,10 +505,10 @@ namespace CofreWinForm.Data
 
                 string dateAtt = "RoboCopyDateUpdate";
 
-                object omarked = software.GetValue(dateAtt);
+                object storedValue = software.GetValue(dateAtt);
 
-                if (omarked != null)
-                    return Convert.ToBoolean(omarked);
+                if (storedValue != null)
+                    return Convert.ToBoolean(storedValue);
                 else
                     return false;
             }
@@ -553,10 +553,10 @@ namespace CofreWinForm.Data
                 // changes the key
                 string robocopyMarkedAtt = "RoboCopyRecheckingV2";
 
-                object omarked = software.GetValue(robocopyMarkedAtt);
+                object storedValue = software.GetValue(robocopyMarkedAtt);
 
-                if (omarked != null)
-                    return Convert.ToBoolean(omarked);
+                if (storedValue != null)
+                    return Convert.ToBoolean(storedValue);
                 else
                     return false;
             }
