@@ -96,13 +96,13 @@ namespace Logic.CompanyImplantation
         /// </summary>
         public List<int> NumberEvaluationImplantation()
         {
-            List<int> eva = new List<int>();
+            List<int> countsByRating = new List<int>();
             var data = context.ImplantationEvaluations.Select(i => i.RatingImplantation).ToList();
             for (int x = 0; x <= 10; x++)
             {
-                eva.Add(data.Count(y => y == x));
+                countsByRating.Add(data.Count(y => y == x));
             }
-            return eva;
+            return countsByRating;
         }
 
         /// <summary>
