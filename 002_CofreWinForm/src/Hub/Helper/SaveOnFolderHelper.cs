@@ -200,7 +200,7 @@ public class SaveOnFolderHelper
         var path = new System.Text.StringBuilder();
         // Segments not matched by name below are read by reflection as properties of the runtime
         // download type.
-        var type = ((object)XmlDownload).GetType();
+        var type = XmlDownload.GetType();
         var array = organizationStr.Split(new char[] { '\\' });
 
         foreach (var segment in array)
