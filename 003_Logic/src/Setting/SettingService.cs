@@ -93,7 +93,7 @@ namespace Logic.Setting
             {
                 // Cached for three minutes from now in UTC; every add, update and delete clears
                 // this entry so the next read reloads from the table.
-                CofreStaticCache.Max(key, dictionary, null, DateTime.UtcNow.AddMinutes(System.Convert.ToDouble(3)));
+                CofreStaticCache.Max(key, dictionary, null, DateTime.UtcNow.AddMinutes(3));
             }
             return dictionary;
         }
