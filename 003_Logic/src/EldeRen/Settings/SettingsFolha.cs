@@ -449,7 +449,7 @@ namespace Logic.EldeRen.Settings
             {
                 double minutes = Convert.ToDouble(minute) * 60 / 100;
                 totalHour = totalHour * 60;
-                string total = Math.Round(minutes + Convert.ToInt32(totalHour)).ToString().PadLeft(2, '0');
+                string total = Math.Round(minutes + totalHour).ToString().PadLeft(2, '0');
                 string str2 = total.Substring(total.Length - 2);
                 string str1 = total.Substring(0, total.Length - 2);
                 if (valueOrQnt.DecimalPlaces != 0)
