@@ -304,7 +304,7 @@ namespace Logic.Users
             // Role 3 sees every certificate of the company; other roles see only the certificates
             // they registered. In both cases only active, undeleted certificates that are not
             // expired or have no expiration date are returned, ordered by expiration.
-            var certificates = (roleId == 3) ? Context.Certificates.Where(i => i.CompanyID == companyId && i.Active && !i.Deleted && (i.ExpirationDate > DateTime.Now || i.ExpirationDate == null)).OrderBy(x => x.ExpirationDate).Skip(skip).Take(50) : Context.Certificates.Where(i => i.CompanyID == companyId && i.RegisterByCustomerID == customerId && i.Active && !i.Deleted && (i.ExpirationDate > DateTime.Now || i.ExpirationDate == null)).OrderBy(x => x.ExpirationDate).Skip(skip).Take(50);
+            var certificates = (roleId == (int)EnumRoles.Administrator) ? Context.Certificates.Where(i => i.CompanyID == companyId && i.Active && !i.Deleted && (i.ExpirationDate > DateTime.Now || i.ExpirationDate == null)).OrderBy(x => x.ExpirationDate).Skip(skip).Take(50) : Context.Certificates.Where(i => i.CompanyID == companyId && i.RegisterByCustomerID == customerId && i.Active && !i.Deleted && (i.ExpirationDate > DateTime.Now || i.ExpirationDate == null)).OrderBy(x => x.ExpirationDate).Skip(skip).Take(50);
 
             return certificates;
         }
