@@ -207,7 +207,7 @@ namespace Logic.Vindi
         {
             var branchIdFinal = brachId;
 
-            if (brachId != 20) return branchIdFinal;
+            if (brachId != (int)EnumBranch.SaoPaulo) return branchIdFinal;
 
             try
             {
