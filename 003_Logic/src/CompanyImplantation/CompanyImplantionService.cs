@@ -290,7 +290,7 @@ namespace Logic.CompanyImplantation
                          select new { comp, imp, addr };
 
             // Companies without an implantation drop out here because their status is null.
-            result = result.Where(i => i?.imp?.Status == 40);
+            result = result.Where(i => i?.imp?.Status == (int)EnumStatusImplantation.Completed);
             if (status != 0)
             {
                 result = result.Where(i => (i == null && status == null) || (i?.imp?.RatingSupervisorImplantation == status));
@@ -443,7 +443,7 @@ namespace Logic.CompanyImplantation
         public IQueryable<Data.CompanyImplantation> GetCompanyImplantionsNotSendMail()
         {
             return context.CompanyImplantations.Where(c =>
-                c.Status == 40 &&
+                c.Status == (int)EnumStatusImplantation.Completed &&
                 c.SendEmail == false &&
                 c.DateConclusion != null);
         }
@@ -565,7 +565,7 @@ namespace Logic.CompanyImplantation
                         join implant in context.CompanyImplantations on comp.CompanyID equals implant.CompanyID into implantJoin
                         from imp in implantJoin.DefaultIfEmpty()
                         select new { comp, imp }).ToList();
-            var completed = rows.Where(i => i.imp?.Status == 40 && i.imp.DateConclusion != null
+            var completed = rows.Where(i => i.imp?.Status == (int)EnumStatusImplantation.Completed && i.imp.DateConclusion != null
                 && (dateConclusionStart == null || i.imp.DateConclusion >= dateConclusionStart)
                 && (dateConclusionEnd == null || i.imp.DateConclusion <= dateConclusionEnd)).ToList();
 
@@ -578,8 +578,8 @@ namespace Logic.CompanyImplantation
             return new ImplantationReportObj
             {
                 TotalImplantationCompleted = completed.Count.ToString(),
-                TotalImplantationScheduled = rows.Count(i => i.imp?.Status == 30).ToString(),
-                TotalImplantationPendent = rows.Count(i => i.imp?.Status == 20).ToString(),
+                TotalImplantationScheduled = rows.Count(i => i.imp?.Status == (int)EnumStatusImplantation.Scheduled).ToString(),
+                TotalImplantationPendent = rows.Count(i => i.imp?.Status == (int)EnumStatusImplantation.Pending).ToString(),
                 TotalImplantationWithouStatus = rows.Count(i => i.imp == null || i.imp.Status == 0 || i.imp.Status == 10).ToString(),
                 AverageTimeRegisterToImplantation = String.Format("{0:0.#}", completed.Count == 0 ? 0 : completed.Average(i => (i.imp.DateConclusion.Value - i.comp.RegistrationDate).TotalDays)),
                 AvegareImplantationScoreByCustomers = String.Format("{0:0.#}", evaluations.Count == 0 ? 0 : evaluations.Average(i => i.RatingImplantation)),
@@ -590,7 +590,7 @@ namespace Logic.CompanyImplantation
                 PercentSalesManNeutral = Percent(salesManRatings.Count(i => i == (int)EnumEvaluateSalesMan.Neutral), salesManRatings.Count),
                 PercentSalesManBad = Percent(salesManRatings.Count(i => i == (int)EnumEvaluateSalesMan.Bad), salesManRatings.Count),
                 DicSuportNameSuportId = supports.ToDictionary(i => ReturnNameSuport(i.Key), i => i.Key),
-                DicSuportNameAndNumberScheduled = supports.ToDictionary(i => ReturnNameSuport(i.Key), i => i.Count(r => r.imp.Status == 30)),
+                DicSuportNameAndNumberScheduled = supports.ToDictionary(i => ReturnNameSuport(i.Key), i => i.Count(r => r.imp.Status == (int)EnumStatusImplantation.Scheduled)),
                 DicSuportNameAndNumberCompleted = supports.ToDictionary(i => ReturnNameSuport(i.Key), i => completed.Count(r => r.imp.SuportID == i.Key)),
                 DicSuportNameAndMediaRating = supports.ToDictionary(i => ReturnNameSuport(i.Key), i =>
                 {
