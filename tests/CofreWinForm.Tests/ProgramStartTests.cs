@@ -92,8 +92,8 @@ namespace CofreWinForm.Tests
         }
 
         /// <summary>
-        /// A user's display of its own with a system tray (Xvfb and trayer, as ../RUNNING.md has
-        /// it): the first copy's icon docks there, the menu is clicked and a message box answered
+        /// A user's display of its own with a system tray (Xvfb and trayer): the first copy's icon
+        /// docks there, the menu is clicked and a message box answered
         /// with xdotool. The second copy must refuse to run and end once its message is closed;
         /// the menu's exit must end the first within seconds.
         /// </summary>
