@@ -65,11 +65,20 @@ namespace CofreWinForm.Tests
                 WaitFor(() => Counted(unprinted));
                 Assert.True(File.Exists(Organised(ConfigDownCenter.DirDanfe, Other, unprinted, ".pdf")));
                 Assert.Equal(3, Directory.GetFiles(Path.Combine(spool, "Impressora Fiscal")).Length);
+
+                // Named by number beside an older PDF of that name, the new PDF is the one printed.
+                ConfigDownCenter.PrinterOfPDFName = "Impressora Fiscal";
+                ConfigDownCenter.SaveXmlByNumNFe = true;
+                File.WriteAllText(Organised(ConfigDownCenter.DirDanfe, Other, "605", ".pdf"), "older");
+                var renamed = AddNFe(Other, 605, autXml: CertCnpj);
+                WaitFor(() => Counted(renamed));
+                Rendered(Path.Combine(spool, "Impressora Fiscal", "605 (1).pdf"), "DANFE", renamed);
             }
             finally
             {
                 ConfigDownCenter.GenerateDanfeAfterDownload = false;
                 ConfigDownCenter.PrintDanfeAfterDownload = false;
+                ConfigDownCenter.SaveXmlByNumNFe = false;
             }
         }
     }

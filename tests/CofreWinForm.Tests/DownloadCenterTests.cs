@@ -199,6 +199,7 @@ namespace CofreWinForm.Tests
             Closing(viewer);
 
             Assert.Equal(new[] { "900001 ", "900002 " + lastConsult }, rows);
+            Assert.False(Field<Timer>(viewer, "_timerBindRefresh").Enabled);
         }
     }
 }
