@@ -410,14 +410,14 @@ namespace CofreWinForm.DownloadCenter
 
             foreach (var xml in list)
             {
-                object[] arrb =
+                object[] rowValues =
                 {
                     xml.XmlKey,
                     StrDownloadXmlType(xml.XmlType),
                     StrDownloadType(xml.DownloadType),
                     xml.DtOfAdd.ToLocalTime()
                 };
-                tableTemp.Rows.Add(arrb);
+                tableTemp.Rows.Add(rowValues);
             }
             // With no rows, the grid keeps the empty DataTable set before the load.
             if (tableTemp.Rows.Count > 0)
@@ -476,7 +476,7 @@ namespace CofreWinForm.DownloadCenter
             foreach (var xml in list)
             {
                 // An invoice number of 0 is shown as an empty cell.
-                object[] arrb =
+                object[] rowValues =
                 {
                     xml.Info.NumNFe != 0 ? xml.Info.NumNFe.ToString() : "",
                     xml.Info.RzEmit, xml.Info.CnpjEmit,
@@ -488,7 +488,7 @@ namespace CofreWinForm.DownloadCenter
                     GetTextPdfCollumn(xml.XmlType),
                     "Ver Xml"
                 };
-                tableTemp.Rows.Add(arrb);
+                tableTemp.Rows.Add(rowValues);
             }
             dataGridXmlHub.Invoke(new Action(() => { dataGridXmlHub.DataSource = tableTemp; }));
             dataGridXmlHub.Invoke(new Action(() => { dataGridXmlHub.Columns[0].Width = 63; }));
@@ -536,14 +536,14 @@ namespace CofreWinForm.DownloadCenter
 
             foreach (var cert in list)
             {
-                object[] arrb =
+                object[] rowValues =
                 {
                     cert.Name, cert.CnpjOrCpf,
                     GetConsultActive(cert), cert.DtCreated.ToString("d"),
                     cert.DtExpiration.ToString("d"),
                     "Editar"
                 };
-                tableTemp.Rows.Add(arrb);
+                tableTemp.Rows.Add(rowValues);
             }
 
             dataGridXmlHub.Invoke(new Action(() => { dataGridXmlHub.DataSource = tableTemp; }));
