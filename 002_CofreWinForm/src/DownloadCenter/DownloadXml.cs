@@ -829,15 +829,15 @@ namespace CofreWinForm.DownloadCenter
                     {
                         if (!Upload.UploadXML.UploadOnlyOneFile(xmlSource))
                         {
-                            var wComm = new XmlWatcher();
-                            wComm.SendingTheXMLToDataBase("Event - " + Utility.RandomString(40), true, true, xmlSource);
+                            var watcher = new XmlWatcher();
+                            watcher.SendingTheXMLToDataBase("Event - " + Utility.RandomString(40), true, true, xmlSource);
                         }
                     });
                 }
                 catch (Exception)
                 {
-                    var wComm = new XmlWatcher();
-                    wComm.SendingTheXMLToDataBase("Event - " + Utility.RandomString(40), true, true, xmlSource);
+                    var watcher = new XmlWatcher();
+                    watcher.SendingTheXMLToDataBase("Event - " + Utility.RandomString(40), true, true, xmlSource);
                 }
             }
         }
@@ -907,7 +907,7 @@ namespace CofreWinForm.DownloadCenter
                 folderToSaveEvents = ConfigDownCenter.DirEvents;
             }
 
-            var mss = ZipService.DescompactXmlZip(str, folderToSaveEvents, ConfigDownCenter.EnableCreateFolderSaveEvents);
+            var xmlStream = ZipService.DescompactXmlZip(str, folderToSaveEvents, ConfigDownCenter.EnableCreateFolderSaveEvents);
 
             try
             {
@@ -919,14 +919,14 @@ namespace CofreWinForm.DownloadCenter
 
                     foreach (var item in dir.GetFiles())
                     {
-                        var wComm = new XmlWatcher();
-                        wComm.SendingTheXMLToDataBase(item.FullName, true, true, System.IO.File.ReadAllText(item.FullName));
+                        var watcher = new XmlWatcher();
+                        watcher.SendingTheXMLToDataBase(item.FullName, true, true, System.IO.File.ReadAllText(item.FullName));
                     }
                 }
             }
             catch (Exception) { }
 
-            return mss;
+            return xmlStream;
         }
 
         public List<string> DecompressXmlZipEntries(Stream str, string eventFolder)
