@@ -300,14 +300,14 @@ namespace CofreWinForm.DownloadCenter
                             NfsePrestador prestador = new NfsePrestador(certificate.CNPJ);
                             var list = prestador.ListingAllPrestByCnpjCert();
 
-                            var calishmir = list.Rows.Count > 0;
+                            var hasProviders = list.Rows.Count > 0;
 
                             List<XmlLib.NFSe.IProviderNfseBrasil> listProviders = null;
 
                             // Providers are built from the first two columns (CNPJ, municipal
                             // registration) of each row. When there are no rows, null is passed
                             // on.
-                            if (calishmir)
+                            if (hasProviders)
                             {
                                 listProviders = new List<XmlLib.NFSe.IProviderNfseBrasil>();
                                 for (int x = 0; x < list.Rows.Count; x++)
