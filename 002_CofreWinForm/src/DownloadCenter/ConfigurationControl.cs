@@ -481,19 +481,17 @@ namespace CofreWinForm.DownloadCenter
                 ConfigDownCenter.UserStartAsService = txtUserService.Text;
                 ConfigDownCenter.PasswordStartAsService = txtSenhaService.Text;
 
-                // Despite its name, this flag is true when a service named "IxvetecService"
-                // already exists.
-                bool flagServiceNotCreated = ServiceController.GetServices().Any(s => s.ServiceName == "IxvetecService");
+                bool serviceExists = ServiceController.GetServices().Any(s => s.ServiceName == "IxvetecService");
                 // Installs the service only when it is wanted and does not exist yet, and removes
                 // it only when it is unwanted and still exists. If the state already matches the
                 // checkbox, nothing happens, so saving twice does not install twice.
-                if (cbStartAsService.Checked && flagServiceNotCreated == false)
+                if (cbStartAsService.Checked && serviceExists == false)
                 {
                     string user = ConfigDownCenter.UserStartAsService;
                     string password = ConfigDownCenter.PasswordStartAsService;
                     InstallIxvetecService(user, password);
                 }
-                else if (!cbStartAsService.Checked && flagServiceNotCreated == true)
+                else if (!cbStartAsService.Checked && serviceExists == true)
                 {
                     UninstallIxvetecService();
                 }
