@@ -214,17 +214,16 @@ namespace CofreWinForm.DownloadCenter.NfseSp
                     // Rows whose NumGuia is "EMITIR GUIA" or null have no issued slip yet, so only
                     // the remaining rows count towards the download-all button.
                     var countGuidesEmitted = ListGuides.FindAll(x => x.NumGuia != "EMITIR GUIA" && x.NumGuia != null).Count();
-                    var canceledChecked = false;
+                    var pendingChecked = false;
                     rbGuiasPendentes.Invoke(new MethodInvoker(
                                   () =>
                                   {
-                                      canceledChecked = rbGuiasPendentes.Checked;
+                                      pendingChecked = rbGuiasPendentes.Checked;
                                   }
                                   ));
-                    // Despite its name, canceledChecked holds the Pendentes radio state. The
-                    // download-all button is shown only for pending slips when at least one of
-                    // them has been issued.
-                    if (countGuidesEmitted >= 1 && canceledChecked)
+                    // The download-all button is shown only for pending slips when at least one
+                    // of them has been issued.
+                    if (countGuidesEmitted >= 1 && pendingChecked)
                     {
                         downloadallguides.Invoke(new MethodInvoker(
                         () =>
