@@ -1545,9 +1545,7 @@ namespace CofreWinForm.DownloadCenter.Reorganizador
         /// </summary>
         private string ReturnNfseId(string codeVerify, string numberXml, string cnpjEmit)
         {
-            var rex = Regex.Replace(codeVerify + numberXml + cnpjEmit, "[^A-Za-z0-9 ]", "");
-
-            return rex;
+            return Regex.Replace(codeVerify + numberXml + cnpjEmit, "[^A-Za-z0-9 ]", "");
         }
     }
 }
