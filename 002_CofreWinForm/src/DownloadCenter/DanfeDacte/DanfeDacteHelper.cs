@@ -305,21 +305,17 @@ namespace CofreWinForm.DownloadCenter.DanfeDacte
             }
         }
 
-        internal static string GetFreeFilePath(string fullPath)
-        {
-            var count = 1;
-            var newFullPath = fullPath;
-            while (File.Exists(newFullPath))
-                newFullPath = Path.Combine(Path.GetDirectoryName(fullPath), string.Format("{0} ({1})", Path.GetFileNameWithoutExtension(fullPath), count++) + Path.GetExtension(fullPath));
-            return newFullPath;
-        }
-
         private static string VerifyAndRenameFileIfNecessary(string fullPath)
         {
             // Renaming applies only when files are named by number. Key-based names overwrite the
             // existing file.
             if (!ConfigDownCenter.SaveXmlByNumNFe)
                 return fullPath;
+            return GetFreeFilePath(fullPath);
+        }
+
+        internal static string GetFreeFilePath(string fullPath)
+        {
             var count = 1;
             var fileNameOnly = Path.GetFileNameWithoutExtension(fullPath);
             var extension = Path.GetExtension(fullPath);
