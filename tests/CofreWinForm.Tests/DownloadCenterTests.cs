@@ -10,6 +10,7 @@ using System.Windows.Forms;
 using CofreWinForm.DownloadCenter;
 using CofreWinForm.DownloadCenter.Forms;
 using CofreWinForm.DownloadCenter.Helper.Sat_Services;
+using CofreWinForm.DownloadCenter.Reorganizador;
 using Xunit;
 using static CofreWinForm.Tests.CofreEnvironment;
 
@@ -200,6 +201,19 @@ namespace CofreWinForm.Tests
 
             Assert.Equal(new[] { "900001 ", "900002 " + lastConsult }, rows);
             Assert.False(Field<Timer>(viewer, "_timerBindRefresh").Enabled);
+        }
+
+        [Fact]
+        public void ReorganiserKeysAnEventByItsDocumentAndRefusesANumberVoiding()
+        {
+            Func<string, string> sample = name => File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", name));
+            Assert.True(new XmlOrdering().IsXmlValid(sample("nfe-event.xml"), out _, out var nfeEvent, out _));
+            Assert.Equal("43200312345678000195550010000012341123456789", nfeEvent.XmlKey);
+            new XmlOrdering().IsXmlValid(sample("cte-event.xml"), out _, out var cteEvent, out _);
+            Assert.Equal("43200512345678000195570010000007891123456786", cteEvent.XmlKey);
+
+            Assert.False(new XmlOrdering().IsXmlValid(sample("nfe-inut.xml"), out var status, out _, out _));
+            Assert.Equal("Evento Inválido!", status);
         }
     }
 }

@@ -986,7 +986,6 @@ namespace CofreWinForm.DownloadCenter.Reorganizador
             var infEventoId = event_.Attributes["Id"].InnerText.Replace("ID", string.Empty).Replace("CFe", string.Empty);
 
             newEvent.InfEventID = infEventoId;
-            newEvent.XmlKey = newEvent.InfNFeID;
             // chNFe is assumed to exist once infEvento was found.
             var nfe = xmlDoc.SelectSingleNode("//procEventoNFe:infEvento// procEventoNFe:chNFe", ns);
 
@@ -995,6 +994,7 @@ namespace CofreWinForm.DownloadCenter.Reorganizador
             eventXml.XmlKeyRef = nfe.InnerText;
 
             newEvent.InfNFeID = nfe.InnerText;
+            newEvent.XmlKey = newEvent.InfNFeID;
 
             var tpEvent = xmlDoc.SelectSingleNode("//procEventoNFe:infEvento// procEventoNFe:tpEvento", ns);
             if (tpEvent == null)
@@ -1063,7 +1063,6 @@ namespace CofreWinForm.DownloadCenter.Reorganizador
             var infEventoId = event_.Attributes["Id"].InnerText.Replace("ID", string.Empty).Replace("CFe", string.Empty);
 
             newEvent.InfEventID = infEventoId;
-            newEvent.XmlKey = newEvent.InfCTeID;
             var cte = xmlDoc.SelectSingleNode("//procEventoCTe:infEvento// procEventoCTe:chCTe", ns);
 
             // An empty or missing chCTe leads to a second lookup. If that also finds nothing, the
@@ -1085,6 +1084,7 @@ namespace CofreWinForm.DownloadCenter.Reorganizador
             eventXml.XmlKeyRef = cte.InnerText;
 
             newEvent.InfCTeID = cte.InnerText;
+            newEvent.XmlKey = newEvent.InfCTeID;
 
             var tpEvent = xmlDoc.SelectSingleNode("//procEventoCTe:infEvento// procEventoCTe:tpEvento", ns);
 
@@ -1169,12 +1169,12 @@ namespace CofreWinForm.DownloadCenter.Reorganizador
 
 
             var evento = xmlDoc.SelectSingleNode("//procEventoNFe:infEvento", ns);
-            if (string.IsNullOrEmpty(evento.InnerText))
+            if (string.IsNullOrEmpty(evento?.InnerText))
             {
                 ns = new XmlNamespaceManager(xmlDoc.NameTable);
                 ns.AddNamespace("procEventoCTe", "http://www.portalfiscal.inf.br/cte");
                 ns.AddNamespace("eventoCTe", "http://www.portalfiscal.inf.br/cte");
-                evento = xmlDoc.SelectSingleNode("//procEventoNFe:infEvento", ns);
+                evento = xmlDoc.SelectSingleNode("//procEventoCTe:infEvento", ns);
 
                 if (evento == null)
                 {
