@@ -328,14 +328,14 @@ namespace CofreWinForm
                 {
                     listXml = (IMongoDBV2[])AWS.MongoDB.
                     QueringDbAll(this.SessionGuid, AWS.CNPJ, currentCNPJdest, currentCNPJemit,
-                    currentMonth, currentYear, true, ordertypeParsed, MongoDbService.EnumXmlType.NFe, nextMarker, false, string.Empty,
+                    currentMonth, currentYear, true, ordertypeParsed, MongoDbService.EnumXmlType.NFSe, nextMarker, false, string.Empty,
                     out truncated, out ContinuationKey);
                 }
                 else if (xmlTypeDowload == EnumXmlType.NFCe)
                 {
                     listXml = (IMongoDBV2[])AWS.MongoDB.
                     QueringDbAll(this.SessionGuid, AWS.CNPJ, currentCNPJdest, currentCNPJemit,
-                    currentMonth, currentYear, true, ordertypeParsed, MongoDbService.EnumXmlType.NFe, nextMarker, false, string.Empty,
+                    currentMonth, currentYear, true, ordertypeParsed, MongoDbService.EnumXmlType.NFCe, nextMarker, false, string.Empty,
                     out truncated, out ContinuationKey);
                 }
                 else
@@ -453,14 +453,14 @@ namespace CofreWinForm
 
             foreach (IMongoDBV2 xml in listXml)
             {
-                // Rows for NFCe and NFSe are also added to the NFe list, not to their own lists.
+                // Rows for NFCe and NFSe are added to their own lists.
                 if (xmlTypeDowload == EnumXmlType.NFe || xmlTypeDowload == EnumXmlType.NFCe || //xml nfe e nfce
                     xmlTypeDowload == EnumXmlType.NFSe) //xml nfSe)
                 {
                     // Each result is cast to a queryable and only its first element is used, so a
                     // result with no element gives null and the property reads below throw.
                     XmlLib.NFe.NFe nFe = ((IQueryable<XmlLib.NFe.NFe>)xml).FirstOrDefault();
-                    this.listViewXML.Items.Add(new ListViewItem(new[]
+                    (xmlTypeDowload == EnumXmlType.NFCe ? this.listViewXMLNFCe : xmlTypeDowload == EnumXmlType.NFSe ? this.listViewXMLNFSe : this.listViewXML).Items.Add(new ListViewItem(new[]
                     {
                             nFe.NumNFe.ToString(),
                             nFe.CompanyNameEmit,
