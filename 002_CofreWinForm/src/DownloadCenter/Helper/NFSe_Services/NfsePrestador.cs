@@ -7,8 +7,7 @@ namespace CofreWinForm.DownloadCenter.Helper.NFSe_Services
 {
     /// <summary>
     /// Holds the NFS-e service providers linked to one certificate CNPJ. The constructor also
-    /// overwrites the static certCNPJ, so the last instance created decides which certificate the
-    /// static removal uses.
+    /// overwrites the static certCNPJ, so the last instance created decides its value.
     /// </summary>
     public class NfsePrestador
     {
@@ -35,8 +34,6 @@ namespace CofreWinForm.DownloadCenter.Helper.NFSe_Services
         public NfsePrestador(string certificateCnpj)
         {
             this.CertificateCnpj = certificateCnpj;
-            // This shared copy is what RemoveCnpjPrestByCnpjPrest filters on. Creating another
-            // instance changes which certificate that call deletes from.
             certCNPJ = certificateCnpj;
         }
 
@@ -109,7 +106,7 @@ namespace CofreWinForm.DownloadCenter.Helper.NFSe_Services
         /// Remove um prestador da tabela de NFSETableName pelo CNPJ
         /// </summary>
         /// <param name="prestCnpj"></param>
-        public static void RemoveCnpjPrestByCnpjPrest(string prestCnpj)
+        public void RemoveCnpjPrestByCnpjPrest(string prestCnpj)
         {
             // Each backslash in the database path is replaced by four before it goes into the
             // connection string format, so the path survives the escaping that format applies.
@@ -120,10 +117,8 @@ namespace CofreWinForm.DownloadCenter.Helper.NFSe_Services
                 // only bind values, not identifiers.
                 using (var command = new System.Data.SQLite.SQLiteCommand("DELETE FROM " + DownloadData.PrestadorNfseTableName + " WHERE CertificateCnpj = @certCnpj AND Cnpj = @cnpj", connection))
                 {
-                    // The certificate filter comes from the static certCNPJ, not from an instance,
-                    // so it depends on whichever NfsePrestador was constructed last. Null is sent
-                    // as an empty string.
-                    command.Parameters.AddWithValue("@certCnpj", certCNPJ ?? string.Empty);
+                    // Null is sent as an empty string.
+                    command.Parameters.AddWithValue("@certCnpj", CertificateCnpj ?? string.Empty);
                     command.Parameters.AddWithValue("@cnpj", prestCnpj ?? string.Empty);
                     command.ExecuteNonQuery();
                 }
