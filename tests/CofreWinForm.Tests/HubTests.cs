@@ -196,6 +196,8 @@ namespace CofreWinForm.Tests
             DownloadCenterTests.Closing(form);
             Assert.True(UploadXML.UploadOnlyOneFile(UploadTests.Nfe(7001)));
             var key = NfeKey(7001);
+            // Issued and received by companies the Hub does not control: listed, but saved nowhere.
+            Assert.True(UploadXML.UploadOnlyOneFile(UploadTests.Nfe(7002).Replace("<CNPJ>" + Cnpj + "</CNPJ>", "<CNPJ>55666777000188</CNPJ>")));
 
             // As Main starts it: one round now, the next after 15 minutes.
             Thread loop = null;
@@ -234,6 +236,7 @@ namespace CofreWinForm.Tests
                 AutomaticCofreDownloadHelper.SaveXmlOnDisk();
                 Assert.Equal(1, Convert.ToInt32(row()[0]));
                 Assert.False(File.Exists(saved));
+                Assert.Empty(Directory.GetFiles(HubDataConfig.PathNfe, NfeKey(7002) + ".xml", SearchOption.AllDirectories));
             }
             finally
             {

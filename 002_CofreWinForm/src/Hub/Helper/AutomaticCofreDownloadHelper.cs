@@ -371,13 +371,10 @@ namespace CofreWinForm.Hub.Helper
                 }
                 catch (Exception exception3)
                 {
-                    // Non-S3 failures, such as a parse or disk error, are retried every 5 seconds
-                    // with no limit. The row keeps the latest message.
+                    // Non-S3 failures, such as a parse error, end this attempt: the row keeps the
+                    // message and stays pending for a later pass.
                     autoDownFile.Comment = $"ERROR Save File - Message: {exception3.Message}";
                     AutoDownSqLiteHelper.InsertUpdateAutoDownFile(autoDownFile, update: true, checkIfSuccess: false);
-                    Thread.Sleep(5000); // timeout 5s
-
-                    continue;
                 }
                 break;
             }
@@ -522,12 +519,6 @@ namespace CofreWinForm.Hub.Helper
                 }
             }
 
-            if (hubCompanyList.Count == 0)
-            {
-                // When no managed company matched, a single all-zero entry is returned. The list
-                // is therefore never empty, and callers iterate it like a real company list.
-                hubCompanyList.Add("00000000000000");
-            }
             return hubCompanyList;
         }
         private static List<string> ExtractCnpjsFromEvents(string cnpjHub, string fullXml)
