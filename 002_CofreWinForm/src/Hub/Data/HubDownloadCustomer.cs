@@ -224,8 +224,7 @@ namespace CofreWinForm.Hub.Data
 
         /// <summary>
         /// Retries the same key until it is saved, cancelled, or S3 answers AccessDenied or
-        /// NoSuchKey. Other S3 errors wait 10 s and any other exception waits 60 s, so one bad key
-        /// can hold a slot without limit.
+        /// NoSuchKey. Other S3 errors wait 10 s; any other exception gives the key up.
         /// </summary>
         private void DownloadSingleFileAwsS3(string awsS3Key)
         {
@@ -298,11 +297,9 @@ namespace CofreWinForm.Hub.Data
                 }
                 catch (Exception)
                 {
-                    Thread.Sleep(60000);
-                    continue;
                 }
 
-                break;                            // If this line executes then we were successful
+                break;                            // If this line executes then we were successful or gave the key up
             }
 
         }
