@@ -88,8 +88,10 @@ namespace Logic.Tests
         {
             LogicEnvironment.StartS3();
             var customer = LogicEnvironment.NewCurrentCustomer("98765432000112");
+            IoC.Resolve<ICustomerService>().ChangePassword(customer.Email, "secret");
 
-            var keys = new AmazonContext().GetTemporaryCredentialsS3FORM(customer.Email, "any").Split(' ');
+            Assert.Null(new AmazonContext().GetTemporaryCredentialsS3FORM(customer.Email, "wrong"));
+            var keys = new AmazonContext().GetTemporaryCredentialsS3FORM(customer.Email, "secret").Split(' ');
             Assert.Equal(3, keys.Length);
             Assert.All(keys, k => Assert.False(string.IsNullOrEmpty(k)));
             var client = new AmazonS3Client(keys[0], keys[1], keys[2],

@@ -42,6 +42,8 @@ namespace Logic.Amazon
             var customerService = IoC.Resolve<ICustomerService>();
 
             Customer customer = customerService.GetCustomerByEmail(email);
+            if (customer == null || !customer.Active || string.IsNullOrEmpty(password) || customer.Password != IoC.Resolve<IEncryption>().EncodePassword(password))
+                return null;
 
             var cred = CreateTemporaryCradentials(customer.Company.CNPJorCPF, true);
 
