@@ -98,6 +98,13 @@ namespace Logic.Tests
                 new AmazonS3Config { ServiceURL = Environment.GetEnvironmentVariable("AWS_ENDPOINT_URL_S3"), ForcePathStyle = true });
             client.PutObject(new PutObjectRequest { BucketName = S3Client.BucketName, Key = "Cofre/98765432000112/a.txt", ContentBody = "a" });
             Assert.Contains(client.ListObjects(S3Client.BucketName, "Cofre/98765432000112/").S3Objects, o => o.Key == "Cofre/98765432000112/a.txt");
+
+            // By session: only for the session's own company folder.
+            string session;
+            Assert.True(IoC.Resolve<ICustomerService>().LoginCustomerWebService(customer.Email, "secret", out session, out customer));
+            Assert.Equal(3, new AmazonContext().GetTemporaryCredentialsS3FORMSession(session, "98765432000112").Split(' ').Length);
+            Assert.Null(new AmazonContext().GetTemporaryCredentialsS3FORMSession(session, "98765432000110"));
+            Assert.Null(new AmazonContext().GetTemporaryCredentialsS3FORMSession(Guid.NewGuid().ToString(), "98765432000112"));
         }
     }
 }

@@ -60,6 +60,9 @@ namespace Logic.Amazon
         public string GetTemporaryCredentialsS3FORMSession(string sessionGuid, string folderName)
         {
             Guid guidSessioCheck = new Guid(sessionGuid);
+            var customer = IoC.Resolve<ICustomerService>().GetCustomerBySessionGUID(guidSessioCheck);
+            if (customer == null || customer.Company.CNPJorCPF != folderName)
+                return null;
             var cred = CreateTemporaryCradentials(folderName, true);
 
             return preparingCredentialFORMreturn(cred);
