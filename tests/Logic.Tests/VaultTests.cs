@@ -84,6 +84,17 @@ namespace Logic.Tests
         }
 
         [SkippableFact]
+        public void SpedFilesAreInTheFolderOfEachCall()
+        {
+            LogicEnvironment.StartS3();
+            LogicEnvironment.NewCurrentCustomer("98765432000113");
+            var factory = IoC.Resolve<IAWSnMongoDBFactory>();
+
+            Assert.Equal("Cofre/SPED/98765432000113/11222333000181/1/", factory.S3FilesSped("11222333000181", "1").ClientFolderNameWithKey);
+            Assert.Equal("Cofre/SPED/98765432000113/55666777000188/2/", factory.S3FilesSped("55666777000188", "2").ClientFolderNameWithKey);
+        }
+
+        [SkippableFact]
         public void TemporaryCredentialsGiveAccessToTheBucket()
         {
             LogicEnvironment.StartS3();

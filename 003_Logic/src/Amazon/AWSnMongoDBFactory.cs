@@ -97,10 +97,10 @@ namespace Logic.Amazon
             if (s3FilesSped == null)
             {
                 s3FilesSped = new S3Files(Credentials);
-                s3FilesSped.ClientFolderName = $"{ClientFolderNameS3}{spedCnpj}/{spedId}/";
                 s3FilesSped.PreKey += "SPED/";
                 s3FilesSped.LocalClientFolder = ConfigurationManager.AppSettings["tempS3DownFolder"];
             }
+            s3FilesSped.ClientFolderName = $"{ClientFolderNameS3}{spedCnpj}/{spedId}/";
 
             return s3FilesSped;
         }
