@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Runtime.Remoting.Messaging;
 using System.ServiceModel;
 using System.Web;
@@ -37,6 +38,8 @@ namespace Logic.Infrastructure
 
         private string _keyString;
 
+        private string SlotKey => string.IsNullOrEmpty(_keyString) ? _key.ToString() : _keyString;
+
         public override object GetValue(ILifetimeContainer container = null)
         {
             // NoValue (not null) tells Unity that nothing is stored, so it builds the object.
@@ -45,7 +48,7 @@ namespace Logic.Infrastructure
             {
                 // The value lives in an extension on the current OperationContext, so it ends with
                 // that operation.
-                var gCtx = OperationContext.Current.Extensions.Find<ContainerExtension>();
+                var gCtx = OperationContext.Current.Extensions.FindAll<ContainerExtension>().FirstOrDefault(i => i.Key == SlotKey);
                 if (gCtx != null)
                 {
                     result = gCtx.Value;
@@ -91,7 +94,7 @@ namespace Logic.Infrastructure
         {
             if (OperationContext.Current != null)
             {
-                var gCtx = OperationContext.Current.Extensions.Find<ContainerExtension>();
+                var gCtx = OperationContext.Current.Extensions.FindAll<ContainerExtension>().FirstOrDefault(i => i.Key == SlotKey);
                 if (gCtx != null)
                 {
                     OperationContext.Current.Extensions.Remove(gCtx);
@@ -137,10 +140,10 @@ namespace Logic.Infrastructure
             // slot is filled. The call context branch always overwrites.
             if (OperationContext.Current != null)
             {
-                var gCtx = OperationContext.Current.Extensions.Find<ContainerExtension>();
+                var gCtx = OperationContext.Current.Extensions.FindAll<ContainerExtension>().FirstOrDefault(i => i.Key == SlotKey);
                 if (gCtx == null)
                 { 
-                    gCtx = new ContainerExtension { Value = newValue };
+                    gCtx = new ContainerExtension { Key = SlotKey, Value = newValue };
                     OperationContext.Current.Extensions.Add(gCtx);
                 }
             }
@@ -184,10 +187,11 @@ namespace Logic.Infrastructure
         }
 
         /// <summary>
-        /// Holds the cached object; attaching and detaching need no action.
+        /// Holds the cached object of the slot named Key; attaching and detaching need no action.
         /// </summary>
         private class ContainerExtension : IExtension<OperationContext>
         {
+            public string Key { get; set; }
             public object Value { get; set; }
             public void Attach(OperationContext owner) { }
             public void Detach(OperationContext owner) { }
