@@ -187,7 +187,7 @@ namespace Logic.Utils
             MemoryStream ms = new MemoryStream();
             ms.Write(bytes, 0, bytes.Length);
             download = ms.ToArray();
-            return false;
+            return true;
         }
 
 
