@@ -6,6 +6,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
+using System.Threading.Tasks;
 using Amazon.S3;
 using Amazon.S3.Model;
 using Amazon.S3.Transfer;
@@ -170,6 +171,12 @@ namespace Libraries.Tests
             var folders = s3Files.listingFoldersAndFilesForDirectoryOfClient("Docs/", 2000, out files);
             Assert.Equal(new[] { "Sub" }, folders);
             Assert.Equal(5, files.Count);
+
+            // A caller's marker starts the paged listing once; the later pages follow the responses.
+            string marker;
+            var listing = Task.Run(() => s3Files.listingFoldersAndFilesForDirectoryOfClient("Docs/", 2, out files, false, true, "Cofre/" + cnpj + "/Docs/file0.txt", out marker));
+            Assert.True(listing.Wait(TimeSpan.FromSeconds(10)));
+            Assert.Equal(Enumerable.Range(1, 4).Select(i => "file" + i + ".txt"), files.Select(f => f.Split(new[] { "//" }, StringSplitOptions.None)[0]));
         }
 
         [Fact]

@@ -424,6 +424,7 @@ namespace AWSHelper.S3
                 if (!string.IsNullOrEmpty(nextToken))
                 {
                     listObjectRequest.Marker = nextToken;
+                    nextToken = null;
                 }
 
                 hasContinue = false;
