@@ -177,6 +177,9 @@ namespace Libraries.Tests
             var listing = Task.Run(() => s3Files.listingFoldersAndFilesForDirectoryOfClient("Docs/", 2, out files, false, true, "Cofre/" + cnpj + "/Docs/file0.txt", out marker));
             Assert.True(listing.Wait(TimeSpan.FromSeconds(10)));
             Assert.Equal(Enumerable.Range(1, 4).Select(i => "file" + i + ".txt"), files.Select(f => f.Split(new[] { "//" }, StringSplitOptions.None)[0]));
+
+            // Without a client folder the stateless overload lists the keys instead of throwing.
+            Assert.Equal(2, new S3Files(credentials).listingFilesForDirectoryOfClient(cnpj + "/Docs/", 2, out truncated, null, out marker).Count);
         }
 
         [Fact]

@@ -360,9 +360,9 @@ namespace AWSHelper.S3
 
                         if (UserHaveAccessToFolder(path))
                         {
-                            // When ClientFolderName is null, String.Replace throws
-                            // ArgumentNullException; that is what happens if folderPath is empty.
-                            var fileName = s3Object.Key.Replace(ClientFolderName, string.Empty);
+                            // The client folder is stripped only when there is one (String.Replace
+                            // throws on a null or empty value).
+                            var fileName = string.IsNullOrEmpty(ClientFolderName) ? s3Object.Key : s3Object.Key.Replace(ClientFolderName, string.Empty);
                             if (!string.IsNullOrEmpty(folderPath))
                                 fileName = s3Object.Key.Replace(folderPath, string.Empty);
                             fileName = fileName.Replace("/", string.Empty);
