@@ -41,7 +41,7 @@ namespace Payment.API.NFe.IO.Service
         /// <summary>Returns a list of all legal people</summary>
         /// <returns>Ok</returns>
         /// <exception cref="Payment.API.NFe.IO.ApiException">A server side error occurred.</exception>
-        System.Threading.Tasks.Task<LegalPersonResource> GetAllLegalPeopleAsync(string company_id);
+        System.Threading.Tasks.Task<LegalPersonCollectionResource> GetAllLegalPeopleAsync(string company_id);
     
         /// <summary>Returns a list of all natural people</summary>
         /// <returns>Ok</returns>

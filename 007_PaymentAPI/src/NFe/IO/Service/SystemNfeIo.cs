@@ -451,7 +451,7 @@ namespace Payment.API.NFe.IO.Service
         /// <param name="company_id">The company_id</param>
         /// <returns>Get all legal people</returns>
         /// <exception cref="NFe.IO.Service.SwaggerException">Represents the base class for all exceptions in the client</exception>
-        public System.Threading.Tasks.Task<LegalPersonResource> GetAllLegalPeopleAsync(string company_id)
+        public System.Threading.Tasks.Task<LegalPersonCollectionResource> GetAllLegalPeopleAsync(string company_id)
         {
             return GetAllLegalPeopleAsync(company_id, System.Threading.CancellationToken.None);
         }
@@ -460,7 +460,7 @@ namespace Payment.API.NFe.IO.Service
         /// <param name="company_id">The company_id</param>
         /// <returns>Get all legal people</returns>
         /// <exception cref="NFe.IO.Service.SwaggerException">Represents the base class for all exceptions in the client</exception>
-        private async System.Threading.Tasks.Task<LegalPersonResource> GetAllLegalPeopleAsync(string company_id, System.Threading.CancellationToken cancellationToken)
+        private async System.Threading.Tasks.Task<LegalPersonCollectionResource> GetAllLegalPeopleAsync(string company_id, System.Threading.CancellationToken cancellationToken)
         {
             var url_ = string.Format("{0}/{1}", BaseUrlNfeIo, "v1/companies/{company_id}/legalpeople?" + AuthorizationKeyNfeIo);
             if (company_id == null)
@@ -476,13 +476,13 @@ namespace Payment.API.NFe.IO.Service
             var status_ = ((int)response_.StatusCode).ToString();
             if (status_ == "200")
             {
-                LegalPersonResource result_ = default(LegalPersonResource);
+                LegalPersonCollectionResource result_ = default(LegalPersonCollectionResource);
                 try
                 {
                     if (responseData_.Length != 0)
-                        result_ = Newtonsoft.Json.JsonConvert.DeserializeObject<LegalPersonResource>(System.Text.Encoding.UTF8.GetString(responseData_, 0, responseData_.Length));
+                        result_ = Newtonsoft.Json.JsonConvert.DeserializeObject<LegalPersonCollectionResource>(System.Text.Encoding.UTF8.GetString(responseData_, 0, responseData_.Length));
                     else
-                        result_ = default(LegalPersonResource);
+                        result_ = default(LegalPersonCollectionResource);
                     return result_;
                 }
                 catch (System.Exception exception)
@@ -510,7 +510,7 @@ namespace Payment.API.NFe.IO.Service
             {
                 throw new SwaggerException("The HTTP status code of the response was not expected (" + (int)response_.StatusCode + ").", status_, responseData_, null);
             }
-            return default(LegalPersonResource);
+            return default(LegalPersonCollectionResource);
         }
         
         /// <summary>Get legal person</summary>
