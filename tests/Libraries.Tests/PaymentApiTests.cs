@@ -143,6 +143,7 @@ namespace Libraries.Tests
             standIns.PostStandIn("payment_methods", "{\"code\":\"bank_slip\"}");
             standIns.PostStandIn("payment_methods", "{\"code\":\"credit_card\"}");
             Assert.Equal(new[] { "credit_card" }, (await vindi.GetAllPayment("code%3Dcredit_card")).Payment.Select(p => p.Code));
+            Assert.Equal("Boleto", Payment.API.Vindi.Data.Payment.PaymentResource.FromJson("{\"public_name\":\"Boleto\"}").Public_name);
 
             ClientResource customer = (await vindi.GetCustomerAsync(customerId.ToString())).Clients;
             Assert.Equal("financeiro@example.com", customer.Email);

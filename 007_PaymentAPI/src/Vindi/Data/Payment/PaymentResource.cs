@@ -277,9 +277,9 @@ namespace Payment.API.Vindi.Data.Payment
             return JsonConvert.SerializeObject(this);
         }
 
-        public static ClientResource FromJson(string data)
+        public static PaymentResource FromJson(string data)
         {
-            return JsonConvert.DeserializeObject<ClientResource>(data);
+            return JsonConvert.DeserializeObject<PaymentResource>(data);
         }
         #endregion Methods
 
