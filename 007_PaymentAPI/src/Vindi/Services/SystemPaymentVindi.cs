@@ -505,17 +505,17 @@ namespace Payment.API.Vindi.Services
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             var status_ = ((int)response_.StatusCode).ToString();
             this.ResponseStr = System.Text.Encoding.UTF8.GetString(responseData_);
-            // Approval counts as success only on 201. A 200 passes every check below, because the
-            // last test excludes 200 and 204, and falls through to return null without its body
-            // being parsed. A 204 ends the same way.
-            if (status_ == "201")
+            // Approval counts as success on 200 and 201. A JSON object or array body is returned as
+            // its JSON text, any other value is read as a JSON string value, and an empty body
+            // yields null. A 204 falls through to return null.
+            if (status_ == "200" || status_ == "201")
             {
                 string result_ = null;
                 try
                 {
-                    // The result is the body converted to a string. An empty body yields null
-                    // instead of going to the deserializer.
-                    result_ = responseData_.Length == 0 ? null : JsonConvert.DeserializeObject<string>(System.Text.Encoding.UTF8.GetString(responseData_, 0, responseData_.Length));
+                    var text_ = System.Text.Encoding.UTF8.GetString(responseData_, 0, responseData_.Length);
+                    var token_ = responseData_.Length == 0 ? null : Newtonsoft.Json.Linq.JToken.Parse(text_);
+                    result_ = token_ == null ? null : (token_.Type == Newtonsoft.Json.Linq.JTokenType.Object || token_.Type == Newtonsoft.Json.Linq.JTokenType.Array) ? token_.ToString(Newtonsoft.Json.Formatting.None) : JsonConvert.DeserializeObject<string>(text_);
                     return result_;
                 }
                 catch (System.Exception exception_)
@@ -584,7 +584,7 @@ namespace Payment.API.Vindi.Services
             var responseData_ = await response_.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             var status_ = ((int)response_.StatusCode).ToString();
             this.ResponseStr = System.Text.Encoding.UTF8.GetString(responseData_);
-            // Early charging treats 200 as success, while approval above expects 201. A JSON object
+            // Early charging treats 200 as success, while approval above also takes 201. A JSON object
             // or array body is returned as its JSON text, any other value is read as a JSON string
             // value, and a body that cannot be parsed is reported as the deserialize error.
             if (status_ == "200")
