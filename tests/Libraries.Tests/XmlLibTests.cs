@@ -78,6 +78,18 @@ namespace Libraries.Tests
         }
 
         [Fact]
+        public void NFSeOfBlumenauIsReadByTheSingleDocumentEntryPoint()
+        {
+            string status = null;
+            var text = Read("nfse-paulistana.xml").Replace("<RetornoConsulta ", "<RetornoConsulta xmlns=\"http://nfse.blumenau.sc.gov.br\" ");
+
+            var nfse = InBrazil(() => XmlLib.NFSe.NFSe.GetNFSe(text, ref status));
+            Assert.Equal(5001, nfse.NumNFe);
+            Assert.Equal("12345678000195", nfse.CnpjEmit);
+            Assert.Equal(800.00, nfse.Value, 2);
+        }
+
+        [Fact]
         public void CTeCarriesItsPartiesStatusAndLinkedNFe()
         {
             string status = string.Empty;

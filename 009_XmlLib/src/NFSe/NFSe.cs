@@ -2857,7 +2857,8 @@ namespace XmlLib.NFSe
             }
             else if (IsNFSeBlumenau(xml))
             {
-                nfse = GetSingleXmlBlumenauNfse(xml, out status);
+                var blumenauList = nfse.GetXmlBlumenau(xml.Replace("http://nfse.blumenau.sc.gov.br", ""), out status);
+                nfse = (NFSe)blumenauList.FirstOrDefault();
             }
             else if (IsNFSeAbaco(xml))
             {
