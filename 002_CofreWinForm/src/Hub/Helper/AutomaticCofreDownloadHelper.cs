@@ -145,8 +145,8 @@ namespace CofreWinForm.Hub.Helper
 
             SaveOnFolderHelper.WriteTextLogDownloadAutomatic("Trying Saving - " + DateTime.Now.ToString("s") + " - S3Key: " + awsS3Key);
 
-            // The key is retried until it succeeds or hits a terminal S3 code. Other failures
-            // block this sequential loop indefinitely.
+            // The key is retried until it succeeds or hits a terminal S3 code. A failure that is not
+            // an S3 error ends its attempt.
             while (true)
             {
                 try
@@ -230,7 +230,6 @@ namespace CofreWinForm.Hub.Helper
                     }
                     else
                     {
-                        // Unlike V2, the general catch below waits 20 seconds.
                         Thread.Sleep(10000); // timeout 10s
                     }
 
@@ -239,10 +238,6 @@ namespace CofreWinForm.Hub.Helper
                 catch (Exception exception3)
                 {
                     SaveOnFolderHelper.WriteTextLogDownloadAutomatic("ERROR Save File - S3Key:$ " + awsS3Key + " $/ Message: " + exception3.Message);
-
-                    Thread.Sleep(20000); // timeout 20s
-
-                    continue;
                 }
                 break;
             }
@@ -454,9 +449,6 @@ namespace CofreWinForm.Hub.Helper
                 catch (Exception exception3)
                 {
                     Console.WriteLine(exception3.Message);
-
-                    Thread.Sleep(5 * 1000); // timeout 5s
-                    continue;
                 }
                 break;
             }
