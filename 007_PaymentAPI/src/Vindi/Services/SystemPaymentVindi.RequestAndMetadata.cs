@@ -28,6 +28,17 @@ namespace Payment.API.Vindi.Services
         }
 
         /// <summary>
+        /// The text an action answers: a JSON object or array body as its JSON text, any other
+        /// value read as a JSON string value, an empty body as null.
+        /// </summary>
+        private static string TextResult(byte[] responseData)
+        {
+            var text = Encoding.UTF8.GetString(responseData);
+            var token = responseData.Length == 0 ? null : Newtonsoft.Json.Linq.JToken.Parse(text);
+            return token == null ? null : (token.Type == Newtonsoft.Json.Linq.JTokenType.Object || token.Type == Newtonsoft.Json.Linq.JTokenType.Array) ? token.ToString(Formatting.None) : JsonConvert.DeserializeObject<string>(text);
+        }
+
+        /// <summary>
         /// Free fields ("metadata") kept on customers, subscriptions and bills. Members left null
         /// are not sent, so an edit that sets one of them leaves the others as they are.
         /// </summary>

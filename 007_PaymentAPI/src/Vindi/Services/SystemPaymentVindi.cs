@@ -513,9 +513,7 @@ namespace Payment.API.Vindi.Services
                 string result_ = null;
                 try
                 {
-                    var text_ = System.Text.Encoding.UTF8.GetString(responseData_, 0, responseData_.Length);
-                    var token_ = responseData_.Length == 0 ? null : Newtonsoft.Json.Linq.JToken.Parse(text_);
-                    result_ = token_ == null ? null : (token_.Type == Newtonsoft.Json.Linq.JTokenType.Object || token_.Type == Newtonsoft.Json.Linq.JTokenType.Array) ? token_.ToString(Newtonsoft.Json.Formatting.None) : JsonConvert.DeserializeObject<string>(text_);
+                    result_ = TextResult(responseData_);
                     return result_;
                 }
                 catch (System.Exception exception_)
@@ -592,9 +590,7 @@ namespace Payment.API.Vindi.Services
                 string result_ = null;
                 try
                 {
-                    var text_ = System.Text.Encoding.UTF8.GetString(responseData_, 0, responseData_.Length);
-                    var token_ = responseData_.Length == 0 ? null : Newtonsoft.Json.Linq.JToken.Parse(text_);
-                    result_ = token_ == null ? null : (token_.Type == Newtonsoft.Json.Linq.JTokenType.Object || token_.Type == Newtonsoft.Json.Linq.JTokenType.Array) ? token_.ToString(Newtonsoft.Json.Formatting.None) : JsonConvert.DeserializeObject<string>(text_);
+                    result_ = TextResult(responseData_);
                     return result_;
                 }
                 catch (System.Exception exception_)
