@@ -225,6 +225,21 @@ namespace CofreWinForm.Tests
             Assert.All(DownloadData.GetConfigAllOrByProcurator(Cnpj).Single().ListClients, c => Assert.Equal(DateTime.Now.Date, c.DateLastProcessing?.Date));
         }
 
+        [Fact]
+        public void CompaniesScreenOfAProcuratorWithoutCompaniesBindsAnEmptyList()
+        {
+            DownloadData.InsertOrUpdateConfigNfseSp(new ConfigNfseSpPortal { CnpjProcurator = Cnpj, UserName = Cnpj, Password = PortalStandIns.PortalPassword },
+                new List<NfseSpPortalCustomer>().ToByteArray());
+            var companies = OnUiThread(() => new ConfigCompanies(null));
+
+            Assert.Equal(0, OnUiThread(() =>
+            {
+                companies.Binding();
+                return Field<DataGridView>(companies, "dataGridCompanys").Rows.Count;
+            }));
+            OnUiThread(companies.Dispose);
+        }
+
         private static string SavingPortalLogin(bool automaticGuides = false)
         {
             var folder = Folder("nfse-sp-" + Guid.NewGuid().ToString("N"));

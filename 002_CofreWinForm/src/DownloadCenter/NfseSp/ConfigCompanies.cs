@@ -119,8 +119,8 @@ namespace CofreWinForm.DownloadCenter.NfseSp
         #region Methods
 
         /// <summary>
-        /// The label check tolerates an empty procurator list or a missing client list. The
-        /// read-only settings on columns 1 and 2 assume the grid already has those columns.
+        /// The label check tolerates an empty procurator list or a missing client list, and the
+        /// read-only settings on columns 1 and 2 a grid without those columns.
         /// </summary>
         public void Binding()
         {
@@ -140,8 +140,11 @@ namespace CofreWinForm.DownloadCenter.NfseSp
             }
             else
                 btnSearchCompany.Enabled = false;
-            dataGridCompanys.Columns[1].ReadOnly = true;
-            dataGridCompanys.Columns[2].ReadOnly = true;
+            if (dataGridCompanys.Columns.Count > 2)
+            {
+                dataGridCompanys.Columns[1].ReadOnly = true;
+                dataGridCompanys.Columns[2].ReadOnly = true;
+            }
 
             lbWaitLabel.Visible = false;
             dataGridCompanys.AllowUserToAddRows = false;
