@@ -106,6 +106,7 @@ namespace CofreWinForm.Tests
             var second = Dropping("segunda.xml", Nfe(5002));
 
             WaitFor(() => Sent(first) && Sent(second), 60);
+            Assert.Equal(new[] { first, second }.OrderBy(p => p), LogHelper.Binning.ListingXml(DateTime.Today, DateTime.Today, 10, 0).Rows.Cast<DataRow>().Select(r => (string)r["FullPath"]).OrderBy(p => p));
             var mongo = new MongoDBV2 { UrlMongoDb = "mongodb://127.0.0.1:27017" };
             var keys = s3.Client.ListObjects(new ListObjectsRequest { BucketName = S3Client.BucketName, Prefix = "Cofre/XML/" + Cnpj + "/" }).S3Objects.Select(o => o.Key).ToList();
             foreach (var number in new[] { "000005001", "000005002" })

@@ -254,7 +254,8 @@ namespace CofreWinForm.Data
                     // sent (Sended = 1) are paged.
                     SQLiteCommand command = new SQLiteCommand(string.Format("SELECT XmlKey,FullPath FROM {0} WHERE (date BETWEEN :datainicial AND :datafinal) AND Sended = 1 LIMIT {1} OFFSET {2}", XmlFileTableName, take, skip), conn);
 
-                    DateTime formatedDatafinal = new DateTime(dataFinal.Year, dataFinal.Month, dataFinal.Day, 23, 59, 59);
+                    // The end day is included, as in the other ListingXml.
+                    DateTime formatedDatafinal = dataFinal.AddDays(1).Date;
 
                     command.Parameters.Add("datainicial", DbType.Date).Value = dataInicial.Date;
                     command.Parameters.Add("datafinal", DbType.Date).Value = formatedDatafinal.Date;
