@@ -286,8 +286,7 @@ namespace CofreWinForm
         /// <param name="MoreResults"></param>
         private void ListingXML(Boolean MoreResults)
         {
-            // The name-to-month conversion here is stored only in monthName. The queries below use
-            // currentMonth.
+            // A month name is converted to its value in monthName, which the queries below use.
             var monthName = currentMonth;
             if (monthName.Length > 2) monthName = ((IMongoDbBasic)AWS.MongoDBLocal).MonthsFormatName(currentMonth, true);
             var truncated = false;
@@ -295,12 +294,9 @@ namespace CofreWinForm
 
             try
             {
-                String lastKey = string.Empty;
-
                 if (xmlTypeDowload == EnumXmlType.CFe)
                 {
-                    // This throws if currentMonth is empty.
-                    if (currentMonth.Substring(0, 1) == "0")
+                    if (!string.IsNullOrEmpty(currentMonth) && currentMonth.Substring(0, 1) == "0")
                     {
                         currentMonth = currentMonth.Substring(1, 1);
                     }
@@ -314,41 +310,40 @@ namespace CofreWinForm
                 {
                     listXml = (IMongoDBV2[])AWS.MongoDB.
                     QueringDbAll(this.SessionGuid, AWS.CNPJ, currentCNPJdest, currentCNPJemit,
-                    currentMonth, currentYear, true, ordertypeParsed, MongoDbService.EnumXmlType.CFe, nextMarker, false, string.Empty,
+                    monthName, currentYear, true, ordertypeParsed, MongoDbService.EnumXmlType.CFe, nextToken, false, string.Empty,
                     out truncated, out ContinuationKey);
                 }
                 else if (xmlTypeDowload == EnumXmlType.CTe)
                 {
                     listXml = (IMongoDBV2[])AWS.MongoDB.
                     QueringDbAll(this.SessionGuid, AWS.CNPJ, currentCNPJdest, currentCNPJemit,
-                    currentMonth, currentYear, true, ordertypeParsed, MongoDbService.EnumXmlType.CTe, nextMarker, false, string.Empty,
+                    monthName, currentYear, true, ordertypeParsed, MongoDbService.EnumXmlType.CTe, nextToken, false, string.Empty,
                     out truncated, out ContinuationKey);
                 }
                 else if (xmlTypeDowload == EnumXmlType.NFSe)
                 {
                     listXml = (IMongoDBV2[])AWS.MongoDB.
                     QueringDbAll(this.SessionGuid, AWS.CNPJ, currentCNPJdest, currentCNPJemit,
-                    currentMonth, currentYear, true, ordertypeParsed, MongoDbService.EnumXmlType.NFSe, nextMarker, false, string.Empty,
+                    monthName, currentYear, true, ordertypeParsed, MongoDbService.EnumXmlType.NFSe, nextToken, false, string.Empty,
                     out truncated, out ContinuationKey);
                 }
                 else if (xmlTypeDowload == EnumXmlType.NFCe)
                 {
                     listXml = (IMongoDBV2[])AWS.MongoDB.
                     QueringDbAll(this.SessionGuid, AWS.CNPJ, currentCNPJdest, currentCNPJemit,
-                    currentMonth, currentYear, true, ordertypeParsed, MongoDbService.EnumXmlType.NFCe, nextMarker, false, string.Empty,
+                    monthName, currentYear, true, ordertypeParsed, MongoDbService.EnumXmlType.NFCe, nextToken, false, string.Empty,
                     out truncated, out ContinuationKey);
                 }
                 else
                 {
                     listXml = (IMongoDBV2[])AWS.MongoDB.
                     QueringDbAll(this.SessionGuid, AWS.CNPJ, currentCNPJdest, currentCNPJemit,
-                    currentMonth, currentYear, true, ordertypeParsed, MongoDbService.EnumXmlType.NFe, nextMarker, false, string.Empty,
+                    monthName, currentYear, true, ordertypeParsed, MongoDbService.EnumXmlType.NFe, nextToken, false, string.Empty,
                     out truncated, out ContinuationKey);
                 }
 
-                // nextToken is always set to an empty string here, so this method does not carry a
-                // continuation key from one page to the next.
-                nextToken = lastKey;
+                // Keeps the continuation key so the next "load more" call resumes after this page.
+                nextToken = ContinuationKey;
             }
             catch (Exception err)
             {
@@ -508,8 +503,7 @@ namespace CofreWinForm
                 }
             }
 
-            // This checks the field truncatedXML, not the local truncated that the query fills.
-            if (truncatedXML)
+            if (truncated)
             {
                 if (xmlTypeDowload == EnumXmlType.NFe)//xml nfe
                 {
