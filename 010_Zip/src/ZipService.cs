@@ -206,9 +206,8 @@ namespace Zip
                             }
                             catch (Exception)
                             {
-                                // Any failure while saving an event skips that entry; it is
-                                // neither saved nor returned.
-                                continue;
+                                // An event that can't be saved is returned with the other
+                                // entries below.
                             }
                         }
 

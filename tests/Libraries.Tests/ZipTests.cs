@@ -45,6 +45,10 @@ namespace Libraries.Tests
 
             Assert.Equal("<nfeProc>1</nfeProc>", new StreamReader(kept).ReadToEnd());
             Assert.Equal("<procEventoNFe/>", File.ReadAllText(Path.Combine(events, "procEventoNFe1.xml")));
+
+            // An event that can't be saved (its folder is missing) comes back with the rest.
+            kept = ZipService.DescompactXmlZip(ZipOf("nfe.xml", "<nfeProc>1</nfeProc>", "ev/procEventoNFe1.xml", "<procEventoNFe/>"), Path.Combine(events, "missing"), true);
+            Assert.Contains("<procEventoNFe/>", new StreamReader(kept).ReadToEnd());
         }
     }
 }
