@@ -410,7 +410,7 @@ namespace MongoDBHelper
                 NFeMongo.FantasyNameDest = nfe.NomeFantasiaDest;
                 NFeMongo.FantasyNameEmit = nfe.NomeFantasiaEmit;
                 NFeMongo.CompanyNameDest = nfe.RazaoSocialDest;
-                NFeMongo.CompanyNameEmit = nfe.NomeFantasiaEmit;
+                NFeMongo.CompanyNameEmit = nfe.RazaoSocialEmit;
                 DateTime UploadDate = DateTime.Now;
                 if (!string.IsNullOrEmpty(nfe.UploadDate))
                 {
@@ -489,7 +489,7 @@ namespace MongoDBHelper
                 CTeMongo.FantasyNameEmit = cte.NomeFantasiaEmit;
                 CTeMongo.FantasyNameDest = cte.NomeFantasiaDest;
                 CTeMongo.CompanyNameDest = cte.RazaoSocialDest;
-                CTeMongo.CompanyNameEmit = cte.NomeFantasiaEmit;
+                CTeMongo.CompanyNameEmit = cte.RazaoSocialEmit;
                 CTeMongo.CnpjDest = cte.CNPJdest;
                 CTeMongo.EmissionDate = Convert.ToDateTime(cte.DataEmissao);
                 CTeMongo.XmlType = EnumXmlType.CTe;
