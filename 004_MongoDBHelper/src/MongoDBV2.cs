@@ -78,8 +78,8 @@ namespace MongoDBHelper
         #region UpdateXMLEvent_AWSv2
 
         /// <summary>
-        /// Writes an NFe event. The document is upserted with SetOnInsert only, so an existing NFe
-        /// document is left untouched, including its Events field. The caller must pass an
+        /// Writes an NFe event. The document is upserted with SetOnInsert, so an existing NFe
+        /// document keeps its fields and only gets the event in its Events. The caller must pass an
         /// XmlLib.NFe.NFe, or the cast below throws and the exception text is returned in status.
         /// </summary>
         private bool UpdateXMLEvent(XmlLib.IXmlMongoDB xmlMongoDB, out string status)
@@ -115,12 +115,15 @@ namespace MongoDBHelper
                 BsonDocument bsonDocumentNFe = xmlNfe.ToBsonDocument<XmlLib.NFe.NFe>();
                 var updateNFe = new UpdateBuilder();
                 var queryNFe = Query.EQ("_id", xmlNfe.InfNFeID);
-                // With Upsert plus SetOnInsert, only a missing document gets fields. A second call
-                // for the same key changes nothing.
+                // With Upsert plus SetOnInsert, only a missing document gets fields. The event is
+                // added to the Events of a stored document too, once.
                 var updateFlagsNFe = UpdateFlags.Upsert;
                 foreach (var bson in bsonDocumentNFe)
                 {
-                    updateNFe.SetOnInsert(bson.Name, bson.Value);
+                    if (bson.Name == "Events")
+                        updateNFe.AddToSet(bson.Name, xmlNfe.Events[0]);
+                    else
+                        updateNFe.SetOnInsert(bson.Name, bson.Value);
                 }
                 collectionNfe.Update(queryNFe, updateNFe, updateFlagsNFe);
             }

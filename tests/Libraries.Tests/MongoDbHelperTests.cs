@@ -120,7 +120,7 @@ namespace Libraries.Tests
         }
 
         [Fact]
-        public void SaveXmlEventCreatesAMissingNFeAndLeavesAStoredOneAlone()
+        public void SaveXmlEventCreatesAMissingNFeAndAddsTheEventToAStoredOne()
         {
             string status = null;
             var stored = UploadNFe(1, Emit1, Dest1, new DateTime(2020, 3, 15));
@@ -131,7 +131,9 @@ namespace Libraries.Tests
             Assert.True(mongo.SaveXMLEvent(forStored, out status), status);
             Assert.True(mongo.SaveXMLEvent(forMissing, out status), status);
 
-            Assert.Null(mongo.QueringMongoDBForDownload<NFe>(stored.XmlKey, client, EnumXmlType.NFe).Events);
+            var read = mongo.QueringMongoDBForDownload<NFe>(stored.XmlKey, client, EnumXmlType.NFe);
+            Assert.Equal(new[] { "110111-" + forStored.InfEventID }, read.Events);
+            Assert.Equal(Emit1, read.CnpjEmit);
             Assert.Equal(new[] { "110111-" + forMissing.InfEventID }, mongo.QueringMongoDBForDownload<NFe>(forMissing.InfNFeID, client, EnumXmlType.NFe).Events);
         }
 
