@@ -143,6 +143,24 @@ namespace Logic.Tests
         }
 
         [SkippableFact]
+        public void ThousandsWithoutATypeKeepOnlyTheLayoutsDecimalDot()
+        {
+            LogicEnvironment.Start();
+            byte[] sheet;
+            using (var package = new ExcelPackage(new MemoryStream(Sheet())))
+            {
+                package.Workbook.Worksheets[1].Cells[5, 8].Value = null;
+                sheet = package.GetAsByteArray();
+            }
+            var service = IoC.Resolve<IFolhaObjectServiceV2>();
+            string status, fortes = null;
+            LogicEnvironment.InBackOfficeCulture(() =>
+                fortes = service.ConvertObjectToTxtFolha(FolhaObjectUtilityService.SelectSetting("Fortes"),
+                    service.ConvertDocByteToObjectFolha(sheet, new FolhaObject(), EnumTypeSystem.Fortes, out status)));
+            Assert.Equal("0001\r\n10001231500000008.83000000000000.00\r\n10001230080001500.00000000000000.00\r\n", fortes);
+        }
+
+        [SkippableFact]
         public void PayrollImportsAreStoredRenamedAndListed()
         {
             LogicEnvironment.Start();

@@ -85,18 +85,18 @@ namespace Logic.EldeRen.Settings
             }
             if (valueOrQnt.DecimalPlaces != 0)
             {
-                value = Convert.ToDouble(value).ToString("N" + valueOrQnt.DecimalPlaces);
+                value = Convert.ToDouble(value).ToString("F" + valueOrQnt.DecimalPlaces);
             }
-            // If no type is set, the value gets two decimals with a group separator, such as
-            // "1.234,50".
+            // If no type is set, the value gets two decimals and no group separator, such as
+            // "1234,50", so the layout's decimal separator is the only one.
             if (type == default(EnumTypeValue))
             {
-                value = Convert.ToDouble(value).ToString("N2");
+                value = Convert.ToDouble(value).ToString("F2");
             }
             if (type == EnumTypeValue.x440)
             {
                 // x440 multiplies by 440, so 2,00 becomes "880,00".
-                value = (Convert.ToDouble(value) * 440).ToString("N2");
+                value = (Convert.ToDouble(value) * 440).ToString("F2");
             }
 
             if (!valueOrQnt.ContainsSeparator)
@@ -149,7 +149,7 @@ namespace Logic.EldeRen.Settings
             }
             if (type == default(EnumTypeValue))
             {
-                value = Convert.ToDouble(value).ToString("N2");
+                value = Convert.ToDouble(value).ToString("F2");
             }
             if (type == EnumTypeValue.x440)
             {
