@@ -85,50 +85,64 @@ namespace Logic.Utils
         {
             Microsoft.Office.Interop.Word.Application oWord;
             oWord = new Microsoft.Office.Interop.Word.Application();
-            if (path.ToLower().EndsWith(".docx"))
+            bool wordQuit = false;
+            try
             {
-                FileInfo oFileInfo = new FileInfo(path);
-                Documents oDocs = oWord.Documents;
-                Microsoft.Office.Interop.Word.Document oDoc = oDocs.Open(oFileInfo.FullName);
-                // The PDF path mirrors the .docx path with the docx folder swapped for the pdf
-                // folder, e.g. with settings D:\docx\ and D:\pdf\, D:\docx\A.docx becomes
-                // D:\pdf\A.pdf. Replace hits every ".docx" in the path, not just the extension.
-                string nomeDocumento = oFileInfo.FullName.Replace(ConfigurationManager.AppSettings["saveContractdocx"], ConfigurationManager.AppSettings["saveContractpdf"]).Replace(".docx", ".pdf");
+                if (path.ToLower().EndsWith(".docx"))
+                {
+                    FileInfo oFileInfo = new FileInfo(path);
+                    Documents oDocs = oWord.Documents;
+                    Microsoft.Office.Interop.Word.Document oDoc = oDocs.Open(oFileInfo.FullName);
+                    // The PDF path mirrors the .docx path with the docx folder swapped for the pdf
+                    // folder, e.g. with settings D:\docx\ and D:\pdf\, D:\docx\A.docx becomes
+                    // D:\pdf\A.pdf. Replace hits every ".docx" in the path, not just the extension.
+                    string nomeDocumento = oFileInfo.FullName.Replace(ConfigurationManager.AppSettings["saveContractdocx"], ConfigurationManager.AppSettings["saveContractpdf"]).Replace(".docx", ".pdf");
 
-                object oMissing = System.Reflection.Missing.Value;
-                object obj = nomeDocumento;
-                object wdFormatPdf = WdSaveFormat.wdFormatPDF;
-                object auxObj = WdCompatibilityMode.wdWord2010;
-                // The PDF format goes in the second argument and Word 2010 compatibility mode in
-                // the last one; the arguments in between keep Word's defaults.
-                oDoc.SaveAs2(ref obj, ref wdFormatPdf,
-                    Type.Missing, Type.Missing, Type.Missing, Type.Missing,
-                    Type.Missing, Type.Missing, Type.Missing, Type.Missing,
-                    Type.Missing, Type.Missing, Type.Missing, Type.Missing,
-                    Type.Missing, Type.Missing, auxObj);
+                    object oMissing = System.Reflection.Missing.Value;
+                    object obj = nomeDocumento;
+                    object wdFormatPdf = WdSaveFormat.wdFormatPDF;
+                    object auxObj = WdCompatibilityMode.wdWord2010;
+                    // The PDF format goes in the second argument and Word 2010 compatibility mode in
+                    // the last one; the arguments in between keep Word's defaults.
+                    oDoc.SaveAs2(ref obj, ref wdFormatPdf,
+                        Type.Missing, Type.Missing, Type.Missing, Type.Missing,
+                        Type.Missing, Type.Missing, Type.Missing, Type.Missing,
+                        Type.Missing, Type.Missing, Type.Missing, Type.Missing,
+                        Type.Missing, Type.Missing, auxObj);
 
-                // The active document is the one opened above, since this Word instance was
-                // started here and opened nothing else.
-                Microsoft.Office.Interop.Word.Document doc = oWord.ActiveDocument;
-                oMissing = System.Reflection.Missing.Value;
-                auxObj = System.Reflection.Missing.Value;
-                oMissing = System.Reflection.Missing.Value;
-                doc.Close(ref oMissing, ref auxObj, ref oMissing);
-                Microsoft.Office.Interop.Word.Application app = oWord;
-                oMissing = System.Reflection.Missing.Value;
-                oMissing = System.Reflection.Missing.Value;
-                auxObj = System.Reflection.Missing.Value;
-                // Word is shut down before the PDF is read, so the process started here does not
-                // stay running and no longer holds the files.
-                app.Quit(ref oMissing, ref oMissing, ref auxObj);
+                    // The active document is the one opened above, since this Word instance was
+                    // started here and opened nothing else.
+                    Microsoft.Office.Interop.Word.Document doc = oWord.ActiveDocument;
+                    oMissing = System.Reflection.Missing.Value;
+                    auxObj = System.Reflection.Missing.Value;
+                    oMissing = System.Reflection.Missing.Value;
+                    doc.Close(ref oMissing, ref auxObj, ref oMissing);
+                    Microsoft.Office.Interop.Word.Application app = oWord;
+                    oMissing = System.Reflection.Missing.Value;
+                    oMissing = System.Reflection.Missing.Value;
+                    auxObj = System.Reflection.Missing.Value;
+                    // Word is shut down before the PDF is read, so the process started here does not
+                    // stay running and no longer holds the files.
+                    app.Quit(ref oMissing, ref oMissing, ref auxObj);
+                    wordQuit = true;
 
-                // The PDF is read from disk only after Word has written and closed it.
-                byte[] bytes = System.IO.File.ReadAllBytes(nomeDocumento);
-                MemoryStream ms = new MemoryStream();
-                ms.Write(bytes, 0, bytes.Length);
-                return ms.ToArray();
+                    // The PDF is read from disk only after Word has written and closed it.
+                    byte[] bytes = System.IO.File.ReadAllBytes(nomeDocumento);
+                    MemoryStream ms = new MemoryStream();
+                    ms.Write(bytes, 0, bytes.Length);
+                    return ms.ToArray();
+                }
+                return null;
             }
-            return null;
+            finally
+            {
+                // Word is quit on a failure too, and when the path is no .docx.
+                if (!wordQuit)
+                {
+                    object missing = System.Reflection.Missing.Value;
+                    oWord.Quit(ref missing, ref missing, ref missing);
+                }
+            }
         }
 
         /// <summary>
@@ -138,44 +152,58 @@ namespace Logic.Utils
         {
             Microsoft.Office.Interop.Word.Application oWord;
             oWord = new Microsoft.Office.Interop.Word.Application();
-            download = null;
-            if (path.ToLower().EndsWith(".docx"))
+            bool wordQuit = false;
+            try
             {
-                FileInfo oFileInfo = new FileInfo(path);
-                Documents oDocs = oWord.Documents;
-                Microsoft.Office.Interop.Word.Document oDoc = oDocs.Open(oFileInfo.FullName);
-                // Same derivation as the other overload: the docx folder is swapped for the pdf
-                // folder and ".docx" becomes ".pdf".
-                string nomeDocumento = oFileInfo.FullName.Replace(ConfigurationManager.AppSettings["saveContractdocx"], ConfigurationManager.AppSettings["saveContractpdf"]).Replace(".docx", ".pdf");
+                download = null;
+                if (path.ToLower().EndsWith(".docx"))
+                {
+                    FileInfo oFileInfo = new FileInfo(path);
+                    Documents oDocs = oWord.Documents;
+                    Microsoft.Office.Interop.Word.Document oDoc = oDocs.Open(oFileInfo.FullName);
+                    // Same derivation as the other overload: the docx folder is swapped for the pdf
+                    // folder and ".docx" becomes ".pdf".
+                    string nomeDocumento = oFileInfo.FullName.Replace(ConfigurationManager.AppSettings["saveContractdocx"], ConfigurationManager.AppSettings["saveContractpdf"]).Replace(".docx", ".pdf");
 
-                object oMissing = System.Reflection.Missing.Value;
-                object obj = nomeDocumento;
-                object wdFormatPdf = WdSaveFormat.wdFormatPDF;
-                object auxObj = WdCompatibilityMode.wdWord2010;
-                oDoc.SaveAs2(ref obj, ref wdFormatPdf,
-                    Type.Missing, Type.Missing, Type.Missing, Type.Missing,
-                    Type.Missing, Type.Missing, Type.Missing, Type.Missing,
-                    Type.Missing, Type.Missing, Type.Missing, Type.Missing,
-                    Type.Missing, Type.Missing, auxObj);
+                    object oMissing = System.Reflection.Missing.Value;
+                    object obj = nomeDocumento;
+                    object wdFormatPdf = WdSaveFormat.wdFormatPDF;
+                    object auxObj = WdCompatibilityMode.wdWord2010;
+                    oDoc.SaveAs2(ref obj, ref wdFormatPdf,
+                        Type.Missing, Type.Missing, Type.Missing, Type.Missing,
+                        Type.Missing, Type.Missing, Type.Missing, Type.Missing,
+                        Type.Missing, Type.Missing, Type.Missing, Type.Missing,
+                        Type.Missing, Type.Missing, auxObj);
 
-                Microsoft.Office.Interop.Word.Document doc = oWord.ActiveDocument;
-                oMissing = System.Reflection.Missing.Value;
-                auxObj = System.Reflection.Missing.Value;
-                oMissing = System.Reflection.Missing.Value;
-                doc.Close(ref oMissing, ref auxObj, ref oMissing);
-                Microsoft.Office.Interop.Word.Application app = oWord;
-                oMissing = System.Reflection.Missing.Value;
-                oMissing = System.Reflection.Missing.Value;
-                auxObj = System.Reflection.Missing.Value;
-                app.Quit(ref oMissing, ref oMissing, ref auxObj);
+                    Microsoft.Office.Interop.Word.Document doc = oWord.ActiveDocument;
+                    oMissing = System.Reflection.Missing.Value;
+                    auxObj = System.Reflection.Missing.Value;
+                    oMissing = System.Reflection.Missing.Value;
+                    doc.Close(ref oMissing, ref auxObj, ref oMissing);
+                    Microsoft.Office.Interop.Word.Application app = oWord;
+                    oMissing = System.Reflection.Missing.Value;
+                    oMissing = System.Reflection.Missing.Value;
+                    auxObj = System.Reflection.Missing.Value;
+                    app.Quit(ref oMissing, ref oMissing, ref auxObj);
+                    wordQuit = true;
 
-                byte[] bytes = System.IO.File.ReadAllBytes(nomeDocumento);
-                MemoryStream ms = new MemoryStream();
-                ms.Write(bytes, 0, bytes.Length);
-                download = ms.ToArray();
-                return true;
+                    byte[] bytes = System.IO.File.ReadAllBytes(nomeDocumento);
+                    MemoryStream ms = new MemoryStream();
+                    ms.Write(bytes, 0, bytes.Length);
+                    download = ms.ToArray();
+                    return true;
+                }
+                return false;
             }
-            return false;
+            finally
+            {
+                // Word is quit on a failure too, and when the path is no .docx.
+                if (!wordQuit)
+                {
+                    object missing = System.Reflection.Missing.Value;
+                    oWord.Quit(ref missing, ref missing, ref missing);
+                }
+            }
         }
 
         /// <summary>
