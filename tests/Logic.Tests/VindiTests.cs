@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Text;
+using Logic.Contract;
 using Logic.Data;
 using Logic.Infrastructure;
 using Logic.Payment;
@@ -140,6 +141,26 @@ namespace Logic.Tests
             var discount = vindi.ListDiscountForSubscription(VindiStandIn.Branch, company.VindiCompanyID.Value).Single();
             Assert.Equal(10, discount.Percentage);
             Assert.Equal(12, discount.Cycles);
+        }
+
+        [SkippableFact]
+        public void ExtraContractsKeepTheirOwnPriceWhenTheSubscriptionIsSyncedAgain()
+        {
+            VindiStandIn.Start();
+            var company = VindiStandIn.SyncedCompany("63000011000191", "Gravatá Gráfica");
+            IoC.Resolve<IPlanService>().ContractSpedPlan(company, true, "1", "150,00", null, null, DateTime.Now);
+            var contractPlanId = new CofreEntities().CompanyContractPlans.First(i => i.CompanyID == company.CompanyID).ContractedID;
+            IoC.Resolve<IExtraContractService>().SaveUpdateExtraContract(contractPlanId, null, new ReportContract { Value = 50, Active = true, ContractedDate = DateTime.Now });
+
+            for (var sync = 0; sync < 2; sync++)
+                Assert.True(LogicEnvironment.InNewRequest(() =>
+                {
+                    string status;
+                    return IoC.Resolve<IVindiService>().SyncCompanyWithVindi(company.CompanyID, out status);
+                }));
+
+            var items = VindiStandIn.Subscriptions().Single(i => (int)i["customer"]["id"] == company.VindiCompanyID)["product_items"];
+            Assert.Equal(new[] { 50.0, 150.0 }, new[] { "Outros", "Sped" }.Select(name => (double)items.Single(i => (string)i["product"]["name"] == name)["pricing_schema"]["price"]));
         }
 
         [SkippableFact]

@@ -78,6 +78,37 @@ namespace Logic.Vindi
 	    }
 
 	    /// <summary>
+	    /// Keeps the "Outros" item on an existing subscription priced at the sum of the active
+	    /// extra contracts, as AddNewItemsInSubiscription adds it. It does nothing without them.
+	    /// </summary>
+	    private void UpdateDataProdItemOutros(Data.Company company, int id, CompanyContractPlan solutionsContracted)
+	    {
+	        if (solutionsContracted.ExtraContractId != null)
+	        {
+	            var ltsExtraContract = IoC.Resolve<IExtraContractService>()
+	                .ListOnlyActiveExtraContract((int)solutionsContracted.ExtraContractId);
+	            if (ltsExtraContract != null)
+	            {
+	                var atualizarOutros = new ProdItemsResourcePut
+	                {
+	                    Status = "active",
+	                    Quantity = 1,
+	                    PricingSchema = new PricingSchemaPost
+	                    {
+	                        Price = Convert.ToDouble(ltsExtraContract.Sum(i => i.Value))
+	                    }
+	                };
+	                var atualizarOutrosRequest =
+	                    VindiPayment(
+	                            SettingService.GetSettingValue(
+	                                $"Contract.Vindi.IntegrationCode.Branch.{company.BranchID}"))
+	                        .PutProdItemsAsync(id.ToString(), atualizarOutros);
+	                Task.WaitAll(atualizarOutrosRequest);
+	            }
+	        }
+	    }
+
+	    /// <summary>
 	    /// Adds to subscription idSubscription each contracted module that listItemsExists does not
 	    /// already name. The match is a plain substring test, so any text containing the module's
 	    /// name counts as present, and an empty string adds every eligible module. Blocks are

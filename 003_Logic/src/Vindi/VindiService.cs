@@ -199,7 +199,7 @@ namespace Logic.Vindi
                                     }
                                     if (item.Product.Name.Contains("Outros"))
                                     {
-                                        UpdateDataProdItemSped(company, item.Id, solutionsContracteds, paymentRules, string.Empty);
+                                        UpdateDataProdItemOutros(company, item.Id, solutionsContracteds);
                                         productsItensId += "Outros|";
                                     }
                                 }
