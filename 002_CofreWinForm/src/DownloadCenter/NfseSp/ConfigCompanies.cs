@@ -120,7 +120,7 @@ namespace CofreWinForm.DownloadCenter.NfseSp
 
         /// <summary>
         /// The label check tolerates an empty procurator list or a missing client list, and the
-        /// read-only settings on columns 1 and 2 a grid without those columns.
+        /// read-only settings on columns 1 and 2 tolerate a grid without those columns.
         /// </summary>
         public void Binding()
         {
